@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class SelectOnEnable : MonoBehaviour
+{		
+	public virtual void OnEnable () {}
+}

@@ -1,0 +1,781 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using UnityScript.Lang;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.IO;
+
+public static class GameManager
+{
+	[NonSerialized]
+	public static bool gameLoaded;
+
+	[NonSerialized]
+	public static int unlockedCats;
+
+	[NonSerialized]
+	public static GameObject achievementNotification;
+
+	[NonSerialized]
+	public static GameObject currUICamera;
+
+	[NonSerialized]
+	private static CatList catsGM;
+
+	[NonSerialized]
+	private static ObjDatabase objsGM;
+
+	[NonSerialized]
+	private static FramePhotoList catPhotos;
+
+	[NonSerialized]
+	private static FramePhotoList otherPhotos;
+
+	[NonSerialized]
+	public static int totalPhotos;
+
+	[NonSerialized]
+	public static Cat[] playableCats;
+
+	[NonSerialized]
+	public static ObjList[] objDatabase;
+
+	[NonSerialized]
+	private static bool isSaving;
+
+	[NonSerialized]
+	private static bool waitingToSave;
+
+	[NonSerialized]
+	public static SaveDatas saveData;
+
+	[NonSerialized]
+	public static SavedLevels savedLevels;
+
+	[NonSerialized]
+	public static List<Cat> currLockedCats = new List<Cat>();
+
+	public static void Initialize(CatList cats, ObjDatabase objs, FramePhotoList cPhotos, FramePhotoList oPhotos)
+	{
+		objsGM = objs;
+		catsGM = cats;
+		catPhotos = cPhotos;
+		otherPhotos = oPhotos;
+		playableCats = catsGM.catList;
+		objDatabase = objsGM.typeList;
+		totalPhotos = cPhotos.landscapePhotos.Count + cPhotos.portraitPhotos.Count + cPhotos.squarePhotos.Count + oPhotos.landscapePhotos.Count + oPhotos.portraitPhotos.Count + oPhotos.squarePhotos.Count;
+		if (LoadData())
+		{
+			saveData = UpdateData();
+			SaveData();
+		}
+		else
+		{
+			SetDefaultValues();
+		}
+		if (!LoadSavedLevels())
+		{
+			CreateSavedLevels();
+		}
+		CountUnlockedCats();
+		gameLoaded = true;
+	}
+
+	public static void SetDefaultValues()
+	{
+		saveData = new SaveDatas(catsGM, objsGM, catPhotos, otherPhotos);
+		SaveData();
+	}
+
+	public static bool LoadData()
+	{
+		bool result = false;
+		if (File.Exists(RuntimeServices.op_Addition(Application.persistentDataPath, "/purrofile.cds")))
+		{
+			BinaryFormatter binaryFormatter = new BinaryFormatter();
+			FileStream fileStream = File.Open(RuntimeServices.op_Addition(Application.persistentDataPath, "/purrofile.cds"), FileMode.Open);
+			saveData = (binaryFormatter.Deserialize(fileStream) as SaveDatas);
+			fileStream.Close();
+			result = true;
+			File.Delete(RuntimeServices.op_Addition(Application.persistentDataPath, "/purrofile.cds"));
+			Debug.Log(RuntimeServices.op_Addition("Data loaded from ", Application.persistentDataPath));
+		}
+		else
+		{
+			string text = Application.dataPath;
+			if (Application.platform == RuntimePlatform.OSXPlayer)
+			{
+				text = RuntimeServices.op_Addition(text, "/../../");
+			}
+			else if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.LinuxPlayer)
+			{
+				text = RuntimeServices.op_Addition(text, "/../");
+			}
+			if (File.Exists(RuntimeServices.op_Addition(text, "/purrofile.cds")))
+			{
+				BinaryFormatter binaryFormatter2 = new BinaryFormatter();
+				FileStream fileStream2 = File.Open(RuntimeServices.op_Addition(text, "/purrofile.cds"), FileMode.Open);
+				saveData = (binaryFormatter2.Deserialize(fileStream2) as SaveDatas);
+				fileStream2.Close();
+				result = true;
+				Debug.Log(RuntimeServices.op_Addition("Data loaded from ", text));
+			}
+		}
+		return result;
+	}
+
+	public static void SaveData()
+	{
+		BinaryFormatter binaryFormatter = new BinaryFormatter();
+		string text = Application.dataPath;
+		if (Application.platform == RuntimePlatform.OSXPlayer)
+		{
+			text = RuntimeServices.op_Addition(text, "/../../");
+		}
+		else if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.LinuxPlayer)
+		{
+			text = RuntimeServices.op_Addition(text, "/../");
+		}
+		FileStream fileStream = File.Create(RuntimeServices.op_Addition(text, "/purrofile.cds"));
+		binaryFormatter.Serialize(fileStream, saveData);
+		fileStream.Close();
+		Debug.Log(RuntimeServices.op_Addition("Data saved! At: ", text));
+		isSaving = false;
+	}
+
+	public static void DeleteData()
+	{
+		SetDefaultValues();
+		SaveData();
+		unlockedCats = 0;
+	}
+
+	public static SaveDatas UpdateData()
+	{
+		SaveDatas saveDatas = new SaveDatas(catsGM, objsGM, catPhotos, otherPhotos);
+		List<string> list = new List<string>();
+		List<bool> list2 = new List<bool>();
+		for (int i = 0; i < catsGM.catList.Length; i++)
+		{
+			list.Add(catsGM.catList[i].catName);
+			if (saveData.catNames.IndexOf(catsGM.catList[i].catName) != -1)
+			{
+				list2.Add(saveData.catsUnlocked[saveData.catNames.IndexOf(catsGM.catList[i].catName)]);
+			}
+			else
+			{
+				list2.Add(catsGM.catList[i].unlocked);
+			}
+		}
+		saveDatas.catNames = new List<string>(list);
+		saveDatas.catsUnlocked = new List<bool>(list2);
+		saveDatas.catPhotosLUnlocked = GenerateNewUnlockList(catPhotos.landscapePhotos, saveData.catPhotosL, saveData.catPhotosLUnlocked);
+		saveDatas.catPhotosL = new List<string>(catPhotos.landscapePhotos);
+		saveDatas.catPhotosPUnlocked = GenerateNewUnlockList(catPhotos.portraitPhotos, saveData.catPhotosP, saveData.catPhotosPUnlocked);
+		saveDatas.catPhotosP = new List<string>(catPhotos.portraitPhotos);
+		saveDatas.catPhotosSUnlocked = GenerateNewUnlockList(catPhotos.squarePhotos, saveData.catPhotosS, saveData.catPhotosSUnlocked);
+		saveDatas.catPhotosS = new List<string>(catPhotos.squarePhotos);
+		saveDatas.otherPhotosLUnlocked = GenerateNewUnlockList(otherPhotos.landscapePhotos, saveData.otherPhotosL, saveData.otherPhotosLUnlocked);
+		saveDatas.otherPhotosL = new List<string>(otherPhotos.landscapePhotos);
+		saveDatas.otherPhotosPUnlocked = GenerateNewUnlockList(otherPhotos.portraitPhotos, saveData.otherPhotosP, saveData.otherPhotosPUnlocked);
+		saveDatas.otherPhotosP = new List<string>(otherPhotos.portraitPhotos);
+		saveDatas.otherPhotosSUnlocked = GenerateNewUnlockList(otherPhotos.squarePhotos, saveData.otherPhotosS, saveData.otherPhotosSUnlocked);
+		saveDatas.otherPhotosS = new List<string>(otherPhotos.squarePhotos);
+		Dictionary<string, Dictionary<string, int>> dictionary = new Dictionary<string, Dictionary<string, int>>();
+		int num = 0;
+		ObjList[] typeList;
+		ObjList[] array = typeList = objsGM.typeList;
+		int length = typeList.Length;
+		while (num < length)
+		{
+			Dictionary<string, int> dictionary2 = new Dictionary<string, int>();
+			for (int j = 0; j < array[num].objList.Length; j++)
+			{
+				if (saveData.objHitDict.ContainsKey(array[num].typeName) && saveData.objHitDict[array[num].typeName].ContainsKey(array[num].objList[j].name))
+				{
+					dictionary2.Add(array[num].objList[j].name, saveData.objHitDict[array[num].typeName][array[num].objList[j].name]);
+				}
+				else
+				{
+					dictionary2.Add(array[num].objList[j].name, 0);
+				}
+			}
+			dictionary.Add(array[num].typeName, dictionary2);
+			num++;
+		}
+		saveDatas.objHitDict = new Dictionary<string, Dictionary<string, int>>(dictionary);
+		Dictionary<string, int> dictionary3 = new Dictionary<string, int>();
+		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(saveDatas.statInts.Keys);
+		while (enumerator.MoveNext())
+		{
+			object current = enumerator.Current;
+			if (!(current is string))
+			{
+				current = RuntimeServices.Coerce(current, typeof(string));
+			}
+			string text = (string)current;
+			if (saveData.statInts.ContainsKey(text))
+			{
+				dictionary3.Add(text, saveData.statInts[text]);
+				UnityRuntimeServices.Update(enumerator, text);
+			}
+			else
+			{
+				dictionary3.Add(text, 0);
+				UnityRuntimeServices.Update(enumerator, text);
+			}
+		}
+		saveDatas.statInts = new Dictionary<string, int>(dictionary3);
+		Dictionary<string, float> dictionary4 = new Dictionary<string, float>();
+		IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(saveDatas.statFloats.Keys);
+		while (enumerator2.MoveNext())
+		{
+			object current2 = enumerator2.Current;
+			if (!(current2 is string))
+			{
+				current2 = RuntimeServices.Coerce(current2, typeof(string));
+			}
+			string text2 = (string)current2;
+			if (saveData.statFloats.ContainsKey(text2))
+			{
+				dictionary4.Add(text2, saveData.statFloats[text2]);
+				UnityRuntimeServices.Update(enumerator2, text2);
+			}
+			else
+			{
+				dictionary4.Add(text2, 0f);
+				UnityRuntimeServices.Update(enumerator2, text2);
+			}
+		}
+		saveDatas.statFloats = new Dictionary<string, float>(dictionary4);
+		return saveDatas;
+	}
+
+	public static bool LoadSavedLevels()
+	{
+		bool result = false;
+		if (File.Exists(RuntimeServices.op_Addition(Application.persistentDataPath, "/savedlevels.cds")))
+		{
+			BinaryFormatter binaryFormatter = new BinaryFormatter();
+			FileStream fileStream = File.Open(RuntimeServices.op_Addition(Application.persistentDataPath, "/savedlevels.cds"), FileMode.Open);
+			savedLevels = (binaryFormatter.Deserialize(fileStream) as SavedLevels);
+			fileStream.Close();
+			result = true;
+			File.Delete(RuntimeServices.op_Addition(Application.persistentDataPath, "/savedlevels.cds"));
+			Debug.Log(RuntimeServices.op_Addition("Levels loaded from ", Application.persistentDataPath));
+		}
+		else
+		{
+			string text = Application.dataPath;
+			if (Application.platform == RuntimePlatform.OSXPlayer)
+			{
+				text = RuntimeServices.op_Addition(text, "/../../");
+			}
+			else if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.LinuxPlayer)
+			{
+				text = RuntimeServices.op_Addition(text, "/../");
+			}
+			if (File.Exists(RuntimeServices.op_Addition(text, "/savedlevels.cds")))
+			{
+				BinaryFormatter binaryFormatter2 = new BinaryFormatter();
+				FileStream fileStream2 = File.Open(RuntimeServices.op_Addition(text, "/savedlevels.cds"), FileMode.Open);
+				savedLevels = (binaryFormatter2.Deserialize(fileStream2) as SavedLevels);
+				fileStream2.Close();
+				result = true;
+			}
+		}
+		return result;
+	}
+
+	public static void SaveLevels()
+	{
+		BinaryFormatter binaryFormatter = new BinaryFormatter();
+		string text = Application.dataPath;
+		if (Application.platform == RuntimePlatform.OSXPlayer)
+		{
+			text = RuntimeServices.op_Addition(text, "/../../");
+		}
+		else if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.LinuxPlayer)
+		{
+			text = RuntimeServices.op_Addition(text, "/../");
+		}
+		FileStream fileStream = File.Create(RuntimeServices.op_Addition(text, "/savedlevels.cds"));
+		binaryFormatter.Serialize(fileStream, savedLevels);
+		fileStream.Close();
+		Debug.Log(RuntimeServices.op_Addition("Levels saved! At: ", text));
+	}
+
+	public static void CreateSavedLevels()
+	{
+		Debug.Log("No saved levels found. Creating new saved levels.");
+		savedLevels = new SavedLevels();
+		SaveLevels();
+	}
+
+	public static void AddNewSavedLevel(int ind, int seed)
+	{
+		savedLevels.AddLevel(ind, seed);
+		SaveLevels();
+	}
+
+	public static IEnumerator WaitSaveData()
+	{
+		if (Debug.isDebugBuild)
+		{
+			Debug.Log("[UNITY] | Waiting to save!");
+		}
+		yield return new WaitForSeconds(2f);
+		waitingToSave = false;
+		isSaving = true;
+		SaveData();
+	}
+
+	public static List<bool> GenerateNewUnlockList(List<string> dataList, List<string> nameList, List<bool> unlockList)
+	{
+		List<bool> list = new List<bool>();
+		int num = 0;
+		while (num < dataList.Count)
+		{
+			if (nameList.IndexOf(dataList[num]) != -1)
+			{
+				list.Add(unlockList[nameList.IndexOf(dataList[num])]);
+			}
+			else
+			{
+				list.Add(false);
+			}
+			num++;
+		}
+		return list;
+	}
+
+	public static void CountUnlockedCats()
+	{
+		for (int i = 0; i < catsGM.catList.Length; i++)
+		{
+			if (!saveData.catsUnlocked[i])
+			{
+				currLockedCats.Add(catsGM.catList[i]);
+			}
+			else
+			{
+				unlockedCats++;
+			}
+		}
+	}
+
+	public static void UnlockRandomCat()
+	{
+		if (currLockedCats.Count > 0)
+		{
+			int index = UnityEngine.Random.Range(0, currLockedCats.Count);
+			UnlockCat(currLockedCats[index].catName);
+			currLockedCats.RemoveAt(index);
+			unlockedCats++;
+			if (unlockedCats >= 22)
+			{
+				if (saveData.statInts["A_ALL_CATS_UNLOCKED"] == 0)
+				{
+					saveData.statInts["A_ALL_CATS_UNLOCKED"] = 1;
+					CreateAchievementNotification(SteamStatsManager.AchievementList[17]);
+				}
+				if (SteamManager.Initialized && SteamStatsManager.statsValid && !SteamStatsManager.AchievementList[17].achievementAchieved)
+				{
+					SteamStatsManager.UnlockAchievement(SteamStatsManager.AchievementList[17]);
+				}
+			}
+		}
+	}
+
+	public static void UnlockCat(string catName)
+	{
+		for (int i = 0; i < playableCats.Length; i++)
+		{
+			if (playableCats[i].catName == catName && !saveData.catsUnlocked[i])
+			{
+				saveData.catsUnlocked[i] = true;
+				if (LevelManager.roomManager != null)
+				{
+					LevelManager.roomManager.ShowUpgradeText(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("[b78c5b]", Localization.Get("NewCat")), " ("), FormatCatName(catName)), ")[-]"), string.Empty, 99);
+				}
+			}
+		}
+		SaveData();
+	}
+
+	public static bool PhotoIsUnlocked(int photoInd)
+	{
+		bool result = false;
+		if (photoInd < catPhotos.landscapePhotos.Count)
+		{
+			result = saveData.catPhotosLUnlocked[photoInd];
+		}
+		else if (photoInd < catPhotos.landscapePhotos.Count + catPhotos.portraitPhotos.Count)
+		{
+			result = saveData.catPhotosPUnlocked[photoInd - catPhotos.landscapePhotos.Count];
+		}
+		else if (photoInd < catPhotos.landscapePhotos.Count + catPhotos.portraitPhotos.Count + catPhotos.squarePhotos.Count)
+		{
+			result = saveData.catPhotosSUnlocked[photoInd - catPhotos.landscapePhotos.Count - catPhotos.portraitPhotos.Count];
+		}
+		else if (photoInd < catPhotos.landscapePhotos.Count + catPhotos.portraitPhotos.Count + catPhotos.squarePhotos.Count + otherPhotos.landscapePhotos.Count)
+		{
+			result = saveData.otherPhotosLUnlocked[photoInd - catPhotos.landscapePhotos.Count - catPhotos.portraitPhotos.Count - catPhotos.squarePhotos.Count];
+		}
+		else if (photoInd < catPhotos.landscapePhotos.Count + catPhotos.portraitPhotos.Count + catPhotos.squarePhotos.Count + otherPhotos.landscapePhotos.Count + otherPhotos.portraitPhotos.Count)
+		{
+			result = saveData.otherPhotosPUnlocked[photoInd - catPhotos.landscapePhotos.Count - catPhotos.portraitPhotos.Count - catPhotos.squarePhotos.Count - otherPhotos.landscapePhotos.Count];
+		}
+		else if (photoInd < totalPhotos)
+		{
+			result = saveData.otherPhotosSUnlocked[photoInd - catPhotos.landscapePhotos.Count - catPhotos.portraitPhotos.Count - catPhotos.squarePhotos.Count - otherPhotos.landscapePhotos.Count - otherPhotos.portraitPhotos.Count];
+		}
+		return result;
+	}
+
+	public static void UnlockPhoto(int photoList, string photoName)
+	{
+		int num = 0;
+		bool photoUnlocked = false;
+		switch (photoList)
+		{
+		case 0:
+		{
+			num = saveData.catPhotosL.IndexOf(photoName);
+			if (num != -1 && !saveData.catPhotosLUnlocked[num])
+			{
+				saveData.catPhotosLUnlocked[num] = true;
+				photoUnlocked = true;
+				if (LevelManager.roomManager != null)
+				{
+					LevelManager.roomManager.ShowUpgradeText(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Localization.Get("NewPhoto"), " ("), FormatCatName(saveData.catPhotosL[num])), ")"), string.Empty, 99);
+				}
+			}
+			break;
+		}
+		case 1:
+		{
+			num = saveData.catPhotosP.IndexOf(photoName);
+			if (num != -1 && !saveData.catPhotosPUnlocked[num])
+			{
+				saveData.catPhotosPUnlocked[num] = true;
+				photoUnlocked = true;
+				if (LevelManager.roomManager != null)
+				{
+					LevelManager.roomManager.ShowUpgradeText(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Localization.Get("NewPhoto"), " ("), FormatCatName(saveData.catPhotosP[num])), ")"), string.Empty, 99);
+				}
+			}
+			break;
+		}
+		case 2:
+		{
+			num = saveData.catPhotosS.IndexOf(photoName);
+			if (num != -1 && !saveData.catPhotosSUnlocked[num])
+			{
+				saveData.catPhotosSUnlocked[num] = true;
+				photoUnlocked = true;
+				if (LevelManager.roomManager != null)
+				{
+					LevelManager.roomManager.ShowUpgradeText(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Localization.Get("NewPhoto"), " ("), FormatCatName(saveData.catPhotosS[num])), ")"), string.Empty, 99);
+				}
+			}
+			break;
+		}
+		case 3:
+		{
+			num = saveData.otherPhotosL.IndexOf(photoName);
+			if (num != -1 && !saveData.otherPhotosLUnlocked[num])
+			{
+				saveData.otherPhotosLUnlocked[num] = true;
+				photoUnlocked = true;
+				if (LevelManager.roomManager != null)
+				{
+					LevelManager.roomManager.ShowUpgradeText(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Localization.Get("NewPhoto"), " ("), FormatCatName(saveData.otherPhotosL[num])), ")"), string.Empty, 99);
+				}
+			}
+			break;
+		}
+		case 4:
+		{
+			num = saveData.otherPhotosP.IndexOf(photoName);
+			if (num != -1 && !saveData.otherPhotosPUnlocked[num])
+			{
+				saveData.otherPhotosPUnlocked[num] = true;
+				photoUnlocked = true;
+				if (LevelManager.roomManager != null)
+				{
+					LevelManager.roomManager.ShowUpgradeText(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Localization.Get("NewPhoto"), " ("), FormatCatName(saveData.otherPhotosP[num])), ")"), string.Empty, 99);
+				}
+			}
+			break;
+		}
+		case 5:
+		{
+			num = saveData.otherPhotosS.IndexOf(photoName);
+			if (num != -1 && !saveData.otherPhotosSUnlocked[num])
+			{
+				saveData.otherPhotosSUnlocked[num] = true;
+				photoUnlocked = true;
+				if (LevelManager.roomManager != null)
+				{
+					LevelManager.roomManager.ShowUpgradeText(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Localization.Get("NewPhoto"), " ("), FormatCatName(saveData.otherPhotosS[num])), ")"), string.Empty, 99);
+				}
+			}
+			break;
+		}
+		}
+		if (num == -1)
+		{
+			Debug.Log("Error! Photo not found!");
+		}
+		if (photoUnlocked)
+		{
+			saveData.statInts["PhotosFound"]++;
+			if (saveData.statInts["PhotosFound"] >= 10)
+			{
+				if (saveData.statInts["A_PHOTOS_10"] == 0)
+				{
+					saveData.statInts["A_PHOTOS_10"] = 1;
+					CreateAchievementNotification(SteamStatsManager.AchievementList[18]);
+					UnlockRandomCat();
+				}
+				if (SteamManager.Initialized && SteamStatsManager.statsValid && !SteamStatsManager.AchievementList[18].achievementAchieved)
+				{
+					SteamStatsManager.UnlockAchievement(SteamStatsManager.AchievementList[18]);
+				}
+			}
+			if (saveData.statInts["PhotosFound"] >= 100)
+			{
+				if (saveData.statInts["A_PHOTOS_100"] == 0)
+				{
+					saveData.statInts["A_PHOTOS_100"] = 1;
+					CreateAchievementNotification(SteamStatsManager.AchievementList[19]);
+					UnlockRandomCat();
+				}
+				if (SteamManager.Initialized && SteamStatsManager.statsValid && !SteamStatsManager.AchievementList[19].achievementAchieved)
+				{
+					SteamStatsManager.UnlockAchievement(SteamStatsManager.AchievementList[19]);
+				}
+			}
+			if (saveData.statInts["PhotosFound"] >= 200)
+			{
+				if (saveData.statInts["A_PHOTOS_200"] == 0)
+				{
+					saveData.statInts["A_PHOTOS_200"] = 1;
+					CreateAchievementNotification(SteamStatsManager.AchievementList[20]);
+				}
+				if (SteamManager.Initialized && SteamStatsManager.statsValid && !SteamStatsManager.AchievementList[20].achievementAchieved)
+				{
+					SteamStatsManager.UnlockAchievement(SteamStatsManager.AchievementList[20]);
+				}
+			}
+			if (!waitingToSave)
+			{
+				if (!isSaving)
+				{
+					isSaving = true;
+					SaveData();
+				}
+				else
+				{
+					waitingToSave = true;
+					WaitSaveData();
+				}
+			}
+		}
+	}
+
+	public static string FormatCatName(string photoName)
+	{
+		string result = photoName;
+		result = ((photoName.IndexOf("_") == -1) ? photoName : result.Substring(0, photoName.IndexOf("_")));
+		if (result.Contains("%ntilde%"))
+		{
+			result = result.Replace("%ntilde%", "ñ");
+		}
+		if (result.Contains("%eacute%"))
+		{
+			result = result.Replace("%eacute%", "é");
+		}
+		if (result.Contains("%kor-olenji%"))
+		{
+			result = result.Replace("%kor-olenji%", "Orange");
+		}
+		return result;
+	}
+
+	public static bool UnlockPhysObject(string objName, string objType)
+	{
+		bool result = false;
+		if (saveData.objHitDict.ContainsKey(objType) && saveData.objHitDict[objType].ContainsKey(objName))
+		{
+			result = saveData.objHitDict[objType][objName] == 0;
+			saveData.objHitDict[objType][objName]++;
+			if (saveData.objHitDict[objType][objName] == 1)
+			{
+				saveData.statInts["UniquePhysObjs"]++;
+				if (saveData.statInts["UniquePhysObjs"] >= 50)
+				{
+					if (saveData.statInts["A_UNIQUE_OBJECTS_50"] == 0)
+					{
+						saveData.statInts["A_UNIQUE_OBJECTS_50"] = 1;
+						CreateAchievementNotification(SteamStatsManager.AchievementList[21]);
+						UnlockRandomCat();
+					}
+					if (SteamManager.Initialized && SteamStatsManager.statsValid && !SteamStatsManager.AchievementList[21].achievementAchieved)
+					{
+						SteamStatsManager.UnlockAchievement(SteamStatsManager.AchievementList[21]);
+					}
+				}
+				if (saveData.statInts["UniquePhysObjs"] == 75 && SteamManager.Initialized && SteamStatsManager.statsValid && !SteamStatsManager.AchievementList[22].achievementAchieved)
+				{
+					Steamworks.SteamUserStats.IndicateAchievementProgress(SteamStatsManager.AchievementList[22].achievementID.ToString(), (uint)saveData.statInts["UniquePhysObjs"], 150u);
+				}
+				if (saveData.statInts["UniquePhysObjs"] >= 150)
+				{
+					if (saveData.statInts["A_UNIQUE_OBJECTS_150"] == 0)
+					{
+						saveData.statInts["A_UNIQUE_OBJECTS_150"] = 1;
+						CreateAchievementNotification(SteamStatsManager.AchievementList[22]);
+					}
+					if (SteamManager.Initialized && SteamStatsManager.statsValid && !SteamStatsManager.AchievementList[22].achievementAchieved)
+					{
+						SteamStatsManager.UnlockAchievement(SteamStatsManager.AchievementList[22]);
+					}
+				}
+			}
+		}
+		return result;
+	}
+
+	public static void CatToyPlayedWith()
+	{
+		saveData.statInts["CatToysPlayedWith"]++;
+		if (saveData.statInts["CatToysPlayedWith"] >= 100 && saveData.statInts["A_CATTOYS_100"] == 0)
+		{
+			saveData.statInts["A_CATTOYS_100"] = 1;
+			CreateAchievementNotification(SteamStatsManager.AchievementList[12]);
+			UnlockRandomCat();
+		}
+		if (!SteamManager.Initialized)
+		{
+			return;
+		}
+		if (SteamStatsManager.statsValid)
+		{
+			if (SteamStatsManager.AchievementList[12].achievementAchieved)
+			{
+				return;
+			}
+			if (saveData.statInts["CatToysPlayedWith"] == 50)
+			{
+				Steamworks.SteamUserStats.IndicateAchievementProgress(SteamStatsManager.AchievementList[12].achievementID.ToString(), (uint)saveData.statInts["CatToysPlayedWith"], 100u);
+			}
+			else
+			{
+				if (saveData.statInts["CatToysPlayedWith"] >= 100)
+				{
+					SteamStatsManager.UnlockAchievement(SteamStatsManager.AchievementList[12]);
+				}
+			}
+		}
+	}
+
+	public static void MouseCaught()
+	{
+		saveData.statInts["MiceCaught"]++;
+		if (saveData.statInts["MiceCaught"] >= 1)
+		{
+			if (saveData.statInts["A_MOUSE_1"] == 0)
+			{
+				saveData.statInts["A_MOUSE_1"] = 1;
+				CreateAchievementNotification(SteamStatsManager.AchievementList[14]);
+				UnlockRandomCat();
+			}
+			if (SteamManager.Initialized && SteamStatsManager.statsValid && !SteamStatsManager.AchievementList[14].achievementAchieved)
+			{
+				SteamStatsManager.UnlockAchievement(SteamStatsManager.AchievementList[14]);
+			}
+		}
+		if (saveData.statInts["MiceCaught"] == 5 && SteamManager.Initialized && SteamStatsManager.statsValid && !SteamStatsManager.AchievementList[15].achievementAchieved)
+		{
+			Steamworks.SteamUserStats.IndicateAchievementProgress(SteamStatsManager.AchievementList[15].achievementID.ToString(), (uint)saveData.statInts["MiceCaught"], 10u);
+		}
+		if (saveData.statInts["MiceCaught"] >= 10)
+		{
+			if (saveData.statInts["A_MOUSE_10"] == 0)
+			{
+				saveData.statInts["A_MOUSE_10"] = 1;
+				CreateAchievementNotification(SteamStatsManager.AchievementList[15]);
+			}
+			if (SteamManager.Initialized && SteamStatsManager.statsValid && !SteamStatsManager.AchievementList[15].achievementAchieved)
+			{
+				SteamStatsManager.UnlockAchievement(SteamStatsManager.AchievementList[15]);
+			}
+		}
+	}
+
+	public static void LaserPointerCaught()
+	{
+		saveData.statInts["LaserPointersCaught"]++;
+		if (saveData.statInts["LaserPointersCaught"] >= 1)
+		{
+			if (saveData.statInts["A_LASER_POINTER_1"] == 0)
+			{
+				saveData.statInts["A_LASER_POINTER_1"] = 1;
+				CreateAchievementNotification(SteamStatsManager.AchievementList[16]);
+				UnlockRandomCat();
+			}
+			if (SteamManager.Initialized && SteamStatsManager.statsValid && !SteamStatsManager.AchievementList[16].achievementAchieved)
+			{
+				SteamStatsManager.UnlockAchievement(SteamStatsManager.AchievementList[16]);
+			}
+		}
+	}
+
+	public static void CreateAchievementNotification(SteamStatsManager.Achievement achvmnt)
+	{
+		GameObject obj = null;
+		Transform panel = currUICamera.transform.Find("NotificationPanel");
+		GameObject gameObject = (panel != null) ? panel.gameObject : null;
+		if (gameObject != null)
+		{
+			obj = NGUITools.AddChild(gameObject.transform.GetChild(0).GetChild(0).gameObject, achievementNotification);
+			((UIGrid)gameObject.transform.GetChild(0).GetChild(0).GetComponent(typeof(UIGrid))).Reposition();
+		}
+		else
+		{
+			obj = NGUITools.AddChild(currUICamera, achievementNotification);
+			obj.transform.localPosition = new Vector3(obj.transform.localPosition.x, -220f, obj.transform.localPosition.z);
+		}
+		((UISprite)obj.transform.GetChild(0).gameObject.GetComponent(typeof(UISprite))).spriteName = achvmnt.achievementID.ToString();
+		((UILabel)obj.transform.GetChild(1).gameObject.GetComponent(typeof(UILabel))).text = Localization.Get(RuntimeServices.op_Addition(achvmnt.achievementID, "_Name"));
+		((UILabel)obj.transform.GetChild(2).gameObject.GetComponent(typeof(UILabel))).text = Localization.Get(RuntimeServices.op_Addition(achvmnt.achievementID, "_Desc"));
+	}
+
+	public static void CreateDebugNotification(string debugText)
+	{
+		if (!Debug.isDebugBuild)
+		{
+			return;
+		}
+		GameObject obj = null;
+		Transform panel = currUICamera.transform.Find("NotificationPanel");
+		GameObject gameObject = (panel != null) ? panel.gameObject : null;
+		if (gameObject != null)
+		{
+			obj = NGUITools.AddChild(gameObject.transform.GetChild(0).GetChild(0).gameObject, achievementNotification);
+			((UIGrid)gameObject.transform.GetChild(0).GetChild(0).GetComponent(typeof(UIGrid))).Reposition();
+		}
+		else
+		{
+			obj = NGUITools.AddChild(currUICamera, achievementNotification);
+			obj.transform.localPosition = new Vector3(obj.transform.localPosition.x, -220f, obj.transform.localPosition.z);
+		}
+		((UISprite)obj.transform.GetChild(0).gameObject.GetComponent(typeof(UISprite))).spriteName = "LockedAchievement";
+		((UILabel)obj.transform.GetChild(1).gameObject.GetComponent(typeof(UILabel))).text = "DEBUG";
+		((UILabel)obj.transform.GetChild(2).gameObject.GetComponent(typeof(UILabel))).text = debugText;
+	}
+}

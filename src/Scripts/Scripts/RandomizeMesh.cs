@@ -1,0 +1,39 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class RandomizeMesh : MonoBehaviour
+{
+	public Mesh[] meshVariants;
+
+	public bool switchOutline;
+
+	public Mesh[] outlineMeshes;
+
+	public ParticleSystem interactParticles;
+
+	public new virtual void Awake()
+	{
+		if (meshVariants.Length > 1)
+		{
+			int num = UnityEngine.Random.Range(0, meshVariants.Length);
+			((MeshFilter)GetComponent(typeof(MeshFilter))).mesh = meshVariants[num];
+			if ((bool)interactParticles)
+			{
+				ParticleSystem.ShapeModule shape = interactParticles.shape;
+				shape.mesh = meshVariants[num];
+			}
+			if (!switchOutline)
+			{
+				return;
+			}
+			foreach (Transform child in transform)
+			{
+				if (child.gameObject.name == "ObjOutline")
+				{
+					((MeshFilter)child.gameObject.GetComponent(typeof(MeshFilter))).mesh = outlineMeshes[num];
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,29 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class SpawnBonusUpgrade : MonoBehaviour
+{
+	public BonusCollType collectibleType;
+
+	[Range(0f, 1f)]
+	public float chance;
+
+	private bool spawned;
+
+	private float rndVal;
+
+	public new virtual void Start()
+	{
+		rndVal = UnityEngine.Random.value;
+	}
+
+	public new virtual void Update()
+	{
+		if (!spawned && LevelManager.roomManager.initialized && !(rndVal >= chance))
+		{
+			LevelManager.roomManager.SpawnCollectible(this.transform.position, null, (int)collectibleType, false);
+			spawned = true;
+		}
+	}
+}

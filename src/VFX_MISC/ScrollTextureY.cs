@@ -1,0 +1,15 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class ScrollTextureY : MonoBehaviour
+{
+	public float scrollSpeed;
+
+	public Renderer rend;
+
+	public new virtual void Update()
+	{
+		rend.material.mainTextureOffset = new Vector2(0f, Time.time * scrollSpeed);
+	}
+}
