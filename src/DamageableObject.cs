@@ -21,6 +21,7 @@ public class DamageableObject : MonoBehaviour {
 		
 	}
 	
+	public virtual void Update () {}
 	public virtual void OnTriggerEnter (Collider col) {
 		if (canBeHit) {
 			if (col.gameObject.CompareTag("Paw")) {	//MAGIC indicates a hit from the paw - paw checks for what this object is

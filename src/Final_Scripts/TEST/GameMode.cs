@@ -36,6 +36,7 @@ public class GameMode : ScriptableObject {
 	
 	public int currSecNum;
 	
+	public GameMode(){}
 	public GameMode(int m){
 		mode = m;
 	}

@@ -36,4 +36,17 @@ public class PhotoSpawnerTest : MonoBehaviour
 		totalPhotos = LevelManager.currCatPhotos.landscapePhotos.Count + LevelManager.currCatPhotos.portraitPhotos.Count + LevelManager.currCatPhotos.squarePhotos.Count + LevelManager.currDogPhotos.landscapePhotos.Count + LevelManager.currDogPhotos.portraitPhotos.Count + LevelManager.currDogPhotos.squarePhotos.Count;
 		InvokeRepeating("SpawnPhoto", 0f, 0.1f);
 	}
+
+	public virtual void SpawnPhoto()
+	{
+		if (currPhotos >= totalPhotos)
+		{
+			CancelInvoke("SpawnPhoto");
+			return;
+		}
+		GameObject frame = (GameObject)UnityEngine.Object.Instantiate(framePrefab, transform.TransformPoint(framePos), transform.rotation);
+		frame.transform.parent = photoParent.transform;
+		currPhotos++;
+		framePos = new Vector2(currPhotos % columns, -(currPhotos / columns));
+	}
 }

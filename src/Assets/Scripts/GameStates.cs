@@ -1,0 +1,2 @@
+// Game states that RoomManager switches between
+public enum GameStates {MAIN, INTERMISSION, PAUSED, PREEND, END}

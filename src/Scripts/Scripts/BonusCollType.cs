@@ -1,0 +1,2 @@
+// The collectible kinds that RoomManager.SpawnCollectible takes
+public enum BonusCollType {UPGRADE = 0, POWERUP = 1}

@@ -1,0 +1,1 @@
+public enum OptionScreens {MainControls, AudioVisual, Other, EditBindings}

@@ -1,0 +1,1 @@
+public enum Actions {NONE, MEOW, PICKUP, DROP, BITE, SPECIAL}

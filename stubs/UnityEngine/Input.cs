@@ -1,0 +1,52 @@
+// Stand-in for the Unity engine (UnityEngine): Input (keys, mouse buttons, axes, mouse position, set by the host each frame) and KeyCode.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class Input
+	{
+		static readonly HashSet<KeyCode> host = new HashSet<KeyCode>();
+		static HashSet<KeyCode> now = new HashSet<KeyCode>(), before = new HashSet<KeyCode>();
+		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+
+		// Host side: the state holds until set again; edges show for exactly one frame.
+		public static void SetKey(KeyCode key, bool held)
+		{
+			if (held) host.Add(key);
+			else host.Remove(key);
+		}
+		public static void SetMouseButton(int button, bool held) => SetKey(KeyCode.Mouse0 + button, held);
+		public static void SetAxis(string name, float value) => axes[name] = value;
+		public static void SetMousePosition(Vector3 position) => mousePosition = position;
+		internal static void Advance()
+		{
+			before = now;
+			now = new HashSet<KeyCode>(host);
+		}
+
+		public static bool GetKey(KeyCode key) => now.Contains(key);
+		public static bool GetKeyDown(KeyCode key) => now.Contains(key) && !before.Contains(key);
+		public static bool GetKeyUp(KeyCode key) => !now.Contains(key) && before.Contains(key);
+		public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
+		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
+		public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
+		public static Vector3 mousePosition { get; private set; }
+	}
+
+	public enum KeyCode
+	{
+		None = 0, Backspace = 8, Tab = 9, Return = 13, Pause = 19, Escape = 27, Space = 32,
+		Quote = 39, Comma = 44, Minus = 45, Period = 46, Slash = 47,
+		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		Semicolon = 59, Equals = 61, LeftBracket = 91, Backslash = 92, RightBracket = 93, BackQuote = 96,
+		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		Delete = 127,
+		Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
+		KeypadPeriod, KeypadDivide, KeypadMultiply, KeypadMinus, KeypadPlus, KeypadEnter, KeypadEquals,
+		UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
+		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+		CapsLock = 301, RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
+		LeftCommand = 310, RightCommand = 309,
+		Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6
+	}
+}

@@ -1,0 +1,216 @@
+// Stand-in for the Unity engine (UnityEngine): rendering data holders (renderers, meshes, materials, textures, shaders, fonts, cameras, lights, render settings).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Mesh : Object
+	{
+		public Bounds bounds { get; set; }
+		internal Vector3 size { set => bounds = new Bounds(Vector3.zero, value); }
+		public Vector3[] vertices { get; set; } = new Vector3[0];
+		public int[] triangles { get; set; } = new int[0];
+		public Vector2[] uv { get; set; } = new Vector2[0];
+		public void RecalculateNormals() { }
+	}
+
+	public class Texture : Object
+	{
+		public int width { get; set; }
+		public int height { get; set; }
+	}
+	public class Texture2D : Texture
+	{
+		public Color GetPixel(int x, int y) => Color.white;	// a blank placeholder
+		public Texture2D() { }
+		public Texture2D(int width, int height)
+		{
+			this.width = width;
+			this.height = height;
+		}
+	}
+
+	public class Shader : Object
+	{
+		public static Shader Find(string name) => new Shader { name = name };
+	}
+
+	public class Material : Object
+	{
+		readonly Dictionary<string, object> props = new Dictionary<string, object>();
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source)
+		{
+			name = source.name;
+			shader = source.shader;
+			props = new Dictionary<string, object>(source.props);
+		}
+		Material() { }
+		public Shader shader { get; set; }
+		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
+		public Vector2 mainTextureOffset { get => props.TryGetValue("_MainTex_ST", out object v) ? (Vector2)v : Vector2.zero; set => props["_MainTex_ST"] = value; }
+		public void SetColor(string name, Color value) => props[name] = value;
+		public Color GetColor(string name) => props.TryGetValue(name, out object v) ? (Color)v : Color.white;
+		public void SetTexture(string name, Texture value) => props[name] = value;
+		public Texture GetTexture(string name) => props.TryGetValue(name, out object v) ? (Texture)v : null;
+		public void SetFloat(string name, float value) => props[name] = value;
+		public float GetFloat(string name) => props.TryGetValue(name, out object v) ? (float)v : 0f;
+	}
+
+	public class Renderer : Component
+	{
+		Material[] shared = new Material[0];
+		[NonSerialized] bool instanced;	// a copy shares the originals' materials until it asks for its own
+		public bool enabled { get; set; } = true;
+		public Material sharedMaterial
+		{
+			get => shared.Length > 0 ? shared[0] : null;
+			set => sharedMaterials = new[] { value };
+		}
+		public Material[] sharedMaterials
+		{
+			get => (Material[])shared.Clone();
+			set
+			{
+				shared = (Material[])value.Clone();
+				instanced = false;
+			}
+		}
+		// The first use gives this renderer its own copies of its materials, as in Unity.
+		public Material[] materials
+		{
+			get
+			{
+				if (!instanced)
+				{
+					shared = Array.ConvertAll(shared.Length > 0 ? shared : new Material[1], m => m == null ? new Material((Shader)null) : new Material(m) { name = m.name + " (Instance)" });
+					instanced = true;
+				}
+				return (Material[])shared.Clone();
+			}
+			set
+			{
+				shared = (Material[])value.Clone();
+				instanced = true;
+			}
+		}
+		public Material material
+		{
+			get => materials[0];
+			set => materials = new[] { value };
+		}
+		public virtual Bounds bounds => GetComponent(typeof(MeshFilter)) is MeshFilter f && f.sharedMesh != null ? transform.WorldBounds(f.sharedMesh.bounds) : new Bounds(transform.position, Vector3.zero);
+	}
+	public class MeshRenderer : Renderer { }
+	public class SkinnedMeshRenderer : Renderer
+	{
+		public Mesh sharedMesh { get; set; }
+		public Bounds localBounds => sharedMesh != null ? sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.zero);
+		public override Bounds bounds => transform.WorldBounds(localBounds);
+	}
+	public class MeshFilter : Component
+	{
+		public Mesh sharedMesh { get; set; }
+		public Mesh mesh { get => sharedMesh; set => sharedMesh = value; }
+	}
+
+	public enum LightType { Spot, Directional, Point, Area }
+	public class Light : Behaviour
+	{
+		public LightType type { get; set; } = LightType.Point;
+		public Color color { get; set; } = Color.white;
+		public float intensity { get; set; } = 1f;
+		public float range { get; set; } = 10f;
+		public Texture cookie { get; set; }
+	}
+
+	public static class RenderSettings
+	{
+		public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
+		public static Material skybox { get; set; }
+	}
+
+	// A perspective camera: world points map to viewport (0..1) and screen (pixels) points and back.
+	public class Camera : Behaviour
+	{
+		public float fieldOfView { get; set; } = 60f;
+		public float nearClipPlane { get; set; } = 0.3f;
+		public float farClipPlane { get; set; } = 1000f;
+		public float depth { get; set; }
+		public float aspect => (float)Screen.width / Screen.height;
+		public static Camera main
+		{
+			get
+			{
+				foreach (GameObject go in Engine.objects)
+					if (!go.destroyed && go.tag == "MainCamera" && go.activeInHierarchy && go.GetComponent(typeof(Camera)) is Camera c && c.enabled) return c;
+				return null;
+			}
+		}
+		public Vector3 WorldToViewportPoint(Vector3 p)
+		{
+			Vector3 l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+			float h = MathF.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			return new Vector3(0.5f + l.x / (l.z * h * aspect) * 0.5f, 0.5f + l.y / (l.z * h) * 0.5f, l.z);
+		}
+		public Vector3 ViewportToWorldPoint(Vector3 v)
+		{
+			float h = MathF.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			var l = new Vector3((v.x - 0.5f) * 2f * v.z * h * aspect, (v.y - 0.5f) * 2f * v.z * h, v.z);
+			return transform.position + transform.rotation * l;
+		}
+		public Ray ViewportPointToRay(Vector3 v)
+		{
+			Vector3 o = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
+			return new Ray(o, o - transform.position);
+		}
+	}
+
+	public class Font : Object { }
+	public class Sprite : Object { }
+
+	public static class StaticBatchingUtility
+	{
+		public static void Combine(GameObject staticBatchRoot) { }
+		public static void Combine(GameObject[] gos, GameObject staticBatchRoot) { }
+	}
+
+	public struct Plane
+	{
+		public Vector3 normal { get; set; }
+		public float distance { get; set; }
+		public Plane(Vector3 inNormal, Vector3 inPoint)
+		{
+			normal = inNormal.normalized;
+			distance = -Vector3.Dot(normal, inPoint);
+		}
+		public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(normal, point) + distance;
+	}
+
+	public static class GeometryUtility
+	{
+		// Left, right, bottom, top, near, far; normals point inside.
+		public static Plane[] CalculateFrustumPlanes(Camera camera)
+		{
+			Transform t = camera.transform;
+			Vector3 p = t.position, f = t.forward, r = t.right, u = t.up;
+			float h = MathF.Tan(camera.fieldOfView * 0.5f * Mathf.Deg2Rad), w = h * camera.aspect;
+			return new[]
+			{
+				new Plane(Vector3.Cross(u, f - r * w), p), new Plane(Vector3.Cross(f + r * w, u), p),
+				new Plane(Vector3.Cross(f - u * h, r), p), new Plane(Vector3.Cross(r, f + u * h), p),
+				new Plane(f, p + f * camera.nearClipPlane), new Plane(-f, p + f * camera.farClipPlane)
+			};
+		}
+		public static bool TestPlanesAABB(Plane[] planes, Bounds bounds)
+		{
+			foreach (Plane pl in planes)
+			{
+				Vector3 n = pl.normal, e = bounds.extents;
+				if (pl.GetDistanceToPoint(bounds.center) + Mathf.Abs(n.x) * e.x + Mathf.Abs(n.y) * e.y + Mathf.Abs(n.z) * e.z < 0f) return false;
+			}
+			return true;
+		}
+	}
+}
