@@ -1,1 +1,14 @@
-class Program { static void Main() {} }
+// The start: does the engine's part for the game: registers its scenes, loads the first and plays the commands read on standard input until the input ends or the game quits.
+using System;
+using UnityEngine;
+
+static class Program
+{
+	static void Main()
+	{
+		Scenes.Register();
+		Commands commands = new Commands(Console.Out);
+		commands.Boot();
+		for (string line; !Engine.QuitRequested && (line = Console.ReadLine()) != null; ) commands.Run(line);
+	}
+}

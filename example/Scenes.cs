@@ -62,7 +62,6 @@ public static class Scenes
 		rm.sleepParticles = Load<GameObject>("Prefabs/Level/SleepParticles");
 		rm.eventUI = Load<GameObject>("Prefabs/UI/EventBadge");
 		rm.loadingScreen = Load<GameObject>("Prefabs/UI/LoadingScreen");
-		rm.upgradeList = Load<UpgradeList>("Data/UpgradeList");
 		rm.buildingList2 = new List<BuildingType> { BuildingType.Apartment, BuildingType.House, BuildingType.Mansion };
 		rm.bonusKeys2 = new List<string> { "Museum", "Supermarket" };
 		foreach (string e in new[] { "DiscoLights", "DimLights", "LowGravity", "MouseHunt", "LaserDrone" }) rm.specialEvents.Add(Load<SpecialEvent>("Data/Events/" + e));
@@ -83,7 +82,6 @@ public static class Scenes
 		rm.audioSourceSFX2 = managerObj.AddComponent<AudioSource>();
 		rm.winSound = new AudioClip { name = "Win", length = 2f };
 		rm.levelUpSound = new AudioClip { name = "LevelUp", length = 1f };
-		rm.collectSound = new AudioClip { name = "Collect", length = 0.5f };
 		rm.timeWarningSound = new AudioClip { name = "TimeWarning", length = 1f };
 		rm.eventStartSound = new AudioClip { name = "EventStart", length = 1f };
 		rm.audioControl = managerObj.AddComponent<AudioSourceControl>();
@@ -102,7 +100,7 @@ public static class Scenes
 		if (!tutorial)
 		{
 			BuildingGenerator gen = floor.AddComponent<BuildingGenerator>();
-			gen.upgradeList = rm.upgradeList;
+			gen.upgradeList = Load<UpgradeList>("Data/UpgradeList");
 			gen.powerUpList = Load<PowerUpList>("Data/PowerUpList");
 			gen.roomSpace = Load<GameObject>("Prefabs/Level/RoomTrigger");
 			gen.spawnObj = Load<GameObject>("Prefabs/Level/SpawnPoint");
@@ -127,13 +125,13 @@ public static class Scenes
 		tut.boxOpenMesh = new Mesh { name = "TBoxOpen" };
 		tut.boxOpenOutline = new Mesh { name = "TBoxOpenOutline" };
 		tut.backgroundMusic = new AudioClip { name = "TutorialTheme", length = 90f };
-		Spawn("Prefabs/Furniture/CoffeeTable", "Table", new Vector3(0f, 0f, 2f)).transform.rotation = Quaternion.Euler(-90f, 0f, 0f);
+		Spawn("Prefabs/Furniture/CoffeeTable", "Table", new Vector3(0f, 0f, 2f)).GetComponent<DisableRenderers>().enabled = false;	// no generated rooms to cull by
 		Transform physObjs = new GameObject("PhysObjs").transform;
-		string[] targets = { "Mug", "Book", "YarnBall" };
+		string[] targets = { "Mug", "RubberDuck", "YarnBall" };
 		for (int i = 0; i < targets.Length; i++)
-			Spawn("Prefabs/Objects/" + targets[i], targets[i], new Vector3(0.4f * i - 0.4f, 0.5f, 2f)).transform.SetParent(physObjs, true);
+			Spawn("Prefabs/Objects/" + targets[i], targets[i], new Vector3(0.4f * i - 0.4f, 0.55f, 2f)).transform.SetParent(physObjs, true);
 		rm.forceSpawnObj = Spawn("Prefabs/Level/SpawnPoint", "SpawnPoint", new Vector3(0f, 0.1f, -2f));
-		Spawn("Prefabs/Level/TransitionBox", "Transition Box", new Vector3(3f, 0f, 3f)).transform.rotation = Quaternion.Euler(-90f, 0f, 0f);
+		Spawn("Prefabs/Level/TransitionBox", "Transition Box", new Vector3(3f, 0f, 3f));
 	}
 
 	// A level's floor or ceiling: modelled Z-up like the generated parts, its collider on the outer side of the surface.

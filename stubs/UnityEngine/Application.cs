@@ -4,7 +4,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13, LinuxEditor = 16 }
+	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, LinuxPlayer = 13 }
 
 	public static class Application
 	{
@@ -46,7 +46,7 @@ namespace UnityEngine
 		static double clock;
 		public static float time => (float)clock;
 		public static float deltaTime => inFixed ? fixedDeltaTime : frameDelta;
-		public static float unscaledDeltaTime { get; private set; }
+		public static float unscaledDeltaTime => Engine.FrameTime;
 		public static float timeScale { get; set; } = 1f;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float realtimeSinceStartup => frameCount * Engine.FrameTime;
@@ -54,7 +54,6 @@ namespace UnityEngine
 		internal static void Advance()
 		{
 			frameCount++;
-			unscaledDeltaTime = Engine.FrameTime;
 			frameDelta = Engine.FrameTime * timeScale;
 			clock += frameDelta;
 		}

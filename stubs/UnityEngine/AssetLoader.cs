@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Loader;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -19,10 +20,11 @@ namespace UnityEngine
 		internal static Type FindType(string name)
 		{
 			if (types.TryGetValue(name, out Type t)) return t;
+			AssemblyLoadContext context = AssemblyLoadContext.GetLoadContext(typeof(Object).Assembly);	// the game's own load context (tests run it in theirs)
 			foreach (string asm in new[] { "Assembly-CSharp", "Plugins", "UnityEngine" })
 			{
 				Assembly a;
-				try { a = Assembly.Load(asm); }
+				try { a = context.LoadFromAssemblyName(new AssemblyName(asm)); }
 				catch (IOException) { continue; }
 				t = a.GetTypes().FirstOrDefault(x => (x.Namespace == null ? x.FullName : x.FullName.Substring(x.Namespace.Length + 1)) == name);
 				if (t != null) break;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): audio data holders (AudioClip, AudioSource that knows whether it plays, AudioListener).
+// Stand-in for the Unity engine (UnityEngine): audio data holders (AudioClip, and AudioSource that knows whether it plays).
 namespace UnityEngine
 {
 	public class AudioClip : Object
@@ -16,14 +16,12 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public bool isPlaying => Now < oneShotEnd
-			|| (startedAt >= 0f && pausedAt < 0f && Now >= startedAt && clip != null && (loop || Now < startedAt + Length(clip)));
-		public void Play() => PlayDelayed(0f);
-		public void PlayDelayed(float delay)
+			|| (startedAt >= 0f && pausedAt < 0f && clip != null && (loop || Now < startedAt + Length(clip)));
+		public void Play()
 		{
-			startedAt = Now + delay;
+			startedAt = Now;
 			pausedAt = -1f;
 		}
 		public void Stop()
@@ -40,10 +38,5 @@ namespace UnityEngine
 		{
 			if (clip != null) oneShotEnd = Mathf.Max(oneShotEnd, Now + Length(clip));
 		}
-	}
-
-	public class AudioListener : Behaviour
-	{
-		public static float volume { get; set; } = 1f;
 	}
 }

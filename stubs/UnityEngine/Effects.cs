@@ -46,11 +46,6 @@ namespace UnityEngine
 			foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true))
 				if (p.startedAt >= 0f && p.stoppedAt < 0f) p.stoppedAt = Mathf.Min(Time.time, p.EmitEnd);
 		}
-		public void Clear()
-		{
-			foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true))
-				if (!p.isPlaying) p.startedAt = -1f;
-		}
 		public int GetParticles(Particle[] particles) => 0;
 		public void SetParticles(Particle[] particles, int size) { }
 

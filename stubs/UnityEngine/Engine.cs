@@ -40,6 +40,7 @@ namespace UnityEngine
 
 		public static void Step()
 		{
+			if (pendingScene >= 0) LoadScene();	// asked for between frames (by the host): loaded before the next frame
 			Time.Advance();
 			Input.Advance();
 			RunStarts();

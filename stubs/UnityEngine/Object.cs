@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine): Object, the base of engine objects (name, id, Unity's null rules, Destroy, Instantiate).
+// Stand-in for the Unity engine (UnityEngine): Object, the base of engine objects (name, id, Unity's null rules, Destroy, Instantiate, FindObjectsOfType).
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -36,6 +37,19 @@ namespace UnityEngine
 		{
 			GameObject go = obj is Component c ? c.gameObject : obj as GameObject;
 			if (go) go.transform.root.gameObject.ddol = true;
+		}
+
+		// The active scene objects' components of a type (or the active objects themselves), in creation order.
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			var found = new List<Object>();
+			foreach (GameObject go in Engine.objects)
+				if (go && go.activeInHierarchy)
+				{
+					if (type == typeof(GameObject)) found.Add(go);
+					else found.AddRange(go.GetComponents(type));
+				}
+			return found.ToArray();
 		}
 
 		public static Object Instantiate(Object original) => Clone.Copy(original, null, null);

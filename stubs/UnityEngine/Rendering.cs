@@ -8,7 +8,19 @@ namespace UnityEngine
 	{
 		public Bounds bounds { get; set; }
 		internal Vector3 size { set => bounds = new Bounds(Vector3.zero, value); }
-		public Vector3[] vertices { get; set; } = new Vector3[0];
+		Vector3[] verts = new Vector3[0];
+		// Setting the vertices sets the bounds around them, as in Unity.
+		public Vector3[] vertices
+		{
+			get => verts;
+			set
+			{
+				verts = value;
+				var b = new Bounds(value.Length > 0 ? value[0] : Vector3.zero, Vector3.zero);
+				foreach (Vector3 v in value) b.Encapsulate(v);
+				bounds = b;
+			}
+		}
 		public int[] triangles { get; set; } = new int[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
 		public void RecalculateNormals() { }
@@ -60,45 +72,28 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		Material[] shared = new Material[0];
-		[NonSerialized] bool instanced;	// a copy shares the originals' materials until it asks for its own
+		Material shared;
+		[NonSerialized] bool owned;	// a copy shares the original's material until it asks for its own
 		public bool enabled { get; set; } = true;
 		public Material sharedMaterial
 		{
-			get => shared.Length > 0 ? shared[0] : null;
-			set => sharedMaterials = new[] { value };
-		}
-		public Material[] sharedMaterials
-		{
-			get => (Material[])shared.Clone();
+			get => shared;
 			set
 			{
-				shared = (Material[])value.Clone();
-				instanced = false;
+				shared = value;
+				owned = false;
 			}
 		}
-		// The first use gives this renderer its own copies of its materials, as in Unity.
-		public Material[] materials
+		// The first use gives this renderer its own copy of its material, as in Unity.
+		public Material material
 		{
 			get
 			{
-				if (!instanced)
-				{
-					shared = Array.ConvertAll(shared.Length > 0 ? shared : new Material[1], m => m == null ? new Material((Shader)null) : new Material(m) { name = m.name + " (Instance)" });
-					instanced = true;
-				}
-				return (Material[])shared.Clone();
+				if (!owned) shared = shared == null ? new Material((Shader)null) : new Material(shared) { name = shared.name + " (Instance)" };
+				owned = true;
+				return shared;
 			}
-			set
-			{
-				shared = (Material[])value.Clone();
-				instanced = true;
-			}
-		}
-		public Material material
-		{
-			get => materials[0];
-			set => materials = new[] { value };
+			set => sharedMaterial = value;
 		}
 		public virtual Bounds bounds => GetComponent(typeof(MeshFilter)) is MeshFilter f && f.sharedMesh != null ? transform.WorldBounds(f.sharedMesh.bounds) : new Bounds(transform.position, Vector3.zero);
 	}

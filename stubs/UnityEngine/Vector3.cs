@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): the Vector3 value type.
-using System.Globalization;
-
 namespace UnityEngine
 {
 	public struct Vector3
@@ -58,6 +56,5 @@ namespace UnityEngine
 		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 		public override bool Equals(object o) => o is Vector3 v && x == v.x && y == v.y && z == v.z;
 		public override int GetHashCode() => (x, y, z).GetHashCode();
-		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
 	}
 }

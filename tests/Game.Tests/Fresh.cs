@@ -22,12 +22,16 @@ static class Fresh
 		}
 	}
 
-	// Runs body (a static method or a lambda that captures nothing) as a new start of the game in dataDir (a new folder if null).
+	// Runs body (a static method or a lambda that captures nothing) as a new start of the game in dataDir (a new folder if null);
+	// an exception that a script raised and the engine logged fails the test.
 	public static string Run(Action body, string dataDir = null)
 	{
 		dataDir ??= Directory.CreateTempSubdirectory("game").FullName;
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
 		Context context = new Context();
+		TextWriter error = Console.Error;
+		StringWriter logged = new StringWriter();
+		Console.SetError(logged);
 		using (context.EnterContextualReflection())
 		{
 			MethodBase method = context.LoadFromAssemblyPath(typeof(Fresh).Assembly.Location).ManifestModule.ResolveMethod(body.Method.MetadataToken);
@@ -40,8 +44,13 @@ static class Fresh
 			{
 				ExceptionDispatchInfo.Capture(e.InnerException).Throw();
 			}
+			finally
+			{
+				Console.SetError(error);
+			}
 		}
 		context.Unload();
+		Assert.True(logged.ToString() == "", "the game logged: " + logged);
 		return dataDir;
 	}
 }
