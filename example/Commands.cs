@@ -83,9 +83,11 @@ public class Commands
 				Contact(a, "OnTrigger" + char.ToUpper(phase[0]) + phase.Substring(1), (other, first) => other);
 				break;
 			case "collide":
-				float speed = a.Length > 3 ? Number(a[3]) : 5f;
-				Contact(a, "OnCollisionEnter", (other, first) => new Collision(other, Vector3.up * (first ? -speed : speed)));
+				bool stay = a[^1] == "stay";
+				float speed = a.Length > (stay ? 4 : 3) ? Number(a[3]) : 5f;
+				Contact(a, stay ? "OnCollisionStay" : "OnCollisionEnter", (other, first) => new Collision(other, Vector3.up * (first ? -speed : speed)));
 				break;
+			case "place": Find(a[1]).transform.position = new Vector3(Number(a[2]), Number(a[3]), Number(a[4])); Frames(1); break;	// as the physics engine moves a body
 			case "print": Print(a.Length > 1 ? a[1] : "screen"); break;
 			default: throw new ArgumentException("unknown command: " + line);
 		}
@@ -121,12 +123,13 @@ public class Commands
 		return go ? go : throw new ArgumentException("no active object " + name);
 	}
 
-	// As the physics engine: each side gets the message about the other's collider (the first moving down onto the second), then a frame runs.
+	// As the physics engine: each side gets the message about the other's collider (the first moving down onto the second), then a frame runs; a disabled collider takes no contacts.
 	void Contact(string[] a, string message, Func<Collider, bool, object> about)
 	{
 		GameObject x = Find(a[1]), y = Find(a[2]);
 		Collider cx = x.GetComponent<Collider>(), cy = y.GetComponent<Collider>();
 		if (!cx || !cy) throw new ArgumentException((cx ? y : x).name + " has no collider");
+		if (!cx.enabled || !cy.enabled) throw new ArgumentException((cx.enabled ? y : x).name + "'s collider is off");	// the physics engine ignores it
 		x.SendMessage(message, about(cy, true), SendMessageOptions.DontRequireReceiver);
 		y.SendMessage(message, about(cx, false), SendMessageOptions.DontRequireReceiver);
 		Frames(1);
@@ -142,6 +145,11 @@ public class Commands
 			case "objects":
 				foreach (PhysObj p in Object.FindObjectsOfType(typeof(PhysObj)))
 					output.WriteLine("object " + p.name + " at " + V(p.transform.position) + (p.hasBeenCounted ? " (counted)" : ""));
+				break;
+			case "player": Player(); break;
+			case "sprites":
+				foreach (UISprite s in Object.FindObjectsOfType(typeof(UISprite)))
+					if (s.enabled && !string.IsNullOrEmpty(s.spriteName)) output.WriteLine("sprite " + (s.transform.parent ? s.transform.parent.name + "/" : "") + s.name + ": " + s.spriteName);
 				break;
 			default: throw new FormatException("print what: " + what);
 		}
@@ -167,6 +175,18 @@ public class Commands
 		foreach (UILabel l in Object.FindObjectsOfType(typeof(UILabel)))
 			if (l.enabled && l.text != "") output.WriteLine("label " + (l.transform.parent ? l.transform.parent.name + "/" : "") + l.name + ": " + Text(l));
 	}
+
+	// The player: body, velocity and movement state, the camera's height and pitch, the paw's swing, what the mouth holds.
+	void Player()
+	{
+		RigidbodyFPS p = Object.FindObjectsOfType(typeof(RigidbodyFPS)).FirstOrDefault() as RigidbodyFPS ?? throw new ArgumentException("no player");
+		Transform cam = p.FPSCamera.transform, paw = cam.GetComponentInChildren(typeof(SwatPaw)).transform;
+		output.WriteLine("player at " + V(p.transform.position) + " turned " + Deg(p.transform.eulerAngles.y) + ", velocity " + V(p.thisRB.velocity) + ", " + p.currState);
+		output.WriteLine("camera at " + V(cam.localPosition) + " pitch " + Deg(cam.localEulerAngles.x) + ", paw camera at " + V(paw.parent.localPosition)
+			+ ", paw " + (paw.GetComponent<Renderer>().enabled ? "out" : "in") + " turned " + Deg(paw.localEulerAngles.y) + (cam.GetComponent<MeowthButton>().holdingObj ? ", holding" : ""));
+	}
+
+	static string Deg(float a) => Math.Round((a % 360 + 540) % 360 - 180).ToString(CultureInfo.InvariantCulture);
 
 	static string Text(UILabel l) => l.text.Replace("\n", " | ");
 

@@ -4,8 +4,10 @@ using UnityEngine;
 
 static class Program
 {
-	static void Main()
+	// "demo" as argument starts the demo build.
+	static void Main(string[] args)
 	{
+		Scenes.demoBuild = args.Length > 0 && args[0] == "demo";
 		Scenes.Register();
 		Commands commands = new Commands(Console.Out);
 		commands.Boot();

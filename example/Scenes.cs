@@ -4,9 +4,12 @@ using UnityEngine;
 
 public static class Scenes
 {
+	// The demo build: its menu scene is "MainMenuDemo" and its levels are set to the demo.
+	public static bool demoBuild;
+
 	public static void Register()
 	{
-		Engine.RegisterScene("MainMenuNewTest", Menu);
+		Engine.RegisterScene(demoBuild ? "MainMenuDemo" : "MainMenuNewTest", Menu);
 		Engine.RegisterScene("ProceduralGeneration", () => Level(false));
 		Engine.RegisterScene("Tutorial", () => Level(true));
 	}
@@ -49,6 +52,7 @@ public static class Scenes
 		GameObject managerObj = new GameObject("Room Manager");
 		RoomManager rm = managerObj.AddComponent<RoomManager>();
 		rm.isTutorial = tutorial;
+		rm.demoBuild = demoBuild;
 		rm.playerPrefab = Load<GameObject>("Prefabs/Player/FPSController");
 		rm.catObj = Load<GameObject>("Prefabs/Cats/CatAnimation");
 		rm.spinCamera = Load<GameObject>("Prefabs/Player/SpinCamera");
@@ -62,7 +66,7 @@ public static class Scenes
 		rm.sleepParticles = Load<GameObject>("Prefabs/Level/SleepParticles");
 		rm.eventUI = Load<GameObject>("Prefabs/UI/EventBadge");
 		rm.loadingScreen = Load<GameObject>("Prefabs/UI/LoadingScreen");
-		rm.buildingList2 = new List<BuildingType> { BuildingType.Apartment, BuildingType.House, BuildingType.Mansion };
+		rm.buildingList2 = new List<BuildingType> { BuildingType.Apartment, BuildingType.House, BuildingType.Mansion, BuildingType.Mansion };	// one a level of the progression (LevelManager.numLevelsInProg)
 		rm.bonusKeys2 = new List<string> { "Museum", "Supermarket" };
 		foreach (string e in new[] { "DiscoLights", "DimLights", "LowGravity", "MouseHunt", "LaserDrone" }) rm.specialEvents.Add(Load<SpecialEvent>("Data/Events/" + e));
 		rm.introMotives = Load<MotiveTextList>("Data/MotiveTextList");

@@ -264,6 +264,7 @@ public static class GameManager
 			fileStream.Close();
 			result = true;
 			File.Delete(RuntimeServices.op_Addition(Application.persistentDataPath, "/savedlevels.cds"));
+			SaveLevels();
 			Debug.Log(RuntimeServices.op_Addition("Levels loaded from ", Application.persistentDataPath));
 		}
 		else

@@ -29,7 +29,14 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) => !now.Contains(key) && before.Contains(key);
 		public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-		public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
+		// Unity's default "Horizontal" and "Vertical" axes follow the arrow and WASD keys (unsmoothed here); other axes are the host's.
+		public static float GetAxis(string axisName) => axisName switch
+		{
+			"Horizontal" => Held(KeyCode.D, KeyCode.RightArrow) - Held(KeyCode.A, KeyCode.LeftArrow),
+			"Vertical" => Held(KeyCode.W, KeyCode.UpArrow) - Held(KeyCode.S, KeyCode.DownArrow),
+			_ => axes.TryGetValue(axisName, out float v) ? v : 0f
+		};
+		static float Held(KeyCode a, KeyCode b) => GetKey(a) || GetKey(b) ? 1f : 0f;
 		public static Vector3 mousePosition { get; private set; }
 	}
 

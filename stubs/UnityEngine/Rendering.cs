@@ -126,10 +126,12 @@ namespace UnityEngine
 		public static Material skybox { get; set; }
 	}
 
-	// A perspective camera: world points map to viewport (0..1) and screen (pixels) points and back.
+	// A perspective or orthographic camera: world points map to viewport (0..1) and screen (pixels) points and back.
 	public class Camera : Behaviour
 	{
 		public float fieldOfView { get; set; } = 60f;
+		public bool orthographic { get; set; }
+		public float orthographicSize { get; set; } = 5f;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;
 		public float depth { get; set; }
@@ -143,16 +145,18 @@ namespace UnityEngine
 				return null;
 			}
 		}
+		// Half the height of the view at a distance in front of the camera.
+		float HalfHeight(float z) => orthographic ? orthographicSize : z * MathF.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 		public Vector3 WorldToViewportPoint(Vector3 p)
 		{
 			Vector3 l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
-			float h = MathF.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-			return new Vector3(0.5f + l.x / (l.z * h * aspect) * 0.5f, 0.5f + l.y / (l.z * h) * 0.5f, l.z);
+			float h = HalfHeight(l.z);
+			return new Vector3(0.5f + l.x / (h * aspect) * 0.5f, 0.5f + l.y / h * 0.5f, l.z);
 		}
 		public Vector3 ViewportToWorldPoint(Vector3 v)
 		{
-			float h = MathF.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-			var l = new Vector3((v.x - 0.5f) * 2f * v.z * h * aspect, (v.y - 0.5f) * 2f * v.z * h, v.z);
+			float h = HalfHeight(v.z);
+			var l = new Vector3((v.x - 0.5f) * 2f * h * aspect, (v.y - 0.5f) * 2f * h, v.z);
 			return transform.position + transform.rotation * l;
 		}
 		public Ray ViewportPointToRay(Vector3 v)

@@ -10,7 +10,7 @@ using Xunit;
 
 static class Fresh
 {
-	static readonly string[] own = { "UnityEngine", "Plugins", "Assembly-CSharp", "example", "Game.Tests" };
+	static readonly string[] own = { "UnityEngine", "Plugins", "Assembly-CSharp", "example", "Game.Tests", "System.Runtime.Serialization.Formatters" };	// the save formatter keeps the types it resolved by name: each copy of the game gets its own
 
 	class Context : AssemblyLoadContext
 	{

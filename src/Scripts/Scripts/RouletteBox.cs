@@ -33,17 +33,17 @@ public class RouletteBox : MonoBehaviour
 		{
 			if ((UnityEngine.Random.value < 0.1f || LevelManager.upgradePoolCommon.Count == 0) && LevelManager.upgradePoolRare.Count > 0)
 			{
-				collChoices.Add(LevelManager.upgradePoolRare[i]);
-				collAtlasPos.Add(((Collectible)LevelManager.upgradePoolRare[i].GetComponent(typeof(Collectible))).atlasPos);
+				collChoices.Add(LevelManager.upgradePoolRare[0]);
+				collAtlasPos.Add(((Collectible)LevelManager.upgradePoolRare[0].GetComponent(typeof(Collectible))).atlasPos);
 				collRefs.Add(new Vector2(0f, i));
-				LevelManager.upgradePoolRare.RemoveAt(i);
+				LevelManager.upgradePoolRare.RemoveAt(0);
 			}
 			else if (LevelManager.upgradePoolCommon.Count > 0)
 			{
-				collChoices.Add(LevelManager.upgradePoolCommon[i]);
-				collAtlasPos.Add(((Collectible)LevelManager.upgradePoolCommon[i].GetComponent(typeof(Collectible))).atlasPos);
+				collChoices.Add(LevelManager.upgradePoolCommon[0]);
+				collAtlasPos.Add(((Collectible)LevelManager.upgradePoolCommon[0].GetComponent(typeof(Collectible))).atlasPos);
 				collRefs.Add(new Vector2(1f, i));
-				LevelManager.upgradePoolCommon.RemoveAt(i);
+				LevelManager.upgradePoolCommon.RemoveAt(0);
 			}
 		}
 		if (collChoices.Count != 0)

@@ -63,5 +63,5 @@ public class CatSelectMenu : MonoBehaviour{
 			DestroyImmediate(ct.gameObject);   
 		}
 		buttonGrid.Reposition();
-		yield return null;PopulateCatSelect();}
+		yield return null;catsPopulated = false;PopulateCatSelect();}
 }
