@@ -43,6 +43,9 @@ public class MenuTests
 				Assert.Contains("menu: " + menu, Play.Run("click " + button, "print"));
 				Assert.Contains("menu: MAIN", Play.Run("click " + back, "print"));
 			}
+			RandomizeMenuWall wall = GameObject.Find("MenuWall").GetComponent<RandomizeMenuWall>();
+			Assert.Contains(wall.wallMat.mainTexture, wall.wallTexs);
+			Assert.Equal(1f, RenderSettings.ambientLight.r);
 			Transform cam = GameObject.Find("Main Camera").transform;
 			Assert.Contains("menu: CATSELECT", Play.Run("click ObjectiveButton", "wait 0.5", "print"));
 			Assert.True(cam.position == GameObject.Find("CatSelectView").transform.position);
