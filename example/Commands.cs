@@ -149,7 +149,7 @@ public class Commands
 			case "player": Player(); break;
 			case "sprites":
 				foreach (UISprite s in Object.FindObjectsOfType(typeof(UISprite)))
-					if (s.enabled && !string.IsNullOrEmpty(s.spriteName)) output.WriteLine("sprite " + (s.transform.parent ? s.transform.parent.name + "/" : "") + s.name + ": " + s.spriteName);
+					if (s.enabled && !string.IsNullOrEmpty(s.spriteName)) output.WriteLine("sprite " + Name(s) + ": " + s.spriteName);
 				break;
 			default: throw new FormatException("print what: " + what);
 		}
@@ -173,8 +173,10 @@ public class Commands
 		if (options && options.gameObject.activeInHierarchy) output.WriteLine("options: " + options.currScreen);
 		if (UICamera.selectedObject) output.WriteLine("selected: " + UICamera.selectedObject.name);
 		foreach (UILabel l in Object.FindObjectsOfType(typeof(UILabel)))
-			if (l.enabled && l.text != "") output.WriteLine("label " + (l.transform.parent ? l.transform.parent.name + "/" : "") + l.name + ": " + Text(l));
+			if (l.enabled && l.text != "") output.WriteLine("label " + Name(l) + ": " + Text(l));
 	}
+
+	static string Name(Component c) => (c.transform.parent ? c.transform.parent.name + "/" : "") + c.name;
 
 	// The player: body, velocity and movement state, the camera's height and pitch, the paw's swing, what the mouth holds.
 	void Player()

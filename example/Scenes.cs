@@ -28,6 +28,8 @@ public static class Scenes
 		return go;
 	}
 
+	static AudioClip Clip(string name, float length) => new AudioClip { name = name, length = length };
+
 	static void Menu()
 	{
 		Initializer init = new GameObject("Initializer").AddComponent<Initializer>();
@@ -84,10 +86,10 @@ public static class Scenes
 		rm.audioSourceMusic.loop = true;
 		rm.audioSourceSFX = managerObj.AddComponent<AudioSource>();
 		rm.audioSourceSFX2 = managerObj.AddComponent<AudioSource>();
-		rm.winSound = new AudioClip { name = "Win", length = 2f };
-		rm.levelUpSound = new AudioClip { name = "LevelUp", length = 1f };
-		rm.timeWarningSound = new AudioClip { name = "TimeWarning", length = 1f };
-		rm.eventStartSound = new AudioClip { name = "EventStart", length = 1f };
+		rm.winSound = Clip("Win", 2f);
+		rm.levelUpSound = Clip("LevelUp", 1f);
+		rm.timeWarningSound = Clip("TimeWarning", 1f);
+		rm.eventStartSound = Clip("EventStart", 1f);
 		rm.audioControl = managerObj.AddComponent<AudioSourceControl>();
 		rm.audioControl.musicPlayer = rm.audioSourceMusic;
 		rm.audioControl.sfxPlayers.AddRange(new[] { rm.audioSourceSFX, rm.audioSourceSFX2 });
@@ -100,7 +102,7 @@ public static class Scenes
 		rm.roomLight.type = LightType.Directional;
 
 		Material floorMat = new Material((Shader)null) { name = "Floor" }, ceilingMat = new Material((Shader)null) { name = "Ceiling" }, wallMat = new Material((Shader)null) { name = "Wall" };
-		GameObject floor = Surface("Floor", floorMat, -0.5f), ceiling = Surface("Ceiling", ceilingMat, 0.5f);
+		GameObject floor = Surface("Floor", floorMat), ceiling = Surface("Ceiling", ceilingMat);
 		if (!tutorial)
 		{
 			BuildingGenerator gen = floor.AddComponent<BuildingGenerator>();
@@ -128,7 +130,7 @@ public static class Scenes
 		tut.boxOutline = new Mesh { name = "TBoxOutline" };
 		tut.boxOpenMesh = new Mesh { name = "TBoxOpen" };
 		tut.boxOpenOutline = new Mesh { name = "TBoxOpenOutline" };
-		tut.backgroundMusic = new AudioClip { name = "TutorialTheme", length = 90f };
+		tut.backgroundMusic = Clip("TutorialTheme", 90f);
 		Spawn("Prefabs/Furniture/CoffeeTable", "Table", new Vector3(0f, 0f, 2f)).GetComponent<DisableRenderers>().enabled = false;	// no generated rooms to cull by
 		Transform physObjs = new GameObject("PhysObjs").transform;
 		string[] targets = { "Mug", "RubberDuck", "YarnBall" };
@@ -139,15 +141,16 @@ public static class Scenes
 	}
 
 	// A level's floor or ceiling: modelled Z-up like the generated parts, its collider on the outer side of the surface.
-	static GameObject Surface(string name, Material mat, float side)
+	static GameObject Surface(string name, Material mat)
 	{
 		GameObject go = new GameObject(name);
-		go.tag = name == "Floor" ? "Floor" : "Untagged";
-		go.layer = LayerMask.NameToLayer(name == "Floor" ? "Floor" : "Wall");
+		bool floor = name == "Floor";
+		go.tag = floor ? "Floor" : "Untagged";
+		go.layer = LayerMask.NameToLayer(floor ? "Floor" : "Wall");
 		go.transform.rotation = Quaternion.Euler(-90f, 0f, 0f);
 		go.AddComponent<MeshFilter>();
 		go.AddComponent<MeshRenderer>().sharedMaterial = mat;
-		go.AddComponent<BoxCollider>().center = new Vector3(0f, 0f, side);
+		go.AddComponent<BoxCollider>().center = new Vector3(0f, 0f, floor ? -0.5f : 0.5f);
 		return go;
 	}
 }

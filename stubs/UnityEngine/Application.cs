@@ -63,11 +63,10 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static bool isDebugBuild => false;
-		static void Write(object message)
+		public static void Log(object message)
 		{
 			if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_DEBUG_LOG"))) Console.WriteLine(message);
 		}
-		public static void Log(object message) => Write(message);
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 	}
 
@@ -96,7 +95,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum CursorLockMode { None, Locked, Confined }
+	public enum CursorLockMode { None, Locked }
 	public static class Cursor
 	{
 		public static bool visible { get; set; } = true;
@@ -106,15 +105,9 @@ namespace UnityEngine
 	public static class QualitySettings
 	{
 		static string[] levels;
-		static int level;
 		// One name a line in ProjectSettings/QualityLevels.txt under Resources.
-		public static string[] names => levels ??= File.Exists(Resources.Root + "ProjectSettings/QualityLevels.txt")
-			? Array.FindAll(File.ReadAllLines(Resources.Root + "ProjectSettings/QualityLevels.txt"), l => l.Trim() != "")
-			: new string[0];
-		public static int GetQualityLevel() => level;
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges)
-		{
-			if (index >= 0 && index < names.Length) level = index;
-		}
+		public static string[] names => levels ??= Array.FindAll(Resources.Lines("ProjectSettings/QualityLevels"), l => l.Trim() != "");
+		// Nothing is rendered, so no setting depends on the level.
+		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { }
 	}
 }

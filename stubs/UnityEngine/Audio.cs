@@ -33,8 +33,7 @@ namespace UnityEngine
 		{
 			if (startedAt >= 0f && pausedAt < 0f) pausedAt = Now;
 		}
-		public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
-		public void PlayOneShot(AudioClip clip, float volumeScale)
+		public void PlayOneShot(AudioClip clip)
 		{
 			if (clip != null) oneShotEnd = Mathf.Max(oneShotEnd, Now + Length(clip));
 		}

@@ -31,7 +31,7 @@ namespace UnityEngine
 			copy.name = src.name + "(Clone)";
 			copy.transform.localPosition = position ?? src.transform.position;
 			copy.transform.localRotation = rotation ?? src.transform.rotation;
-			Register(copy);
+			copy.Register();
 			if (copy.activeInHierarchy) Engine.ActiveChanged(copy, true);
 			return map[original];
 		}
@@ -49,11 +49,6 @@ namespace UnityEngine
 			foreach (Transform ch in src.transform.children)
 				CopyTree(ch.gameObject, map).transform.SetParent(go.transform, false);
 			return go;
-		}
-		static void Register(GameObject go)
-		{
-			go.Register();
-			foreach (Transform ch in go.transform.children) Register(ch.gameObject);
 		}
 
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();

@@ -8,19 +8,20 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
-		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public bool CompareTag(string t) => gameObject.CompareTag(t);
 
 		public Component GetComponent(Type t) => gameObject.GetComponent(t);
-		public Component GetComponent(string type) => gameObject.GetComponent(type);
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
-		public Component[] GetComponents(Type t) => gameObject.GetComponents(t);
-		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 		public Component[] GetComponentsInChildren(Type t) => gameObject.GetComponentsInChildren(t, false);
-		public Component[] GetComponentsInChildren(Type t, bool includeInactive) => gameObject.GetComponentsInChildren(t, includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
 		public Component GetComponentInChildren(Type t) => gameObject.GetComponentInChildren(t);
-		public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
+		// This object or the nearest active ancestor with one.
+		public T GetComponentInParent<T>()
+		{
+			for (Transform p = transform; p != null; p = p.parent)
+				if (p.gameObject.activeInHierarchy && p.gameObject.GetComponent(typeof(T)) is T c) return c;
+			return default;
+		}
 	}
 
 	public class Behaviour : Component

@@ -1,4 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): particle systems, animators, line and text renderers, immediate-mode GUI (data holders only).
+using System;
+
 namespace UnityEngine
 {
 	public enum ParticleSystemSimulationSpace { Local, World }
@@ -21,16 +23,12 @@ namespace UnityEngine
 		float EmitEnd => stoppedAt >= 0f ? stoppedAt : loop ? float.PositiveInfinity : startedAt + duration;
 		bool SelfAlive => startedAt >= 0f && (paused || Time.time < EmitEnd + startLifetime);
 		public bool isPlaying => startedAt >= 0f && !paused && stoppedAt < 0f && Time.time < EmitEnd;
-		public bool IsAlive() => IsAlive(true);
-		public bool IsAlive(bool withChildren)
-		{
-			if (!withChildren) return SelfAlive;
-			foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) if (p.SelfAlive) return true;
-			return false;
-		}
+		// This system and the ones under it.
+		ParticleSystem[] Tree => GetComponentsInChildren<ParticleSystem>(true);
+		public bool IsAlive() => Array.Exists(Tree, p => p.SelfAlive);
 		public void Play()
 		{
-			foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true))
+			foreach (ParticleSystem p in Tree)
 			{
 				if (!p.paused || p.startedAt < 0f) p.startedAt = Time.time;
 				p.paused = false;
@@ -39,11 +37,11 @@ namespace UnityEngine
 		}
 		public void Pause()
 		{
-			foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) p.paused = true;
+			foreach (ParticleSystem p in Tree) p.paused = true;
 		}
 		public void Stop()
 		{
-			foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true))
+			foreach (ParticleSystem p in Tree)
 				if (p.startedAt >= 0f && p.stoppedAt < 0f) p.stoppedAt = Mathf.Min(Time.time, p.EmitEnd);
 		}
 		public int GetParticles(Particle[] particles) => 0;

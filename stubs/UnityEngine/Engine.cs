@@ -16,7 +16,7 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
-		internal static readonly List<(Object obj, float at)> pendingDestroys = new List<(Object, float)>();
+		internal static readonly List<Object> pendingDestroys = new List<Object>();
 		internal static int pendingScene = -1;
 		internal static AsyncOperation pendingLoad;
 		static List<MonoBehaviour> held;	// set while a scene builder runs: Awake/OnEnable wait for its end
@@ -29,11 +29,6 @@ namespace UnityEngine
 			public string name;
 			public float due, rate;
 			public bool cancelled;
-		}
-		internal sealed class Msg
-		{
-			public MethodInfo method;
-			public int argc;
 		}
 
 		public static void RegisterScene(string name, Action build) => scenes.Add((name, build));
@@ -58,10 +53,10 @@ namespace UnityEngine
 			endOfFrame = true;
 			RunCoroutines();
 			endOfFrame = false;
-			for (int i; (i = pendingDestroys.FindIndex(p => p.at <= Time.time)) >= 0; )
+			while (pendingDestroys.Count > 0)
 			{
-				Object o = pendingDestroys[i].obj;
-				pendingDestroys.RemoveAt(i);
+				Object o = pendingDestroys[0];
+				pendingDestroys.RemoveAt(0);
 				DestroyNow(o);
 			}
 			if (pendingScene >= 0) LoadScene();
@@ -77,7 +72,7 @@ namespace UnityEngine
 				MonoBehaviour b = behaviours[i];
 				if (b.started || !b.onEnabled || b.destroyed) continue;
 				b.started = true;
-				Call(b, Find(b.GetType(), "Start"));
+				Call(b, "Start");
 			}
 		}
 		static void Each(string message)
@@ -85,30 +80,27 @@ namespace UnityEngine
 			for (int i = 0, n = behaviours.Count; i < n; i++)
 			{
 				MonoBehaviour b = behaviours[i];
-				if (b.started && b.onEnabled && !b.destroyed) Call(b, Find(b.GetType(), message));
+				if (b.started && b.onEnabled && !b.destroyed) Call(b, message);
 			}
 		}
 
-		static readonly Dictionary<(Type, string), Msg> msgs = new Dictionary<(Type, string), Msg>();
+		static readonly Dictionary<(Type, string), MethodInfo> msgs = new Dictionary<(Type, string), MethodInfo>();
 		// A message is a method of that name (public or not, base classes included) with at most one parameter.
-		internal static Msg Find(Type type, string name)
+		static MethodInfo Find(Type type, string name)
 		{
-			if (msgs.TryGetValue((type, name), out Msg msg)) return msg;
+			if (msgs.TryGetValue((type, name), out MethodInfo msg)) return msg;
 			for (Type t = type; msg == null && t != typeof(MonoBehaviour); t = t.BaseType)
-				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (m.Name == name && m.GetParameters().Length <= 1)
-					{
-						msg = new Msg { method = m, argc = m.GetParameters().Length };
-						break;
-					}
+				msg = Array.Find(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly), m => m.Name == name && m.GetParameters().Length <= 1);
 			return msgs[(type, name)] = msg;
 		}
-		internal static void Call(MonoBehaviour b, Msg msg, object arg = null)
+		// Sends a message to a script, if it has that method.
+		internal static void Call(MonoBehaviour b, string message, object arg = null)
 		{
+			MethodInfo msg = Find(b.GetType(), message);
 			if (msg == null) return;
 			try
 			{
-				object r = msg.method.Invoke(b, BindingFlags.DoNotWrapExceptions, null, msg.argc == 0 ? null : new[] { arg }, null);
+				object r = msg.Invoke(b, BindingFlags.DoNotWrapExceptions, null, msg.GetParameters().Length == 0 ? null : new[] { arg }, null);
 				if (r is IEnumerator e) b.StartCoroutine(e);
 			}
 			catch (Exception e)
@@ -130,12 +122,12 @@ namespace UnityEngine
 			if (!b.awoken)
 			{
 				b.awoken = true;
-				Call(b, Find(b.GetType(), "Awake"));
+				Call(b, "Awake");
 			}
 			if (b.enabled && !b.onEnabled && !b.destroyed && b.gameObject.activeInHierarchy)
 			{
 				b.onEnabled = true;
-				Call(b, Find(b.GetType(), "OnEnable"));
+				Call(b, "OnEnable");
 			}
 		}
 		internal static void Deactivate(Component c)
@@ -143,7 +135,7 @@ namespace UnityEngine
 			if (c is AudioSource a) a.Stop();
 			if (c is not MonoBehaviour b || !b.onEnabled) return;
 			b.onEnabled = false;
-			Call(b, Find(b.GetType(), "OnDisable"));
+			Call(b, "OnDisable");
 		}
 		internal static void ActiveChanged(GameObject go, bool on)
 		{
@@ -189,7 +181,7 @@ namespace UnityEngine
 			if (c is MonoBehaviour b)
 			{
 				Deactivate(b);
-				if (b.awoken) Call(b, Find(b.GetType(), "OnDestroy"));
+				if (b.awoken) Call(b, "OnDestroy");
 			}
 			c.destroyed = true;
 		}
@@ -273,9 +265,8 @@ namespace UnityEngine
 			{
 				Invocation inv = invokes[i];
 				if (inv.cancelled || !inv.owner || Time.time < inv.due) continue;
-				if (inv.rate < 0f) inv.cancelled = true;
-				else inv.due += inv.rate;
-				Call(inv.owner, Find(inv.owner.GetType(), inv.name));
+				inv.due += inv.rate;
+				Call(inv.owner, inv.name);
 			}
 			invokes.RemoveAll(i => i.cancelled || !i.owner);
 		}

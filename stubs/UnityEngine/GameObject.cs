@@ -17,7 +17,6 @@ namespace UnityEngine
 		public Transform transform { get; }
 		public GameObject gameObject => this;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
 		internal GameObject(string name, bool live)
 		{
@@ -58,12 +57,13 @@ namespace UnityEngine
 				foreach (Type need in new[] { r.m_Type0, r.m_Type1 })
 					if (need != null && GetComponent(need) == null) AddComponent(need);
 		}
-		// Puts an object built as an asset (or a copy) into the scene.
+		// Puts a copy of an asset, with its children, into the scene.
 		internal void Register()
 		{
 			live = true;
 			Engine.objects.Add(this);
 			foreach (Component c in comps) if (c is MonoBehaviour b) Engine.behaviours.Add(b);
+			foreach (Transform ch in transform.children) ch.gameObject.Register();
 		}
 		public Component AddComponent(Type t)
 		{
@@ -119,23 +119,14 @@ namespace UnityEngine
 			Collect(t, false, list, true);
 			return list.Count > 0 ? list[0] : null;
 		}
-		public Component GetComponentInParent(Type t)
-		{
-			for (Transform p = transform; p != null; p = p.parent)
-				if (p.gameObject.activeInHierarchy && p.gameObject.GetComponent(t) is Component c) return c;
-			return null;
-		}
-		public T GetComponentInParent<T>() => GetComponentInParent(typeof(T)) is T c ? c : default;
 		static T[] Cast<T>(Component[] a) => Array.ConvertAll(a, c => (T)(object)c);
 
 		// Calls the named method on every script of this object (disabled ones too), as Unity does.
-		public void SendMessage(string methodName, object value = null) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!activeInHierarchy) return;
 			foreach (Component c in comps.ToArray())
-				if (c is MonoBehaviour b && !b.destroyed) Engine.Call(b, Engine.Find(b.GetType(), methodName), value);
+				if (c is MonoBehaviour b && !b.destroyed) Engine.Call(b, methodName, value);
 		}
 
 		// Active scene objects by name, or by path ("a/b").
@@ -153,5 +144,5 @@ namespace UnityEngine
 		}
 	}
 
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+	public enum SendMessageOptions { DontRequireReceiver = 1 }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Input (keys, mouse buttons, axes, mouse position, set by the host each frame) and KeyCode.
+// Stand-in for the Unity engine (UnityEngine): Input (keys, mouse buttons and axes, set by the host each frame) and KeyCode.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -15,9 +15,7 @@ namespace UnityEngine
 			if (held) host.Add(key);
 			else host.Remove(key);
 		}
-		public static void SetMouseButton(int button, bool held) => SetKey(KeyCode.Mouse0 + button, held);
 		public static void SetAxis(string name, float value) => axes[name] = value;
-		public static void SetMousePosition(Vector3 position) => mousePosition = position;
 		internal static void Advance()
 		{
 			before = now;
@@ -37,7 +35,6 @@ namespace UnityEngine
 			_ => axes.TryGetValue(axisName, out float v) ? v : 0f
 		};
 		static float Held(KeyCode a, KeyCode b) => GetKey(a) || GetKey(b) ? 1f : 0f;
-		public static Vector3 mousePosition { get; private set; }
 	}
 
 	public enum KeyCode
@@ -45,10 +42,9 @@ namespace UnityEngine
 		Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
 		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
 		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+		Keypad1 = 257, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8,
+		UpArrow = 273, DownArrow, RightArrow, LeftArrow, F11 = 292,
 		RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-		Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6
+		Mouse0 = 323	// the other buttons follow it
 	}
 }

@@ -27,10 +27,9 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public static implicit operator bool(Object o) => o is not null && !o.destroyed;
 
-		public static void Destroy(Object obj) => Destroy(obj, 0f);
-		public static void Destroy(Object obj, float t)
+		public static void Destroy(Object obj)
 		{
-			if (obj) Engine.pendingDestroys.Add((obj, Time.time + t));
+			if (obj) Engine.pendingDestroys.Add(obj);
 		}
 		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 		public static void DontDestroyOnLoad(Object obj)

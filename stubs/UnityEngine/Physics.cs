@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Physics queries against collider bounds, LayerMask, colliders, Rigidbody (values only), joints, Collision.
 using System;
-using System.IO;
 
 namespace UnityEngine
 {
@@ -8,7 +7,6 @@ namespace UnityEngine
 	{
 		static string[] names;
 		int mask;
-		public int value { get => mask; set => mask = value; }
 		public static implicit operator int(LayerMask m) => m.mask;
 		public static implicit operator LayerMask(int i) => new LayerMask { mask = i };
 
@@ -18,15 +16,13 @@ namespace UnityEngine
 			get
 			{
 				if (names != null) return names;
-				string file = Resources.Root + "ProjectSettings/Layers.txt";
+				string[] lines = Resources.Lines("ProjectSettings/Layers");
 				names = new string[32];
-				string[] lines = File.Exists(file) ? File.ReadAllLines(file) : new string[0];
 				for (int i = 0; i < 32; i++) names[i] = i < lines.Length ? lines[i].Trim() : "";
 				return names;
 			}
 		}
 		public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(Names, layerName);
-		public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? Names[layer] : "";
 		public static int GetMask(params string[] layerNames)
 		{
 			int m = 0;
@@ -38,11 +34,9 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get; internal set; }
 		public Transform transform => collider?.transform;
-		public Rigidbody rigidbody => collider?.attachedRigidbody;
 	}
 
 	public static class Physics
@@ -64,45 +58,38 @@ namespace UnityEngine
 			{
 				if (go.destroyed || (layerMask & (1 << go.layer)) == 0 || !go.activeInHierarchy) continue;
 				foreach (Component c in go.comps)
-					if (c is Collider col && col.enabled && Enter(col.bounds, origin, dir, out float d, out Vector3 n) && d <= maxDistance && (!found || d < hit.distance))
+					if (c is Collider col && col.enabled && Enter(col.bounds, origin, dir, out float d) && d <= maxDistance && (!found || d < hit.distance))
 					{
 						found = true;
-						hit = new RaycastHit { point = origin + dir * d, normal = n, distance = d, collider = col };
+						hit = new RaycastHit { point = origin + dir * d, distance = d, collider = col };
 					}
 			}
 			return found;
 		}
-		static bool Enter(Bounds b, Vector3 o, Vector3 d, out float dist, out Vector3 normal)
+		static bool Enter(Bounds b, Vector3 o, Vector3 d, out float near)
 		{
-			dist = 0f;
-			normal = Vector3.zero;
+			near = float.NegativeInfinity;
 			if (b.Contains(o)) return false;
-			float near = float.NegativeInfinity, far = float.PositiveInfinity;
+			float far = float.PositiveInfinity;
 			Vector3 min = b.min, max = b.max;
 			for (int i = 0; i < 3; i++)
 			{
-				float oi = i == 0 ? o.x : i == 1 ? o.y : o.z, di = i == 0 ? d.x : i == 1 ? d.y : d.z;
-				float lo = i == 0 ? min.x : i == 1 ? min.y : min.z, hi = i == 0 ? max.x : i == 1 ? max.y : max.z;
+				float oi = At(o, i), di = At(d, i), lo = At(min, i), hi = At(max, i);
 				if (di == 0f)
 				{
 					if (oi < lo || oi > hi) return false;
 					continue;
 				}
 				float t1 = (lo - oi) / di, t2 = (hi - oi) / di;
-				if (t1 > t2) (t1, t2) = (t2, t1);
-				if (t1 > near)
-				{
-					near = t1;
-					normal = new Vector3(i == 0 ? -Math.Sign(di) : 0, i == 1 ? -Math.Sign(di) : 0, i == 2 ? -Math.Sign(di) : 0);
-				}
-				far = Math.Min(far, t2);
+				near = Math.Max(near, Math.Min(t1, t2));
+				far = Math.Min(far, Math.Max(t1, t2));
 			}
-			dist = near;
 			return near <= far && near >= 0f;
 		}
+		static float At(Vector3 v, int i) => i == 0 ? v.x : i == 1 ? v.y : v.z;
 	}
 
-	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+	public enum ForceMode { Force, Impulse, VelocityChange }
 
 	// No simulation: forces change the velocity, MovePosition moves the transform.
 	public class Rigidbody : Component
@@ -115,7 +102,6 @@ namespace UnityEngine
 		public bool isKinematic { get; set; }
 		public bool freezeRotation { get; set; }
 		public Vector3 centerOfMass { get; set; }
-		public Vector3 position { get => transform.position; set => transform.position = value; }
 		public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
@@ -123,7 +109,6 @@ namespace UnityEngine
 			velocity += mode switch
 			{
 				ForceMode.Force => force * (Time.fixedDeltaTime / mass),
-				ForceMode.Acceleration => force * Time.fixedDeltaTime,
 				ForceMode.Impulse => force / mass,
 				_ => force
 			};
@@ -150,7 +135,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 		public Rigidbody attachedRigidbody
 		{
 			get
@@ -172,9 +156,8 @@ namespace UnityEngine
 	}
 	public class SphereCollider : Collider
 	{
-		public Vector3 center { get; set; }
 		public float radius { get; set; } = 0.5f;
-		internal override Bounds Local => new Bounds(center, Vector3.one * (2f * radius));
+		internal override Bounds Local => new Bounds(Vector3.zero, Vector3.one * (2f * radius));
 	}
 	public class CapsuleCollider : Collider
 	{
@@ -191,16 +174,10 @@ namespace UnityEngine
 			}
 		}
 	}
-	public class MeshCollider : Collider
-	{
-		public Mesh sharedMesh { get; set; }
-		internal override Bounds Local => sharedMesh != null ? sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.zero);
-	}
 
 	public struct ContactPoint
 	{
 		public Vector3 point { get; internal set; }
-		public Vector3 normal { get; internal set; }
 	}
 
 	// Made by the host when it delivers a contact: the other object's collider and the relative velocity.
@@ -210,13 +187,12 @@ namespace UnityEngine
 		{
 			collider = other;
 			this.relativeVelocity = relativeVelocity;
-			contacts = new[] { new ContactPoint { point = other.bounds.center, normal = -relativeVelocity.normalized } };
+			contacts = new[] { new ContactPoint { point = other.bounds.center } };
 		}
 		public Collider collider { get; }
 		public Vector3 relativeVelocity { get; }
 		public ContactPoint[] contacts { get; }
 		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
 		public Rigidbody rigidbody => collider.attachedRigidbody;
 	}
 }

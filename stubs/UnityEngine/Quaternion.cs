@@ -82,7 +82,6 @@ namespace UnityEngine
 			float q = Mathf.Sqrt(1f + f.z - r.x - u.y) * 2f;
 			return new Quaternion((f.x + r.z) / q, (f.y + u.z) / q, q / 4f, (r.y - u.x) / q);
 		}
-		public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 
 		public static Quaternion FromToRotation(Vector3 from, Vector3 to)
 		{
@@ -120,10 +119,5 @@ namespace UnityEngine
 			Vector3 u = new Vector3(q.x, q.y, q.z), t = 2f * Vector3.Cross(u, v);
 			return v + q.w * t + Vector3.Cross(u, t);
 		}
-		// Unity treats rotations as equal when their dot product is within 1e-6 of one.
-		public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-		public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-		public override bool Equals(object o) => o is Quaternion q && x == q.x && y == q.y && z == q.z && w == q.w;
-		public override int GetHashCode() => (x, y, z, w).GetHashCode();
 	}
 }

@@ -3,19 +3,13 @@ namespace UnityEngine
 {
 	public struct Ray
 	{
-		Vector3 dir;
-
 		public Ray(Vector3 origin, Vector3 direction)
 		{
 			this.origin = origin;
-			dir = direction.normalized;
+			this.direction = direction.normalized;
 		}
 
-		public Vector3 origin { get; set; }
-		public Vector3 direction
-		{
-			get => dir;
-			set => dir = value.normalized;
-		}
+		public Vector3 origin { get; }
+		public Vector3 direction { get; }
 	}
 }

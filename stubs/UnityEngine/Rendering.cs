@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): rendering data holders (renderers, meshes, materials, textures, shaders, fonts, cameras, lights, render settings).
+// Stand-in for the Unity engine (UnityEngine): rendering data holders (renderers, meshes, materials, textures, shaders, cameras and frustum tests, lights, render settings, static batching).
 using System;
 using System.Collections.Generic;
 
@@ -42,10 +42,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Shader : Object
-	{
-		public static Shader Find(string name) => new Shader { name = name };
-	}
+	public class Shader : Object { }
 
 	public class Material : Object
 	{
@@ -67,7 +64,6 @@ namespace UnityEngine
 		public void SetTexture(string name, Texture value) => props[name] = value;
 		public Texture GetTexture(string name) => props.TryGetValue(name, out object v) ? (Texture)v : null;
 		public void SetFloat(string name, float value) => props[name] = value;
-		public float GetFloat(string name) => props.TryGetValue(name, out object v) ? (float)v : 0f;
 	}
 
 	public class Renderer : Component
@@ -110,13 +106,12 @@ namespace UnityEngine
 		public Mesh mesh { get => sharedMesh; set => sharedMesh = value; }
 	}
 
-	public enum LightType { Spot, Directional, Point, Area }
+	public enum LightType { Directional, Point }
 	public class Light : Behaviour
 	{
 		public LightType type { get; set; } = LightType.Point;
 		public Color color { get; set; } = Color.white;
 		public float intensity { get; set; } = 1f;
-		public float range { get; set; } = 10f;
 		public Texture cookie { get; set; }
 	}
 
@@ -165,9 +160,6 @@ namespace UnityEngine
 			return new Ray(o, o - transform.position);
 		}
 	}
-
-	public class Font : Object { }
-	public class Sprite : Object { }
 
 	public static class StaticBatchingUtility
 	{

@@ -1,9 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.SceneManagement): SceneManager over the registered scenes.
+// Stand-in for the Unity engine (UnityEngine.SceneManagement): the namespace a script imports; nothing in it is called.
 namespace UnityEngine.SceneManagement
 {
-	public static class SceneManager
-	{
-		public static void LoadScene(string sceneName) => Application.LoadLevel(sceneName);
-		public static void LoadScene(int sceneBuildIndex) => Application.LoadLevel(sceneBuildIndex);
-	}
+	public static class SceneManager { }
 }

@@ -1,12 +1,10 @@
-// Stand-in for the Unity engine (UnityEngine): ScriptableObject (data assets made by name or type).
+// Stand-in for the Unity engine (UnityEngine): ScriptableObject (data assets, also made by class name).
 using System;
 
 namespace UnityEngine
 {
 	public class ScriptableObject : Object
 	{
-		public static ScriptableObject CreateInstance(string className) => CreateInstance(AssetLoader.FindType(className));
-		public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
-		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+		public static ScriptableObject CreateInstance(string className) => (ScriptableObject)Activator.CreateInstance(AssetLoader.FindType(className), true);
 	}
 }

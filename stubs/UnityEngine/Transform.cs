@@ -72,7 +72,6 @@ namespace UnityEngine
 		public void Translate(Vector3 translation) => position += TransformDirection(translation);
 
 		public Transform parent { get => parentT; set => SetParent(value, true); }
-		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (ReferenceEquals(p, parentT)) return;

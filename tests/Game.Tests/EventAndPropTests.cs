@@ -6,24 +6,6 @@ using Object = UnityEngine.Object;
 
 public class EventAndPropTests
 {
-	// The start with a save whose tutorial is done: the menu offers the litterbox.
-	static void Boot()
-	{
-		Play.Boot();
-		GameManager.saveData.statInts["TutorialComplete"] = 1;
-		Application.LoadLevel(0);
-		Play.Run("frames 1");
-	}
-
-	// The litterbox level of a building (BuildingType index) and seed, chosen on the litterbox panel; then the intro and the landing.
-	static void Litterbox(int building, int seed, bool land = true)
-	{
-		Play.Run("click LitterboxButton", "click 0", "click GoButton");
-		for (int i = 0; i < building; i++) Play.Run("click LevelRight");
-		Play.Run("select SeedInput", "type " + seed, "click StartButton");
-		if (land) Play.Run("wait 4", "trigger GroundCheck Floor stay");
-	}
-
 	static void Until(Func<bool> done, float seconds)
 	{
 		for (int i = 0; !done(); i++)
@@ -32,9 +14,6 @@ public class EventAndPropTests
 			Play.Run("frames 1");
 		}
 	}
-
-	// The first active object of a name, as the commands find it.
-	static GameObject First(string name) => Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().First(g => g.name == name);
 
 	// A furniture prefab placed in the first room, as the building generator places it.
 	static GameObject Furnish(string prefab)
@@ -46,15 +25,13 @@ public class EventAndPropTests
 
 	static string Events() => string.Join(",", LevelManager.currEvents.Select(e => e.eventName));
 
-	static string N(float f) => f.ToString(System.Globalization.CultureInfo.InvariantCulture);
-
 	[Fact]
 	public void TheBadgeStartsTheNextEventWhichTheFlashySettingStops()
 	{
 		Fresh.Run(() =>
 		{
-			Boot();
-			Litterbox(0, 9);	// the seed shuffles the events
+			Play.Home();
+			Play.Litterbox(0, 9);	// the seed shuffles the events
 			Assert.Equal("EvDisco,EvDim,EvMouse,EvLaser", Events());
 			RoomManager rm = LevelManager.roomManager;
 			Light light = rm.roomLight;
@@ -88,9 +65,9 @@ public class EventAndPropTests
 	{
 		Fresh.Run(() =>
 		{
-			Boot();
+			Play.Home();
 			Play.Run("click OptionsButton", "click AVTab", "click FlashyToggle", "click OptionsSaveButton", "click OptionsBackButton");
-			Litterbox(0, 9);
+			Play.Litterbox(0, 9);
 			RoomManager rm = LevelManager.roomManager;
 			Until(() => rm.inEvent, 95);
 			Assert.Contains("label EventPanel/EventLabel: Event: Lights Out", Play.Run("print"));
@@ -111,9 +88,9 @@ public class EventAndPropTests
 	{
 		Fresh.Run(() =>
 		{
-			Boot();
+			Play.Home();
 			((SpecialEvent)Resources.Load("Data/Events/LowGravity")).excludeFromLB = false;	// litterbox levels leave it out
-			Litterbox(0, 1);	// low gravity first
+			Play.Litterbox(0, 1);	// low gravity first
 			Assert.Equal("EvGravity,EvMouse,EvLaser,EvDim,EvDisco", Events());
 			Until(() => LevelManager.roomManager.inEvent, 95);
 			Assert.Equal(new Vector3(0f, -1.622f, 0f), Physics.gravity);
@@ -127,8 +104,8 @@ public class EventAndPropTests
 	{
 		Fresh.Run(() =>
 		{
-			Boot();
-			Litterbox(0, 1);	// the mouse hunt first
+			Play.Home();
+			Play.Litterbox(0, 1);	// the mouse hunt first
 			Until(() => GameObject.Find("Mouse(Clone)"), 95);
 			Transform mouse = GameObject.Find("Mouse(Clone)").transform;
 			Play.Run("frames 1");
@@ -150,8 +127,8 @@ public class EventAndPropTests
 	{
 		Fresh.Run(() =>
 		{
-			Boot();
-			Litterbox(0, 8);	// the laser drone first
+			Play.Home();
+			Play.Litterbox(0, 8);	// the laser drone first
 			Until(() => GameObject.Find("LaserDrone(Clone)"), 95);
 			Transform drone = GameObject.Find("LaserDrone(Clone)").transform, sparks = drone.Find("Sparks");
 			Vector3 at = drone.position, hit = sparks.position;
@@ -171,7 +148,7 @@ public class EventAndPropTests
 			Assert.True(Vector3.Angle(hit - at, dir) < 0.1f);
 			int mask = LayerMask.GetMask("Level", "Wall", "Floor", "PlayObj");
 			Assert.Contains(Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>(), c => (mask & 1 << c.gameObject.layer) != 0 && (c.bounds.ClosestPoint(hit) - hit).sqrMagnitude < 1e-6f);
-			Rigidbody mug = First("Mug(Clone)").GetComponent<Rigidbody>();
+			Rigidbody mug = Play.Active("Mug(Clone)")[0].GetComponent<Rigidbody>();
 			Vector3 pushed = mug.velocity - 50f / mug.mass * sparks.forward;
 			Play.Run("trigger Sparks Mug(Clone)");
 			Assert.True((pushed - mug.velocity).magnitude < 1e-3f);
@@ -187,9 +164,9 @@ public class EventAndPropTests
 	{
 		string dir = Fresh.Run(() =>
 		{
-			Boot();
-			Litterbox(2, 5);
-			GameObject[] frames = Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Where(g => g.name == "TestFrame(Clone)").ToArray();
+			Play.Home();
+			Play.Litterbox(2, 5);
+			GameObject[] frames = Play.Active("TestFrame(Clone)");
 			Assert.NotEmpty(frames);
 			string[] shown = frames.Select(f => f.GetComponent<PhotoFrame>().photoName).ToArray(), left = Photos(LevelManager.currCatPhotos, LevelManager.currDogPhotos);
 			Assert.Equal(Photos((FramePhotoList)Resources.Load("Data/Photos/CatPhotos"), (FramePhotoList)Resources.Load("Data/Photos/OtherPetPhotos")).OrderBy(n => n), shown.Concat(left).OrderBy(n => n));
@@ -238,14 +215,14 @@ public class EventAndPropTests
 	{
 		Fresh.Run(() =>
 		{
-			Boot();
-			Litterbox(0, 3);
+			Play.Home();
+			Play.Litterbox(0, 3);
 			string[] left = Photos(LevelManager.currCatPhotos, LevelManager.currDogPhotos);
 			PhotoSpawnerTest spawner = new GameObject("Photo Spawner").AddComponent<PhotoSpawnerTest>();
 			spawner.transform.position = new Vector3(2f, 3f, -1f);
 			spawner.framePrefab = (GameObject)Resources.Load("Prefabs/Objects/TestFrame");
 			spawner.columns = 4;
-			Play.Run("wait " + N(left.Length * 0.1f + 0.5f));
+			Play.Run("frames " + (6 * left.Length + 30));	// one a tenth of a second
 			Transform laid = GameObject.Find("Photo Frames").transform;
 			Assert.Equal(left.OrderBy(n => n), laid.Cast<Transform>().Select(t => t.GetComponent<PhotoFrame>().photoName).OrderBy(n => n));
 			for (int i = 0; i < laid.childCount; i++) Assert.True(new Vector3(2f + i % 4, 3f - i / 4, -1f) == laid.GetChild(i).position);
@@ -260,8 +237,8 @@ public class EventAndPropTests
 	{
 		Fresh.Run(() =>
 		{
-			Boot();
-			Litterbox(2, 5);
+			Play.Home();
+			Play.Litterbox(2, 5);
 			var rooms = LevelManager.roomTransforms;
 			for (int i = 0; i < rooms.Count; i++)
 			{
@@ -275,7 +252,7 @@ public class EventAndPropTests
 			Vector3 at = LevelManager.roomManager.playerObj.transform.position;
 			Play.Run("place FPSController(Clone) 150 1 -10", "wait 0.6");
 			Assert.True(Shown(furniture, false));
-			Play.Run("place FPSController(Clone) " + N(at.x) + " " + N(at.y) + " " + N(at.z), "wait 0.6");
+			Play.Run(Play.Place("FPSController(Clone)", at), "wait 0.6");
 			Assert.True(Shown(furniture));
 		});
 	}
@@ -287,10 +264,10 @@ public class EventAndPropTests
 	{
 		Fresh.Run(() =>
 		{
-			Boot();
-			Litterbox(2, 5);
+			Play.Home();
+			Play.Litterbox(2, 5);
 			const string swat = "mouse 0 down", reach = "frames 3", done = "mouse 0 up";	// the paw's collider is on while it swings
-			ParticleSystem water = First("Faucet").GetComponent<ParticleSystem>();
+			ParticleSystem water = Play.Active("Faucet")[0].GetComponent<ParticleSystem>();
 			Play.Run(swat, reach, "trigger Faucet Paw", done);
 			Assert.True(water.isPlaying);
 			Play.Run("wait 3");
@@ -299,7 +276,7 @@ public class EventAndPropTests
 			Assert.False(water.isPlaying);
 			Assert.DoesNotContain("Water (loop)", Playing());
 			Assert.Contains("PianoNote", Playing());
-			GameObject box = First("CardboardBox(Clone)");
+			GameObject box = Play.Active("CardboardBox(Clone)")[0];
 			for (int hits = 2; hits >= 0; hits--)
 			{
 				Play.Run(swat, reach, "trigger CardboardBox(Clone) Paw", done);
@@ -311,7 +288,7 @@ public class EventAndPropTests
 			Assert.False(box);
 			CandlestickFire candle = (CandlestickFire)Object.FindObjectsOfType(typeof(CandlestickFire))[0];
 			Vector3 at = candle.transform.position;
-			Play.Run("place FPSController(Clone) " + N(at.x) + " 0.9 " + N(at.z - 1), swat, reach, "trigger Paw Candlestick(Clone)", done);
+			Play.Run(Play.Place("FPSController(Clone)", new Vector3(at.x, 0.9f, at.z - 1)), swat, reach, "trigger Paw Candlestick(Clone)", done);
 			Assert.True(candle.candleRB.velocity.magnitude > candle.extinguishSpeed);
 			Assert.False(candle.fireParticles[0].activeSelf);
 		});
@@ -322,8 +299,8 @@ public class EventAndPropTests
 	{
 		Fresh.Run(() =>
 		{
-			Boot();
-			Litterbox(2, 5, false);
+			Play.Home();
+			Play.Litterbox(2, 5, false);
 			Until(() => Object.FindObjectsOfType(typeof(DoorControl)).Length > 0, 5);
 			DoorControl[] doors = Object.FindObjectsOfType(typeof(DoorControl)).Cast<DoorControl>().ToArray();
 			float[] closed = doors.Select(d => d.transform.localEulerAngles.y).ToArray();
@@ -335,7 +312,7 @@ public class EventAndPropTests
 				Assert.True(n >= 0);
 				Assert.Equal(book.outlineMeshes[n], book.transform.Find("ObjOutline").GetComponent<MeshFilter>().sharedMesh);
 			}
-			GameObject mug = First("Mug(Clone)");
+			GameObject mug = Play.Active("Mug(Clone)")[0];
 			int goal = LevelManager.currGameMode.currNum;
 			Play.Run("trigger Opening Mug(Clone)");	// the trash can counts it
 			Assert.True(mug.GetComponent<PhysObj>().hasBeenCounted);
@@ -353,7 +330,7 @@ public class EventAndPropTests
 				Play.Run("frames 1");
 				Assert.Equal(from < 0, dates.gameObject.activeSelf);
 			}
-			InsideBox inside = GameObject.Find("BoxTrigger").GetComponent<InsideBox>();
+			InsideBox inside = Play.On<InsideBox>("BoxTrigger");
 			Play.Run("trigger BoxTrigger FPSController(Clone)");
 			Assert.True(inside.catInBox);
 			Play.Run("trigger BoxTrigger FPSController(Clone) exit");
@@ -366,12 +343,12 @@ public class EventAndPropTests
 	{
 		Fresh.Run(() =>
 		{
-			Boot();
-			Litterbox(0, 3);
+			Play.Home();
+			Play.Litterbox(0, 3);
 			Transform belt = Furnish("Checkout").transform.Find("Belt");
 			Play.Run("frames 1");
 			Assert.Equal(Time.time * 0.5f, belt.GetComponent<Renderer>().material.mainTextureOffset.y, 4);
-			Transform mug = First("Mug(Clone)").transform;
+			Transform mug = Play.Active("Mug(Clone)")[0].transform;
 			Vector3 at = mug.position;
 			Play.Run("trigger Belt Mug(Clone) stay");
 			Assert.True(at - belt.right * (1.5f / 60f) == mug.position);
@@ -386,7 +363,7 @@ public class EventAndPropTests
 			Assert.True(sparks.Count > 1);
 			Transform cam = LevelManager.roomManager.playerCamera.transform;
 			Vector3 stand = mug.position - cam.forward * 0.6f - cam.localPosition;	// the mug just in front of the eyes
-			Play.Run("place FPSController(Clone) " + N(stand.x) + " " + N(stand.y) + " " + N(stand.z), "trigger \"Rooms/" + mug.parent.parent.name + "/Trigger\" FPSController(Clone) stay", "key F");
+			Play.Run(Play.Place("FPSController(Clone)", stand), "trigger \"Rooms/" + mug.parent.parent.name + "/Trigger\" FPSController(Clone) stay", "key F");
 			Renderer look = mug.GetComponent<Renderer>();
 			Assert.Equal(("Toon/Transparent", 0.5f), (look.material.shader.name, look.material.color.a));
 			Assert.Equal("Toon/Transparent Outline", mug.Find("ObjOutline").GetComponent<Renderer>().material.shader.name);
@@ -402,8 +379,9 @@ public class EventAndPropTests
 		Fresh.Run(() =>
 		{
 			Play.Boot();
-			Assert.Contains("label MainHUD/Indicator(Clone): Jump in the box!", Play.Run("click TutorialButton", "wait 4", "mouse 0", "trigger Paw Mug", "collide Mug Floor", "collide RubberDuck Floor", "collide YarnBall Floor", "print"));
-			UIIndicator indicator = GameObject.Find("Indicator(Clone)").GetComponent<UIIndicator>();
+			Play.Tutorial();
+			Assert.Contains("label MainHUD/Indicator(Clone): Jump in the box!", Play.KnockTutorial());
+			UIIndicator indicator = Play.On<UIIndicator>("Indicator(Clone)");
 			foreach (float turn in new[] { 20f, 150f })
 			{
 				Play.Run("look " + turn + " 0", "frames 10");

@@ -1,53 +1,18 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
 public class LevelTests
 {
-	// A save past the tutorial, on its home panel as a new start shows it.
-	static void Home()
-	{
-		Play.Boot();
-		GameManager.saveData.statInts["TutorialComplete"] = 1;
-		((NewMainMenu)Object.FindObjectsOfType(typeof(NewMainMenu))[0]).ShowHome();
-	}
-
-	// An objective game on a seeded progression, stopped in the first frames of the intro.
-	static void Objective(int seed)
-	{
-		LevelManager.setSeed = true;
-		LevelManager.litterboxSeed = seed;
-		Play.Run("click ObjectiveButton", "click 0", "click GoButton", "frames 2");
-	}
-
 	static GameMode Mode => LevelManager.currGameMode;
-
-	static PhysObj[] Standing(System.Func<string, bool> name) => Object.FindObjectsOfType(typeof(PhysObj)).Cast<PhysObj>().Where(p => !p.hasBeenCounted && name(p.name.Replace("(Clone)", ""))).ToArray();
-
-	// Objects hitting the floor, as the physics engine reports it, each by its name and rank ("Mug(Clone)#3"); returns the last print.
-	static string Knock(params PhysObj[] objs)
-	{
-		foreach (PhysObj o in objs)	// one at a time: a plate breaks into pieces
-			Play.Run("collide " + o.name + "#" + (Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Where(g => g.name == o.name).ToList().IndexOf(o.gameObject) + 1) + " Floor");
-		return Play.Run("print");
-	}
-
-	// Knocks standing objects down while the level is on.
-	static string KnockAll()
-	{
-		foreach (PhysObj o in Standing(n => true))
-			if (LevelManager.roomManager.currGameState == GameStates.MAIN) Knock(o);
-		return Play.Run("print");
-	}
 
 	[Fact]
 	public void AnObjectiveBuildingIsGeneratedFromItsSeedAndTheIntroHandsOverToThePlayer()
 	{
 		Fresh.Run(() =>
 		{
-			Home();
-			Objective(7);
+			Play.Home();
+			Play.Objective(7, false);
 			string intro = Play.Run("print"), layout = Play.Run("print layout");
 			Assert.Contains("state: MAIN (intro)", intro);
 			MotiveTextList t = LevelManager.roomManager.introMotives;
@@ -79,7 +44,7 @@ public class LevelTests
 
 			// the same seed again, from the menu, gives the same building
 			Play.Run("key Escape", "click QuitButton", "frames 2");
-			Objective(7);
+			Play.Objective(7, false);
 			Assert.Equal(layout, Play.Run("print layout"));
 		});
 	}
@@ -89,31 +54,30 @@ public class LevelTests
 	{
 		Fresh.Run(() =>
 		{
-			Home();
-			Objective(7);
-			Play.Run("wait 4");
+			Play.Home();
+			Play.Objective(7);
 			string goal = "/" + Mode.targetNum, sec = Mode.secTarget;
 			Assert.NotEqual(sec, Mode.highValObj);
-			PhysObj hv = Standing(n => n == Mode.highValObj)[0];
+			PhysObj hv = Play.Standing(n => n == Mode.highValObj)[0];
 			Play.Run("collide " + hv.name + " KitchenCounter(Clone)");
 			Assert.Equal(0, Mode.currNum);
-			string s = Knock(hv);
+			string s = Play.Knock(hv);
 			Assert.Contains("score: " + Mode.valMultiplier + goal, s);
 			Assert.Contains("label PhysObjSprite(Clone)/Points: " + Mode.valMultiplier + "\n", s);
-			Knock(hv);
+			Play.Knock(hv);
 			Assert.Equal(Mode.valMultiplier, Mode.currNum);
 
-			PhysObj[] secs = Standing(n => n == sec).Take(Mode.secTargetNum).ToArray();
-			s = Knock(secs.SkipLast(1).ToArray());
+			PhysObj[] secs = Play.Standing(n => n == sec).Take(Mode.secTargetNum).ToArray();
+			s = Play.Knock(secs.SkipLast(1).ToArray());
 			Assert.Contains("score: " + (Mode.valMultiplier + secs.SkipLast(1).Sum(o => o.numValue)) + goal, s);
 			Assert.Contains("SecObjLabel: x1", s);
 			Assert.Contains("PhysObjSprite(Clone)/Multi: x" + (secs.Length - 1), s);
 			Assert.Null(GameObject.Find("TreasureBox(Clone)"));
-			Assert.Contains("SecObjLabel: Done!", Knock(secs[^1]));
+			Assert.Contains("SecObjLabel: Done!", Play.Knock(secs[^1]));
 			Assert.NotNull(GameObject.Find("TreasureBox(Clone)"));
 
 			Assert.NotNull(GameObject.Find("TransitionBox(Clone)/BoxCover"));
-			s = KnockAll();
+			s = Play.KnockAll();
 			Assert.Contains("state: INTERMISSION", s);
 			Assert.Contains("score: " + Mode.targetNum + goal, s);
 			Assert.Contains("timer: Complete!", s);
@@ -125,22 +89,26 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void LitterboxCountsEveryObjectWithItsBoxOpenAndNoClock()
+	public void LitterboxCountsEveryObjectWithItsBoxOpenAndNoClockAndItsBoxEndsWithTheScoreSaved()
 	{
 		Fresh.Run(() =>
 		{
-			Home();
-			Play.Run("click LitterboxButton", "click 0", "click GoButton", "select SeedInput", "type 5", "click StartButton", "wait 4");
-			PhysObj[] all = Standing(n => true);
+			Play.Home();
+			Play.Litterbox(0, 5);
+			PhysObj[] all = Play.Standing();
 			Assert.Equal((0, all.Length), (Mode.mode, Mode.targetNum));
 			Assert.Null(GameObject.Find("TransitionBox(Clone)/BoxCover"));
-			string s = Knock(all.Skip(1).ToArray());
+			string s = Play.Knock(all.Skip(1).ToArray());
 			Assert.Contains("score: " + (all.Length - 1) + "\n", s);
 			Assert.Contains("timer: Litterbox", Play.Run("wait 2", "print"));
-			s = Knock(all[0]);
+			s = Play.Knock(all[0]);
 			Assert.Contains("score: Done! (" + all.Length + ")", s);
 			Assert.Contains("Indicator(Clone): Next house!", s);
 			Assert.Contains("state: MAIN\n", s);
+			Assert.Contains("TallyLabel: [f6f06d]Score: " + all.Length + "[-]", Play.IntoBox());
+			Assert.Equal(all.Length, GameManager.saveData.statInts["HighestLitterbox"]);
+			Assert.True(GameManager.saveData.statFloats["LitterboxPlaytime"] > 0f);
+			Assert.Contains("menu: LITTERBOXOPTIONS", Play.Run("click NextButton", "frames 2", "print"));
 		});
 	}
 
@@ -150,22 +118,22 @@ public class LevelTests
 		Fresh.Run(() =>
 		{
 			((Building)Resources.Load("Buildings/Apartment")).forceMode = 1;
-			Home();
-			Objective(7);
-			PhysObj[] objs = Standing(n => n != Mode.highValObj).Take(9).ToArray();
+			Play.Home();
+			Play.Objective(7, false);
+			PhysObj[] objs = Play.Standing(n => n != Mode.highValObj).Take(9).ToArray();
 			int points = objs.Sum(o => o.basePointValue), target = 2 * points + 1;
 			Mode.SetGameMode(1, target);	// the generator sets no clock nor target for this mode
 			Mode.gameTimer = 120;
 			Play.Run("wait 4");
-			string goal = "/" + target.ToString("n0"), s = Knock(objs.Take(8).ToArray());
+			string goal = "/" + target.ToString("n0"), s = Play.Knock(objs.Take(8).ToArray());
 			Assert.Contains("score: 0" + goal, s);
 			Assert.DoesNotContain("COMBO", s);
-			Assert.Contains("ComboLabel: COMBO! x2", Knock(objs[8]));
+			Assert.Contains("ComboLabel: COMBO! x2", Play.Knock(objs[8]));
 			s = Play.Run("wait 1", "print");
 			Assert.Contains("score: " + (2 * points).ToString("n0") + goal, s);
 			Assert.Contains("state: MAIN", s);
-			PhysObj hv = Standing(n => n == Mode.highValObj)[0];
-			Assert.Contains("Points: " + 3 * hv.basePointValue, Knock(hv));
+			PhysObj hv = Play.Standing(n => n == Mode.highValObj)[0];
+			Assert.Contains("Points: " + 3 * hv.basePointValue, Play.Knock(hv));
 			s = Play.Run("wait 1", "print");
 			Assert.Contains("score: " + (2 * points + 3 * hv.basePointValue).ToString("n0") + goal, s);
 			Assert.Contains("timer: Complete!", s);
@@ -182,58 +150,36 @@ public class LevelTests
 		Fresh.Run(() =>
 		{
 			((Building)Resources.Load("Buildings/Apartment")).forceMode = 3;
-			Home();
-			Objective(7);
-			Play.Run("wait 4");
+			Play.Home();
+			Play.Objective(7);
 			string goal = " | /$" + Mode.targetNum.ToString("n0");
-			PhysObj o = Standing(n => n != Mode.highValObj)[0], hv = Standing(n => n == Mode.highValObj)[0];
-			string s = Knock(o);
+			PhysObj o = Play.Standing(n => n != Mode.highValObj)[0], hv = Play.Standing(n => n == Mode.highValObj)[0];
+			string s = Play.Knock(o);
 			Assert.Contains("score: $" + o.dollarValue.ToString("n0") + goal, s);
 			Assert.Contains("Points: $" + o.dollarValue.ToString("n0"), s);
-			s = Knock(hv);
+			s = Play.Knock(hv);
 			Assert.Contains("score: $" + (o.dollarValue + Mode.valMultiplier).ToString("n0") + goal, s);
 			Assert.Contains("Points: $" + Mode.valMultiplier.ToString("n0"), s);
-			Assert.Contains("timer: Complete!", KnockAll());
+			Assert.Contains("timer: Complete!", Play.KnockAll());
 		});
 		Fresh.Run(() =>
 		{
 			((Building)Resources.Load("Buildings/Apartment")).forceMode = 4;
-			Home();
-			Objective(7);
-			string s = Play.Run("wait 4", "print");
+			Play.Home();
+			Play.Objective(7);
+			string s = Play.Run("print");
 			Assert.Contains("PreGameLabel: Shopping list:", s);
 			string item = Mode.targetObjDict.Keys.First();
 			int n = Mode.targetObjDict[item];
 			Assert.Equal("x" + n, Shop(item));
-			Knock(Standing(k => k == item).Take(n - 1).ToArray());
+			Play.Knock(Play.Standing(k => k == item).Take(n - 1).ToArray());
 			Assert.Equal("x1", Shop(item));
-			Knock(Standing(k => k == item).Take(1).ToArray());
+			Play.Knock(Play.Standing(k => k == item).Take(1).ToArray());
 			Assert.Equal("OK!", Shop(item));
 			Assert.Contains("state: MAIN", Play.Run("print"));
-			s = KnockAll();
+			s = Play.KnockAll();
 			Assert.All(Mode.targetObjDict.Keys, k => Assert.Equal("OK!", Shop(k)));
 			Assert.Contains("timer: Complete!", s);
-		});
-	}
-
-	[Fact]
-	public void TheTutorialListTicksOffEachObject()
-	{
-		Fresh.Run(() =>
-		{
-			Play.Boot();
-			string s = Play.Run("click TutorialButton", "wait 4", "print");
-			Assert.Contains("score: 0/3", s);
-			Assert.Contains("label Mug/Multi: x1", s);
-			s = Play.Run("collide Mug Floor", "collide Mug Floor", "print");
-			Assert.Contains("score: 1/3", s);
-			Assert.Contains("label Mug/Multi: OK!", s);
-			Assert.Contains("label RubberDuck/Multi: x1", s);
-			Assert.Contains("label RubberDuck/Multi: OK!", Play.Run("collide RubberDuck Floor", "print"));
-			s = Play.Run("collide YarnBall Floor", "print");
-			Assert.Contains("goal: 3/3", s);
-			Assert.Contains("timer: Complete!", s);
-			Assert.Contains("Indicator(Clone): Jump in the box!", s);
 		});
 	}
 
@@ -246,12 +192,11 @@ public class LevelTests
 	{
 		Fresh.Run(() =>
 		{
-			Home();
+			Play.Home();
 			foreach (BuildingType type in new[] { BuildingType.Apartment, BuildingType.House, BuildingType.Mansion })
 			{
-				Play.Run("click LitterboxButton", "click 0", "click GoButton");
-				for (int i = 0; i < (int)type; i++) Play.Run("click LevelRight");
-				string layout = Play.Run("select SeedInput", "type 4", "click StartButton", "wait 4", "print layout"), s = Play.Run("print");
+				Play.Litterbox((int)type, 4);
+				string layout = Play.Run("print layout"), s = Play.Run("print");
 				Building b = (Building)Resources.Load("Buildings/" + type);
 				Transform rooms = GameObject.Find("Rooms").transform;
 				Assert.StartsWith("building: " + type, layout);

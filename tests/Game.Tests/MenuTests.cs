@@ -2,20 +2,9 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
 public class MenuTests
 {
-	// A save whose tutorial is done, shown on the home panel as a new start would show it.
-	static void BootDone()
-	{
-		Play.Boot();
-		GameManager.saveData.statInts["TutorialComplete"] = 1;
-		((NewMainMenu)Object.FindObjectsOfType(typeof(NewMainMenu))[0]).ShowHome();
-	}
-
-	static T On<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
-
 	[Fact]
 	public void HomeOffersTheTutorialFirstThenEachButtonOpensItsPanel()
 	{
@@ -43,7 +32,7 @@ public class MenuTests
 				Assert.Contains("menu: " + menu, Play.Run("click " + button, "print"));
 				Assert.Contains("menu: MAIN", Play.Run("click " + back, "print"));
 			}
-			RandomizeMenuWall wall = GameObject.Find("MenuWall").GetComponent<RandomizeMenuWall>();
+			RandomizeMenuWall wall = Play.On<RandomizeMenuWall>("MenuWall");
 			Assert.Contains(wall.wallMat.mainTexture, wall.wallTexs);
 			Assert.Equal(1f, RenderSettings.ambientLight.r);
 			Transform cam = GameObject.Find("Main Camera").transform;
@@ -61,7 +50,7 @@ public class MenuTests
 	{
 		Fresh.Run(() =>
 		{
-			BootDone();
+			Play.Home();
 			GameManager.UnlockCat("Magoo");
 			Play.Run("click ObjectiveButton");
 			Assert.Equal(3, GameObject.Find("CatGrid").transform.childCount);
@@ -79,7 +68,7 @@ public class MenuTests
 	{
 		Fresh.Run(() =>
 		{
-			BootDone();
+			Play.Home();
 			string layout = Play.Run("click LitterboxButton", "click 0", "click GoButton", "click LevelLeft", "click LevelRight", "click LevelRight", "select SeedInput", "type 4321",
 				"click StartButton", "wait 4", "print layout");
 			Assert.StartsWith("building: House", layout);
@@ -100,7 +89,7 @@ public class MenuTests
 	{
 		Fresh.Run(() =>
 		{
-			BootDone();
+			Play.Home();
 			GameManager.UnlockCat("Magoo");
 			GameManager.saveData.objHitDict["Kitchen"]["Mug"] = 2;
 			Play.Run("click ObjectiveButton", "click CatSelectPanel/BackButton", "click CollectionButton", "click ObjectsButton", "frames 10", "click CollectionPanel/BackButton",
@@ -108,7 +97,7 @@ public class MenuTests
 				"click AVTab", "drag MusicSlider 0.5", "click Fullscreen", "click QualityLeft", "click OptionsSaveButton");
 			Assert.Equal(new object[] { 1.6f, 110, 1, 5, 0, "Fancy" }, new object[] { PlayerPrefs.GetFloat("Sensitivity"), PlayerPrefs.GetInt("FOV"), PlayerPrefs.GetInt("InvertY"),
 				PlayerPrefs.GetInt("MusicVolume"), PlayerPrefs.GetInt("Fullscreen"), PlayerPrefs.GetString("QualityName") });
-			Assert.Equal(0.5f, On<AudioSource>("Music").volume);
+			Assert.Equal(0.5f, Play.On<AudioSource>("Music").volume);
 			Play.Run("click OptionsResetButton");
 			Assert.Equal(new object[] { 10, 1, "Purrfect" }, new object[] { PlayerPrefs.GetInt("MusicVolume"), PlayerPrefs.GetInt("Fullscreen"), PlayerPrefs.GetString("QualityName") });
 			Assert.Contains("FOVValue: 110", Play.Run("click ControlsTab", "drag FOVSlider 0", "click OptionsBackButton", "click OptionsButton", "print"));
@@ -117,11 +106,13 @@ public class MenuTests
 			Play.Run("click LangLeft", "click DeleteDataButton", "click YesButton", "frames 2");
 			Assert.Equal(new[] { true, false, false }, GameManager.saveData.catsUnlocked);
 			Assert.Equal(0, GameManager.saveData.objHitDict["Kitchen"]["Mug"]);
-			NewMainMenu menu = (NewMainMenu)Object.FindObjectsOfType(typeof(NewMainMenu))[0];
+			NewMainMenu menu = Play.Menu;
 			Assert.Equal(0, menu.collectionScr.typeGrid.transform.childCount);
 			Assert.Equal(new[] { "Nippy", "LockedCat", "LockedCat" }, menu.catSelectScr.buttonGrid.transform.Cast<Transform>().Select(b => b.GetChild(0).GetComponent<UISprite>().spriteName));
-			string back = Play.Run("click ReplayTutorialButton", "wait 4", "mouse 0", "trigger Paw Mug", "collide Mug Floor", "collide RubberDuck Floor", "collide YarnBall Floor",
-				"trigger BoxTrigger FPSController(Clone)", "wait 7", "click NextButton", "wait 1", "print");
+			Play.Run("click ReplayTutorialButton", "wait 4");
+			Play.KnockTutorial();
+			Play.IntoBox();
+			string back = Play.Run("click NextButton", "wait 1", "print");
 			Assert.Contains("scene: MainMenuNewTest", back);
 			Assert.Contains("options: Other", back);
 		});
@@ -143,8 +134,9 @@ public class MenuTests
 			ControlManager.SetDefaultControls();
 			ControlManager.LoadBindings();
 			Assert.Equal("J", ControlManager.currActions.MoveLeft.Bindings[0].Name);
-			Play.Run("click OptionsBackButton", "click TutorialButton", "wait 4");
-			Assert.Equal("Keyboard_White_J", On<PlayerUI>("FPSController(Clone)").tutMoveLeft.spriteName);
+			Play.Run("click OptionsBackButton");
+			Play.Tutorial();
+			Assert.Equal("Keyboard_White_J", Play.On<PlayerUI>("FPSController(Clone)").tutMoveLeft.spriteName);
 		});
 	}
 
@@ -157,8 +149,9 @@ public class MenuTests
 			GameManager.UnlockPhoto(1, "Magoo_1");
 			GameManager.saveData.statInts["A_MOUSE_1"] = 1;
 			GameManager.saveData.statFloats["LitterboxPlaytime"] = 3725f;
-			string stats = Play.Run("click TutorialButton", "wait 4", "mouse 0", "trigger Paw Mug", "collide Mug Floor", "key Escape", "click QuitButton", "wait 1",
-				"click CollectionButton", "print");
+			Play.Tutorial();
+			Play.KnockTutorial(1);
+			string stats = Play.Run("key Escape", "click QuitButton", "wait 1", "click CollectionButton", "print");
 			Assert.Contains("Objects toppled: 1 |", stats);
 			Assert.Contains("Litterbox play time: 01:02:05 |", stats);
 			Assert.Contains("Photos found: 1/12", stats);
@@ -169,8 +162,8 @@ public class MenuTests
 			Assert.Equal("LockedAchievement", achs.Find("Mouse Hunter").GetChild(0).GetComponent<UISprite>().spriteName);
 			Assert.Equal("AchUnlocksCat", achs.Find("Seeing Red").GetChild(3).GetComponent<UILocalize>().key);
 			Assert.Contains("POS_Mug/Multi: x1\nlabel POS_Mug/New: New!", Play.Run("click ObjectsButton", "frames 10", "print"));
-			Assert.Equal("Mug", On<UISprite>("POS_Mug").spriteName);
-			Assert.Equal("QuestionMark", On<UISprite>("POS_Plate").spriteName);
+			Assert.Equal("Mug", Play.On<UISprite>("POS_Mug").spriteName);
+			Assert.Equal("QuestionMark", Play.On<UISprite>("POS_Plate").spriteName);
 			Transform types = GameObject.Find("TypeScroll").transform;
 			Assert.False(GameObject.Find("ButtonLeft"));
 			Play.Run("click ButtonRight");
@@ -181,7 +174,7 @@ public class MenuTests
 			string photos = Play.Run("click PhotosButton", "frames 15", "hover CP_Magoo_1", "print");
 			Assert.Contains("FoundLabel: 1/12 Photos found", photos);
 			Assert.Contains("PreviewLabel: Magoo", photos);
-			Assert.Equal("Magoo_1", On<UITexture>("PreviewTex").mainTexture.name);
+			Assert.Equal("Magoo_1", Play.On<UITexture>("PreviewTex").mainTexture.name);
 			Assert.Equal("PhotoLock", GameObject.Find("PhotoGrid").transform.GetChild(0).GetChild(0).GetChild(0).GetComponent<UITexture>().mainTexture.name);
 		});
 	}
@@ -226,7 +219,7 @@ public class MenuTests
 	{
 		Fresh.Run(() =>
 		{
-			BootDone();
+			Play.Home();
 			Play.Run("click ObjectiveButton", "click 0", "click 0");
 			Assert.False(GameObject.Find("GoButton"));
 			Assert.Contains("menu: CATSELECT", Play.Run("click 0", "key Escape", "print"));

@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Linq;
 using InControl;
 using UnityEngine;
@@ -7,36 +6,12 @@ using Xunit;
 public class PlayerTests
 {
 	static RigidbodyFPS Player => (RigidbodyFPS)Object.FindObjectsOfType(typeof(RigidbodyFPS))[0];
-	static T Find<T>(string name) where T : Component => (T)GameObject.Find(name).GetComponent(typeof(T));
 	static int Stat(string name) => GameManager.saveData.statInts[name];
 	static int CatsUnlocked => GameManager.saveData.catsUnlocked.Count(c => c);
 	static int[] Mods(params int[] more) => new[] { LevelManager.modJump, LevelManager.modMove, LevelManager.modSPower, LevelManager.modSSpeed }.Concat(more).ToArray();
 
-	// The tutorial from the menu, the player landed.
-	static void Tutorial()
-	{
-		Play.Boot();
-		Play.Run("click TutorialButton", "wait 4", "trigger GroundCheck Floor stay");
-	}
-
-	// An objective level of the given seed from the menu, the player landed.
-	static void Level(int seed)
-	{
-		Play.Boot();
-		GameManager.saveData.statInts["TutorialComplete"] = 1;
-		((NewMainMenu)Object.FindObjectsOfType(typeof(NewMainMenu))[0]).ShowHome();
-		LevelManager.setSeed = true;
-		LevelManager.litterboxSeed = seed;
-		Play.Run("click ObjectiveButton", "click 0", "click GoButton", "wait 4", "trigger GroundCheck Floor stay");
-	}
-
-	// The physics engine bringing an object in front of the player's eyes.
-	static string InFront(string name)
-	{
-		Transform cam = Player.FPSCamera.transform;
-		Vector3 p = cam.position + 0.6f * cam.forward;
-		return string.Format(CultureInfo.InvariantCulture, "place {0} {1} {2} {3}", name, p.x, p.y, p.z);
-	}
+	// Just in front of the player's eyes, where the physics engine brings what the mouth takes.
+	static Vector3 InFront => Player.FPSCamera.transform.position + 0.6f * Player.FPSCamera.transform.forward;
 
 	[Fact]
 	public void KeysAndMouseMoveTheGroundedPlayerWhereItFaces()
@@ -78,7 +53,8 @@ public class PlayerTests
 		Fresh.Run(() =>
 		{
 			PlayerPrefs.SetInt("CrouchToggle", 1);
-			Tutorial();
+			Play.Boot();
+			Play.Tutorial();
 			RigidbodyFPS p = Player;
 			Play.Run("key C", "frames 5");
 			Assert.Equal(States.CROUCHING, p.currState);
@@ -96,18 +72,19 @@ public class PlayerTests
 	{
 		Fresh.Run(() =>
 		{
-			Level(17);
+			Play.Home();
+			Play.Objective(17);
 			Play.Run("trigger \"Rooms/Living Room/Trigger\" FPSController(Clone) stay", "key F");
 			Assert.Equal(1, Stat("TotalMeows"));
-			SwatPaw paw = Find<SwatPaw>("Paw");
-			Rigidbody mug = Find<Rigidbody>("Mug(Clone)");
-			Play.Run(InFront("Mug(Clone)"), "mouse 0");
+			SwatPaw paw = Play.On<SwatPaw>("Paw");
+			Rigidbody mug = Play.On<Rigidbody>("Mug(Clone)");
+			Play.Run(Play.Place("Mug(Clone)", InFront), "mouse 0");
 			Assert.True(paw.GetComponent<Renderer>().enabled && paw.pawsSwatted);
 			Play.Run("trigger Paw Mug(Clone)");
 			Assert.False(mug.isKinematic);
 			Assert.True(mug.velocity.magnitude > 1f);
-			Play.Run("frames 30", InFront("Mug(Clone)"), "frames 20", "key F");
-			MeowthButton mouth = Find<MeowthButton>("Main Camera");
+			Play.Run("frames 30", Play.Place("Mug(Clone)", InFront), "frames 20", "key F");
+			MeowthButton mouth = Play.On<MeowthButton>("Main Camera");
 			Assert.True(mouth.holdingObj);
 			Assert.Equal("Keyboard_White_F", mouth.UISpr.spriteName);
 			Assert.Contains("label MainHUD/MeowthLabel: Drop", Play.Run("print"));
@@ -125,7 +102,8 @@ public class PlayerTests
 	{
 		Fresh.Run(() =>
 		{
-			Tutorial();
+			Play.Boot();
+			Play.Tutorial();
 			GameManager.saveData.statInts["TotalMeows"] = 98;
 			Play.Run("key F", "key F");
 			Assert.Equal(99, Stat("TotalMeows"));	// the first meow still plays
@@ -142,7 +120,8 @@ public class PlayerTests
 	{
 		Fresh.Run(() =>
 		{
-			Level(18);
+			Play.Home();
+			Play.Objective(18);
 			// the bed's bonus spot drew its upgrade
 			Assert.Contains("Upgrade: [53a6f0]Jump[-] +1", Play.Run("trigger Collectibles/JumpUp(Clone) FPSController(Clone)", "print"));
 			Assert.Equal(new[] { 1, 0, 0, 0 }, Mods());
@@ -150,24 +129,24 @@ public class PlayerTests
 			Assert.Equal("Supermarket", LevelManager.currProg[1].buildingName);
 			Play.Run("collide Plate(Clone)#1 Floor", "collide Plate(Clone)#2 Floor", "collide Plate(Clone)#3 Floor");	// the second objective: a treasure box
 			for (int i = 0; i < 2; i++) Play.Run("mouse 0", "trigger Paw TreasureBox(Clone)", "frames 30");
-			Assert.Equal(1, Find<NewTreasureBox>("TreasureBox(Clone)").hitpoints);
+			Assert.Equal(1, Play.On<NewTreasureBox>("TreasureBox(Clone)").hitpoints);
 			Play.Run("mouse 0", "trigger Paw TreasureBox(Clone)", "frames 2");
 			Assert.Null(GameObject.Find("TreasureBox(Clone)"));
-			Assert.False(Find<Collectible>("Collectibles/SlowMo(Clone)").isActive);
+			Assert.False(Play.On<Collectible>("Collectibles/SlowMo(Clone)").isActive);
 			Play.Run("wait 1.1");
 			Camera cam = Player.FPSCamera;
 			Assert.Contains("Slow motion!", Play.Run("trigger SlowMo(Clone) FPSController(Clone)", "print"));
 			Assert.Equal(new[] { 0.5f, 80f }, new[] { Time.timeScale, cam.fieldOfView });
-			Assert.True(Find<UITexture>("ColorOverlay").enabled);
+			Assert.True(Play.On<UITexture>("ColorOverlay").enabled);
 			Play.Run("wait 19.5");
 			Assert.Equal(0.5f, Time.timeScale);
 			Play.Run("wait 1");
 			Assert.Equal(new[] { 1f, 60f }, new[] { Time.timeScale, cam.fieldOfView });
-			Assert.False(Find<UITexture>("ColorOverlay").enabled);
+			Assert.False(Play.On<UITexture>("ColorOverlay").enabled);
 			LevelManager.currGameMode.currNum = LevelManager.currGameMode.targetNum - 1;
 			Play.Run("collide Mug(Clone) Floor", "wait 1.5");	// the goal: a roulette box of three upgrades, on its second
 			Assert.Equal(3, LevelManager.upgradePoolCommon.Count + LevelManager.upgradePoolRare.Count);
-			Vector2 shown = Find<Collectible>("RouletteBox(Clone)/EmptyCollectible(Clone)").atlasPos;
+			Vector2 shown = Play.On<Collectible>("RouletteBox(Clone)/EmptyCollectible(Clone)").atlasPos;
 			Play.Run("mouse 0", "trigger Paw RouletteBox(Clone)");
 			Collectible up = Object.FindObjectsOfType(typeof(Collectible)).Cast<Collectible>().Single();
 			Assert.Equal(shown, up.atlasPos);
@@ -189,7 +168,8 @@ public class PlayerTests
 	{
 		Fresh.Run(() =>
 		{
-			Level(17);	// a long timer
+			Play.Home();
+			Play.Objective(17);	// a long timer
 			LevelManager.modJump = LevelManager.modMove = LevelManager.modSPower = 18;
 			LevelManager.modSSpeed = 16;
 			Touch("SuperSpeed");
@@ -213,12 +193,13 @@ public class PlayerTests
 	{
 		Fresh.Run(() =>
 		{
-			Level(1);
+			Play.Home();
+			Play.Objective(1);
 			LevelManager.upgradePoolCommon.RemoveRange(1, 3);	// one common and three rare left
 			Object.Instantiate(Resources.Load("Prefabs/Level/RouletteBox"));
 			Assert.Equal(1, LevelManager.upgradePoolCommon.Count + LevelManager.upgradePoolRare.Count);
 			Play.Run("wait 2.5");	// on its third
-			Vector2 shown = Find<Collectible>("RouletteBox(Clone)/EmptyCollectible(Clone)").atlasPos;
+			Vector2 shown = Play.On<Collectible>("RouletteBox(Clone)/EmptyCollectible(Clone)").atlasPos;
 			Play.Run("mouse 0", "trigger Paw RouletteBox(Clone)");
 			Assert.Equal(shown, Object.FindObjectsOfType(typeof(Collectible)).Cast<Collectible>().Single().atlasPos);
 			Assert.Equal(3, LevelManager.upgradePoolCommon.Count + LevelManager.upgradePoolRare.Count);
@@ -235,7 +216,8 @@ public class PlayerTests
 	{
 		Fresh.Run(() =>
 		{
-			Level(1);
+			Play.Home();
+			Play.Objective(1);
 			Assert.Empty(Object.FindObjectsOfType(typeof(Collectible)));
 			foreach (float chance in new[] { 0f, 1f })
 			{
@@ -249,21 +231,31 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void KnockingEveryTutorialTargetCompletesTheTutorial()
+	public void KnockingEveryTutorialTargetTicksItsListAndCompletesTheTutorial()
 	{
 		Fresh.Run(() =>
 		{
-			Tutorial();
+			Play.Boot();
+			Play.Tutorial();
 			Assert.Equal(new[] { "Mug", "RubberDuck", "YarnBall" }, LevelManager.currGameMode.targetObjDict.Keys.OrderBy(k => k));
 			Play.Run("wait 5", "key W down", "frames 1");
-			UISprite up = Find<UISprite>("TutMoveUp");
+			UISprite up = Play.On<UISprite>("TutMoveUp");
 			Assert.Equal("Keyboard_White_W", up.spriteName);
 			Assert.True(up.transform.GetChild(0).gameObject.activeSelf);
-			Play.Run("key W up", "frames 1");
+			string s = Play.Run("key W up", "frames 1", "print");
 			Assert.False(up.transform.GetChild(0).gameObject.activeSelf);
-			Assert.Contains("label Mug/Multi: OK!", Play.Run("mouse 0", "trigger Paw Mug", "collide Mug Floor", "print"));
-			Assert.Contains("Jump in the box!", Play.Run("collide RubberDuck Floor", "collide YarnBall Floor", "print"));
-			string end = Play.Run("trigger BoxTrigger FPSController(Clone)", "wait 7", "print");
+			Assert.Contains("score: 0/3", s);
+			Assert.Contains("label Mug/Multi: x1", s);
+			Assert.Contains("label Mug/Multi: OK!", Play.KnockTutorial(1));
+			s = Play.Run("collide Mug Floor", "print");	// counted once
+			Assert.Contains("score: 1/3", s);
+			Assert.Contains("label RubberDuck/Multi: x1", s);
+			Assert.Contains("label RubberDuck/Multi: OK!", Play.Run("collide RubberDuck Floor", "print"));
+			s = Play.Run("collide YarnBall Floor", "print");
+			Assert.Contains("goal: 3/3", s);
+			Assert.Contains("timer: Complete!", s);
+			Assert.Contains("Indicator(Clone): Jump in the box!", s);
+			string end = Play.IntoBox();
 			Assert.Contains("label EndGame/EndGameLabel: Training complete!", end);
 			Assert.Contains("Cat Training Complete!", end);
 			Assert.Equal(new[] { 1, 1 }, new[] { Stat("TutorialComplete"), Stat("A_TUTORIAL_COMPLETE") });
@@ -283,8 +275,9 @@ public class PlayerTests
 			ControlManager.currActions.MoveForward.ClearBindings();
 			ControlManager.currActions.MoveForward.AddDefaultBinding(Key.UpArrow);
 			ControlManager.currActions.MoveForward.AddDefaultBinding(InputControlType.DPadUp);
-			Play.Run("click TutorialButton", "wait 10", "key UpArrow");
-			UISprite up = Find<UISprite>("TutMoveUp"), jump = Find<UISprite>("TutJump");
+			Play.Tutorial();
+			Play.Run("wait 6", "key UpArrow");
+			UISprite up = Play.On<UISprite>("TutMoveUp"), jump = Play.On<UISprite>("TutJump");
 			Assert.Equal(new[] { "Keyboard_White_Up Arrow", "Keyboard_White_Space" }, new[] { up.spriteName, jump.spriteName });
 			Play.Run("pad DPadUp 1", "frames 1");
 			Assert.True(up.transform.GetChild(0).gameObject.activeSelf);

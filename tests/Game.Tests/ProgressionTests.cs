@@ -5,52 +5,24 @@ using Xunit;
 
 public class ProgressionTests
 {
-	// The menu of a save past the tutorial.
-	static void PastTutorial()
-	{
-		Play.Boot();
-		GameManager.saveData.statInts["TutorialComplete"] = 1;
-		((NewMainMenu)Object.FindObjectsOfType(typeof(NewMainMenu))[0]).ShowHome();
-	}
-
-	// An objective game from the menu on a seeded progression, up to the player on the floor.
-	static void Objective(int seed)
-	{
-		PastTutorial();
-		LevelManager.setSeed = true;
-		LevelManager.litterboxSeed = seed;
-		Play.Run("click ObjectiveButton", "click 0", "click GoButton", "wait 4", "trigger GroundCheck Floor stay");
-	}
-
-	// Knocks objects to the floor, one at a time, until the level's goal (or the given count) is met.
-	static void Knock(int goal = int.MaxValue)
-	{
-		while (LevelManager.currGameMode.currNum < Mathf.Min(goal, LevelManager.currGameMode.targetNum))
-		{
-			GameObject o = Object.FindObjectsOfType(typeof(PhysObj)).Cast<PhysObj>().First(p => !p.hasBeenCounted).gameObject;
-			int n = Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Where(g => g.name == o.name).ToList().IndexOf(o) + 1;
-			Play.Run("collide " + o.name + "#" + n + " Floor");
-		}
-	}
-
 	static string Timer(string screen) => screen.Split("timer: ")[1].Split('\n')[0];
 	static string TimeUp() => "wait " + (LevelManager.currGameMode.gameTimer + 6);
-	const string IntoBox = "trigger BoxTrigger FPSController(Clone)";
 
 	[Fact]
 	public void ObjectiveGoesThroughTheProgressionToTheFinalScoreAndSavesTheStatistics()
 	{
 		string dir = Fresh.Run(() =>
 		{
-			Objective(1);
+			Play.Home();
+			Play.Objective(1);
 			string[] buildings = new string[4];
 			for (int i = 0; i < 4; i++)
 			{
 				buildings[i] = LevelManager.currBuilding.buildingName + " " + LevelManager.actualSeed;
 				string before = Play.Run("print"), after = Play.Run("wait 2", "print");
 				Assert.True(string.CompareOrdinal(Timer(after), Timer(before)) < 0, before + after);
-				Knock();
-				string tally = Play.Run(IntoBox, "wait 7", "print");
+				Play.KnockAll();
+				string tally = Play.IntoBox();
 				Assert.Contains("EndGameLabel: " + (i < 3 ? "Level complete!" : "Game over"), tally);
 				Assert.Contains("NextLabel: " + (i < 3 ? "Next" : "Continue"), tally);
 				Assert.Contains((i < 3 ? "Total Score: " : "Final Score: ") + LevelManager.currScore.ToString("n0"), tally);
@@ -79,8 +51,9 @@ public class ProgressionTests
 	{
 		string dir = Fresh.Run(() =>
 		{
-			Objective(2);
-			Knock(3);
+			Play.Home();
+			Play.Objective(2);
+			Play.KnockAll(3);
 			int score = LevelManager.currGameMode.currNum;
 			Assert.Contains("SaveLevelLabel: Saved!", Play.Run("key Escape", "click SaveLevelButton", "print"));
 			Assert.Contains("takes no clicks", Play.Run("click SaveLevelButton"));
@@ -107,12 +80,13 @@ public class ProgressionTests
 	{
 		Fresh.Run(() =>
 		{
-			Objective(6);
+			Play.Home();
+			Play.Objective(6);
 			Collectible key = Object.FindObjectsOfType(typeof(Collectible)).Cast<Collectible>().First(c => c.collType == CollTypes.KEY);
 			string bonus = key.bonusBuilding.buildingName, title = Localization.Get("Lv" + bonus);
 			Assert.Contains(title + " unlocked!", Play.Run("trigger " + key.name + " FPSController(Clone)", "print"));
-			Knock();
-			string tally = Play.Run(IntoBox, "wait 7", "print");
+			Play.KnockAll();
+			string tally = Play.IntoBox();
 			Assert.Contains("EndGameLabel: Bonus level: " + title + "!", tally);
 			Assert.Contains("NewTallyLabel1: Level 1:  | " + title + ":  | Level 3:  | Level 4:  | Level 5: ", tally);
 			Play.Run("click NextButton", "wait 3");
@@ -128,28 +102,13 @@ public class ProgressionTests
 	}
 
 	[Fact]
-	public void TheLitterboxBoxEndsWithItsScoreSavedAndGoesBackToTheLitterboxOptions()
-	{
-		Fresh.Run(() =>
-		{
-			PastTutorial();
-			Play.Run("click LitterboxButton", "click 0", "click GoButton", "click StartButton", "wait 4", "trigger GroundCheck Floor stay");
-			Knock(2);
-			int score = LevelManager.currGameMode.currNum;
-			Assert.Contains("TallyLabel: [f6f06d]Score: " + score + "[-]", Play.Run(IntoBox, "wait 7", "print"));
-			Assert.Equal(score, GameManager.saveData.statInts["HighestLitterbox"]);
-			Assert.True(GameManager.saveData.statFloats["LitterboxPlaytime"] > 0f);
-			Assert.Contains("menu: LITTERBOXOPTIONS", Play.Run("click NextButton", "frames 2", "print"));
-		});
-	}
-
-	[Fact]
 	public void PauseStopsTimeAndResumeOptionsAndQuitWork()
 	{
 		Fresh.Run(() =>
 		{
-			Objective(3);
-			Knock(2);
+			Play.Home();
+			Play.Objective(3);
+			Play.KnockAll(2);
 			string paused = Play.Run("key Escape", "print");
 			Assert.Contains("state: PAUSED", paused);
 			Assert.Contains("PauseTitle: Pawsed", paused);
@@ -180,8 +139,9 @@ public class ProgressionTests
 		Fresh.Run(() =>
 		{
 			Scenes.demoBuild = true;
-			Objective(4);
-			Knock(2);
+			Play.Home();
+			Play.Objective(4);
+			Play.KnockAll(2);
 			int seed = LevelManager.actualSeed;
 			Assert.DoesNotContain("BugButton", Play.Run("key Escape", "print"));
 			string restarted = Play.Run("click OptionsButton", "wait 1", "print");
@@ -197,18 +157,19 @@ public class ProgressionTests
 	{
 		Fresh.Run(() =>
 		{
-			Objective(5);
+			Play.Home();
+			Play.Objective(5);
 			GameManager.saveData.statInts["TotalObjectsHit"] = 999;
 			GameManager.saveData.statInts["UniquePhysObjs"] = 49;
 			GameManager.saveData.statInts["CatToysPlayedWith"] = 99;
 			LevelManager.currCatTime = 1799.99f;
-			Knock(1);
+			Play.KnockAll(1);
 			GameManager.MouseCaught();
 			GameManager.MouseCaught();
 			GameManager.LaserPointerCaught();
 			GameManager.CatToyPlayedWith();
 			GameManager.CatToyPlayedWith();
-			Knock();
+			Play.KnockAll();
 			Play.Run("frames 2");
 			string[] ids = { "A_TOPPLE_1000", "A_UNIQUE_OBJECTS_50", "A_MOUSE_1", "A_LASER_POINTER_1", "A_CATTOYS_100", "A_PLAYTIME_30", "A_OBJECTIVE_COMPLETE_90", "A_NO_PAWS" };
 			var shown = LevelManager.roomManager.playerUI.menuCamera.GetComponentsInChildren(typeof(UILabel)).Cast<UILabel>().Where(l => l.name == "Name")
@@ -228,7 +189,8 @@ public class ProgressionTests
 		{
 			SteamManager.InitializeForTest();
 			SteamUserStats.SetAchievement("A_CREDITS");
-			Objective(7);
+			Play.Home();
+			Play.Objective(7);
 			SteamAPI.RunCallbacks();
 			Assert.True(SteamStatsManager.statsValid);
 			Assert.True(SteamStatsManager.AchievementList[33].achievementAchieved);
@@ -236,7 +198,7 @@ public class ProgressionTests
 			GameManager.MouseCaught();
 			SteamUserStats.GetAchievement("A_MOUSE_1", out bool achieved);
 			Assert.True(achieved && SteamStatsManager.AchievementList[14].achievementAchieved);
-			Knock(3);
+			Play.KnockAll(3);
 			Play.Run(TimeUp());
 			Assert.True(SteamAPI.GetUploadedScoreForTest("Highest Objective Score", out int score));
 			Assert.Equal(LevelManager.currScore, score);

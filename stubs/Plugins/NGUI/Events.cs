@@ -19,10 +19,6 @@ public class EventDelegate
 	public Parameter[] parameters;
 	[NonSerialized] MethodInfo method;
 
-	public EventDelegate()
-	{
-	}
-
 	public EventDelegate(Callback call) : this(call.Target as MonoBehaviour, call.Method.Name)
 	{
 	}
@@ -107,7 +103,7 @@ public class UIEventTrigger : MonoBehaviour
 
 public class UICamera : MonoBehaviour
 {
-	public enum ControlScheme { Mouse, Touch, Controller }
+	public enum ControlScheme { Mouse, Controller }
 	public static ControlScheme currentScheme;
 	static GameObject selected, hovered;
 
@@ -142,6 +138,6 @@ public class UICamera : MonoBehaviour
 		currentScheme = ControlScheme.Mouse;
 		hoveredObject = go;
 		selectedObject = go;
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 	}
 }

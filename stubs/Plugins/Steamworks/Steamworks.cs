@@ -18,7 +18,7 @@ namespace Steamworks
 	public struct SteamLeaderboard_t { public ulong m_SteamLeaderboard; }
 	public struct SteamAPICall_t { public ulong m_SteamAPICall; }
 	public struct UserStatsReceived_t { public ulong m_nGameID; public EResult m_eResult; }
-	public struct UserStatsStored_t { public ulong m_nGameID; public EResult m_eResult; }
+	public struct UserStatsStored_t { }
 	public struct UserAchievementStored_t { }
 	public struct LeaderboardFindResult_t { public SteamLeaderboard_t m_hSteamLeaderboard; public byte m_bLeaderboardFound; }
 	public struct GameOverlayActivated_t { public byte m_bActive; }
@@ -123,9 +123,9 @@ namespace Steamworks
 			return true;
 		}
 
+		// Stats are held in memory as they are set; the game handles no answer to this.
 		public static bool StoreStats()
 		{
-			SteamAPI.Post(new UserStatsStored_t { m_nGameID = SteamAPI.AppId, m_eResult = EResult.k_EResultOK });
 			return true;
 		}
 
