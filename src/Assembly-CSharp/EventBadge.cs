@@ -28,7 +28,7 @@ public class EventBadge : UnityEngine.MonoBehaviour
             LevelManager.currEvents.RemoveAt(0);
         }
 
-        LevelManager.roomManager.StartEvent(LevelManager.currEvents[0]);
+        if (LevelManager.currEvents.Count > 0) LevelManager.roomManager.StartEvent(LevelManager.currEvents[0]);
         UnityEngine.Object.Destroy(gameObject);
     }
 }

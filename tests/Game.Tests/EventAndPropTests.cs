@@ -80,6 +80,9 @@ public class EventAndPropTests
 			Assert.Equal(1f, rm.audioSourceMusic.volume);
 			Assert.True(rm.audioSourceMusic.isPlaying);
 			Assert.Equal("EvMouse,EvLaser", Events());
+			LevelManager.currEvents.RemoveAt(0);	// the flashy drone left last: its badge passes and a new list goes on
+			Until(() => rm.inEvent, 190);
+			Assert.False(LevelManager.currEvents[0].flashy);
 		});
 	}
 
@@ -318,6 +321,7 @@ public class EventAndPropTests
 			Assert.True(mug.GetComponent<PhysObj>().hasBeenCounted);
 			Assert.Equal(goal + 1, LevelManager.currGameMode.currNum);
 			GameObject fall = LevelManager.roomManager.particlePool.Single(p => p.activeSelf);
+			Assert.Equal(new[] { true, false, false }, fall.GetComponentsInChildren<ParticleSystem>(true).Select(p => p.isPlaying));
 			Assert.True(fall.transform.position == mug.transform.position);
 			Play.Run("wait 1.6");
 			Assert.DoesNotContain(LevelManager.roomManager.particlePool, p => p.activeSelf);

@@ -33,7 +33,7 @@ public class MenuTests
 				Assert.Contains("menu: MAIN", Play.Run("click " + back, "print"));
 			}
 			RandomizeMenuWall wall = Play.On<RandomizeMenuWall>("MenuWall");
-			Assert.Contains(wall.wallMat.mainTexture, wall.wallTexs);
+			Assert.Contains(Play.On<MeshRenderer>("MenuWall").sharedMaterial.mainTexture, wall.wallTexs);
 			Assert.Equal(1f, RenderSettings.ambientLight.r);
 			Transform cam = GameObject.Find("Main Camera").transform;
 			Assert.Contains("menu: CATSELECT", Play.Run("click ObjectiveButton", "wait 0.5", "print"));
@@ -74,6 +74,8 @@ public class MenuTests
 			Assert.StartsWith("building: House", layout);
 			Assert.Contains("seed 4321", layout);
 			Assert.Contains("SL_0/SeedLabel: 4321", Play.Run("key Escape", "click SaveLevelButton", "click QuitButton", "wait 1", "print"));
+			Play.Run("select SL_0");
+			Assert.Equal(GameObject.Find("SL_0"), Play.On<UIKeyNavigation>("SeedInput").onDown);
 			Assert.Equal(layout, Play.Run("click SL_0", "wait 4", "print layout"));
 			Assert.True(LevelManager.isLitterbox);
 			Assert.False(GameObject.Find("SaveLevelButton"));
@@ -95,11 +97,11 @@ public class MenuTests
 			Play.Run("click ObjectiveButton", "click CatSelectPanel/BackButton", "click CollectionButton", "click ObjectsButton", "frames 10", "click CollectionPanel/BackButton",
 				"click OptionsButton", "drag SensitivitySlider 0.5", "drag FOVSlider 1", "click InvertY", "click OptionsSaveButton",
 				"click AVTab", "drag MusicSlider 0.5", "click Fullscreen", "click QualityLeft", "click OptionsSaveButton");
-			Assert.Equal(new object[] { 1.6f, 110, 1, 5, 0, "Fancy" }, new object[] { PlayerPrefs.GetFloat("Sensitivity"), PlayerPrefs.GetInt("FOV"), PlayerPrefs.GetInt("InvertY"),
-				PlayerPrefs.GetInt("MusicVolume"), PlayerPrefs.GetInt("Fullscreen"), PlayerPrefs.GetString("QualityName") });
+			Assert.Equal(new object[] { 1.6f, 110, 1, 5, 0, "Fancy" }, new object[] { PlayerPrefs.GetFloat("Sensitivity", 0f), PlayerPrefs.GetInt("FOV", 0), PlayerPrefs.GetInt("InvertY", 0),
+				PlayerPrefs.GetInt("MusicVolume", 0), PlayerPrefs.GetInt("Fullscreen", 0), PlayerPrefs.GetString("QualityName") });
 			Assert.Equal(0.5f, Play.On<AudioSource>("Music").volume);
 			Play.Run("click OptionsResetButton");
-			Assert.Equal(new object[] { 10, 1, "Purrfect" }, new object[] { PlayerPrefs.GetInt("MusicVolume"), PlayerPrefs.GetInt("Fullscreen"), PlayerPrefs.GetString("QualityName") });
+			Assert.Equal(new object[] { 10, 1, "Purrfect" }, new object[] { PlayerPrefs.GetInt("MusicVolume", 0), PlayerPrefs.GetInt("Fullscreen", 0), PlayerPrefs.GetString("QualityName") });
 			Assert.Contains("FOVValue: 110", Play.Run("click ControlsTab", "drag FOVSlider 0", "click OptionsBackButton", "click OptionsButton", "print"));
 			Assert.Contains("OtherTab/Label: その他", Play.Run("click OtherTab", "click LangRight", "print"));
 			Assert.Equal("Japanese", PlayerPrefs.GetString("LastLanguage"));
@@ -176,6 +178,10 @@ public class MenuTests
 			Assert.Contains("PreviewLabel: Magoo", photos);
 			Assert.Equal("Magoo_1", Play.On<UITexture>("PreviewTex").mainTexture.name);
 			Assert.Equal("PhotoLock", GameObject.Find("PhotoGrid").transform.GetChild(0).GetChild(0).GetChild(0).GetComponent<UITexture>().mainTexture.name);
+			Transform far = GameObject.Find("PhotoGrid").transform.GetChild(4);	// past the panel's right edge
+			UICamera.selectedObject = far.gameObject;
+			Play.Run("frames 1");
+			Assert.Equal(far.localPosition.x, Play.On<UIPanel>("ThumbScroll").clipOffset.x);
 		});
 	}
 

@@ -149,6 +149,10 @@ public class ProgressionTests
 			Assert.Contains("goal: 0/", restarted);
 			Assert.NotEqual(seed, LevelManager.actualSeed);
 			Assert.Contains("scene: MainMenuDemo", Play.Run("wait 4", "key Escape", "click QuitButton", "frames 2", "print"));
+			Play.Run("click OptionsButton", "click OtherTab", "click ReplayTutorialButton", "wait 4");
+			Play.KnockTutorial();
+			Play.IntoBox();
+			Assert.Contains("scene: MainMenuDemo", Play.Run("click NextButton", "wait 1", "print"));
 		});
 	}
 

@@ -3427,7 +3427,8 @@ public class RoomManager : MonoBehaviour {
 			else
 			{
 				LevelManager.currGUIState = LevelManager.GUIStates.OPTIONS;
-				Application.LoadLevel("MainMenuNewTest");
+				if(!LevelManager.demoBuild) Application.LoadLevel("MainMenuNewTest");
+				else Application.LoadLevel("MainMenuDemo");
 			}
 		}
 	}
