@@ -167,6 +167,10 @@ public class Commands
 			if (gm != null) output.WriteLine("mode: " + gm.mode + ", goal: " + gm.currNum + "/" + gm.targetNum);
 			if (rm.playerUI) output.WriteLine("score: " + Text(rm.playerUI.scoreLabel) + "\ntimer: " + Text(rm.playerUI.timerLabel));
 			output.WriteLine("total score: " + LevelManager.currScore);
+			Color c = rm.roomLight.color;
+			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "light: {0:0.##}, colour ({1:0.##}, {2:0.##}, {3:0.##})", rm.roomLight.intensity, c.r, c.g, c.b));
+			output.WriteLine("music: " + (rm.audioSourceMusic.isPlaying ? "playing" : "stopped") + ", volume " + rm.audioSourceMusic.volume.ToString("0.##", CultureInfo.InvariantCulture));
+			output.WriteLine("gravity: " + V(Physics.gravity));
 		}
 		else output.WriteLine("menu: " + LevelManager.currGUIState);
 		OptionsPanel options = ControlManager.optionsScript;

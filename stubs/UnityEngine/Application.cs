@@ -22,7 +22,7 @@ namespace UnityEngine
 		public static bool isEditor => false;
 		public static int targetFrameRate { get; set; } = -1;
 		public static void Quit() => Engine.QuitRequested = true;
-		public static void OpenURL(string url) { }
+		public static void OpenURL(string url) => Console.Error.WriteLine("OpenURL: " + url);	// no browser: the address, as in the engine's log
 
 		public static int loadedLevel { get; internal set; }
 		public static string loadedLevelName => loadedLevel < Engine.scenes.Count ? Engine.scenes[loadedLevel].name : "";

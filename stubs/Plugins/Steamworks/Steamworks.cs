@@ -197,7 +197,7 @@ namespace Steamworks
 	{
 		public static string GetCurrentGameLanguage()
 		{
-			return "english";
+			return "";
 		}
 	}
 
