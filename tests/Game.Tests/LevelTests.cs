@@ -15,6 +15,7 @@ public class LevelTests
 			Play.Objective(7, false);
 			string intro = Play.Run("print"), layout = Play.Run("print layout");
 			Assert.Contains("state: MAIN (intro)", intro);
+			Assert.Contains("music: playing, volume 1\n", intro);
 			MotiveTextList t = LevelManager.roomManager.introMotives;
 			Assert.Contains(t.motives.SelectMany(m => t.directives.Select(d => "MotivationLabel: " + Localization.Get(m) + " | " + Localization.Get(d) + "\n")), intro.Contains);
 			Assert.Contains("building: Apartment", layout);

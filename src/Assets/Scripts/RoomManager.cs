@@ -612,6 +612,7 @@ public class RoomManager : MonoBehaviour {
 		{
 			audioSourceMusic.clip = LevelManager.currBuilding.backgroundMusic;
 		}
+		audioSourceMusic.Play();
 		
 		audioControl.UpdateVolumes((float)PlayerPrefs.GetInt("MusicVolume", 10)*(1f/10f), (float)PlayerPrefs.GetInt("EffectsVolume", 10)*(1f/10f));
 		
