@@ -139,6 +139,9 @@ public class MenuTests
 			Play.Run("click OptionsBackButton");
 			Play.Tutorial();
 			Assert.Equal("Keyboard_White_J", Play.On<PlayerUI>("FPSController(Clone)").tutMoveLeft.spriteName);
+			Play.Run("key Escape", "click OptionsButton", "click EditBindingsButton", "click Crouch", "key Escape", "key Escape", "click QuitButton", "wait 1");	// Escape resumed the game: Crouch left unbound
+			Play.Run("click OptionsButton", "click EditBindingsButton", "click Crouch", "key K");
+			Assert.Equal("K", ControlManager.currActions.Crouch.Bindings[0].Name);
 		});
 	}
 

@@ -343,7 +343,7 @@ public class OptionsPanel : MonoBehaviour
 				if (act.Bindings.Count > 1) oldBinding = act.Bindings[1];
 				else oldBinding = null;
 				
-				tempBinding = act.Bindings[0];
+				tempBinding = act.Bindings.Count > 0 ? act.Bindings[0] : null;
 				bnd.bindingsSwapped = true;
 			}
 			else
@@ -352,7 +352,7 @@ public class OptionsPanel : MonoBehaviour
 				ControlManager.currActions.ListenOptions.IncludeMouseButtons = true;
 				ControlManager.currActions.ListenOptions.IncludeKeys = true;
 				
-				oldBinding = act.Bindings[0];
+				oldBinding = act.Bindings.Count > 0 ? act.Bindings[0] : null;
 				
 				if (act.Bindings.Count > 1) tempBinding = act.Bindings[1];
 				else tempBinding = null;
