@@ -91,6 +91,7 @@ public class MenuTests
 	{
 		Fresh.Run(() =>
 		{
+			PlayerPrefs.SetString("QualityName", "Fantastic");	// a quality level this build does not have
 			Play.Home();
 			GameManager.UnlockCat("Magoo");
 			GameManager.saveData.objHitDict["Kitchen"]["Mug"] = 2;

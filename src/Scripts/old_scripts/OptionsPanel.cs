@@ -135,7 +135,6 @@ public class OptionsPanel : MonoBehaviour
 		// Start by getting the current game language.
 		currLang = (Languages)System.Enum.Parse(typeof(Languages), Localization.language);
 		doUpdate = true;
-		GetOptionPrefs();
 		resetButtonNav 		= (UIKeyNavigation)resetButton.gameObject.GetComponent(typeof(UIKeyNavigation));
 		saveButtonNav 		= (UIKeyNavigation)saveButton.gameObject.GetComponent(typeof(UIKeyNavigation));
 		if(backButton != null)
@@ -149,6 +148,7 @@ public class OptionsPanel : MonoBehaviour
 		{
 			qualityNames.Add(qualName);
 		}
+		GetOptionPrefs();
 
 		if(newQualityLabel) newQualityLabel.text = Localization.Get(qualityName);
 
@@ -720,6 +720,7 @@ public class OptionsPanel : MonoBehaviour
 		
 		// If we don't have a saved quality, just set it to the best (Purrrrfect)
 		qualityName = PlayerPrefs.GetString("QualityName", "Purrfect");
+		if(!qualityNames.Contains(qualityName)) qualityName = "Purrfect";
 		qualityInd = qualityNames.IndexOf(qualityName);
 	}
 
