@@ -11,7 +11,9 @@ public class BootTests
 	{
 		string dir = Fresh.Run(() =>
 		{
+			PlayerPrefs.SetString("LastLanguage", "German");	// a language the game does not have
 			Play.Boot();
+			Assert.Equal("English", PlayerPrefs.GetString("LastLanguage"));
 			Assert.Equal(new[] { true, false, false }, GameManager.saveData.catsUnlocked.ToArray());
 			Assert.All(GameManager.saveData.objHitDict.Values, type => Assert.All(type.Values, hits => Assert.Equal(0, hits)));
 			Assert.All(GameManager.saveData.statInts.Values, n => Assert.Equal(0, n));

@@ -62,7 +62,7 @@ public class Initializer : MonoBehaviour
 
 			if (PlayerPrefs.GetString("LastLanguage", "English") != currentLanguage.ToString())
 			{
-				currentLanguage = (Languages)Enum.Parse(typeof(Languages), PlayerPrefs.GetString("LastLanguage", "English"));
+				Enum.TryParse(PlayerPrefs.GetString("LastLanguage", "English"), out currentLanguage);
 				Localization.language = currentLanguage.ToString();
 				PlayerPrefs.SetString("LastLanguage", Localization.language);
 				copyrightLabel.bitmapFont.replacement = GetLanguageFont(Localization.language);
