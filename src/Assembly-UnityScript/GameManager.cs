@@ -150,6 +150,8 @@ public static class GameManager
 		SetDefaultValues();
 		SaveData();
 		unlockedCats = 0;
+		currLockedCats.Clear();
+		CountUnlockedCats();
 	}
 
 	public static SaveDatas UpdateData()

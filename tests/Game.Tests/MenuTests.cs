@@ -94,6 +94,7 @@ public class MenuTests
 			PlayerPrefs.SetString("QualityName", "Fantastic");	// a quality level this build does not have
 			Play.Home();
 			GameManager.UnlockCat("Magoo");
+			GameManager.MouseCaught();	// unlocks a random cat
 			GameManager.saveData.objHitDict["Kitchen"]["Mug"] = 2;
 			Play.Run("click ObjectiveButton", "click CatSelectPanel/BackButton", "click CollectionButton", "click ObjectsButton", "frames 10", "click CollectionPanel/BackButton",
 				"click OptionsButton", "drag SensitivitySlider 0.5", "drag FOVSlider 1", "click InvertY", "click OptionsSaveButton",
@@ -112,6 +113,9 @@ public class MenuTests
 			NewMainMenu menu = Play.Menu;
 			Assert.Equal(0, menu.collectionScr.typeGrid.transform.childCount);
 			Assert.Equal(new[] { "Nippy", "LockedCat", "LockedCat" }, menu.catSelectScr.buttonGrid.transform.Cast<Transform>().Select(b => b.GetChild(0).GetComponent<UISprite>().spriteName));
+			GameManager.MouseCaught();
+			GameManager.LaserPointerCaught();
+			Assert.Equal(new[] { true, true, true }, GameManager.saveData.catsUnlocked);
 			Play.Run("click ReplayTutorialButton", "wait 4");
 			Play.KnockTutorial();
 			Play.IntoBox();
