@@ -190,6 +190,11 @@ public class MenuTests
 			UICamera.selectedObject = far.gameObject;
 			Play.Run("frames 1");
 			Assert.Equal(far.localPosition.x, Play.On<UIPanel>("ThumbScroll").clipOffset.x);
+			GameManager.saveData.statInts["TutorialComplete"] = 1;
+			Play.Run("click CollectionPanel/BackButton");
+			Play.Litterbox(2, 5);
+			Play.Knock(Play.Standing(n => n == "Candlestick")[0]);	// the last object of the last type
+			Assert.Contains("POS_Candlestick/New: New!", Play.Run("key Escape", "click QuitButton", "wait 1", "click LitterboxPanel/BackButton", "click CatSelectPanel/BackButton", "click CollectionButton", "click ObjectsButton", "frames 10", "print"));
 		});
 	}
 

@@ -376,6 +376,7 @@ public class NewMainMenu : MonoBehaviour
 	{
 		GameObject tempObj = null;
 		PhysObjSprite tempPOS = null;
+		List<string> newObjs = new List<string>(LevelManager.newPhysObjs); // the type grid clears the list before this grid is done
 		foreach(string obj in GameManager.saveData.objHitDict[type].Keys)
 		{
 			tempObj = null;
@@ -396,7 +397,7 @@ public class NewMainMenu : MonoBehaviour
 			}
 			tempPOS.SetPoints(-1);
 			
-			if(LevelManager.newPhysObjs.Contains(obj))
+			if(newObjs.Contains(obj))
 				tempPOS.isNew = true;
 			else
 				tempPOS.isNew = false;
