@@ -58,9 +58,9 @@ public class CatSelectMenu : MonoBehaviour{
 	public virtual void BackButtonClicked (){if(!GameManager.saveData.catsUnlocked[selectedCatInd]){selectedCatInd = 0;UpdateCatArt();}catChosen = false;  highlight.transform.position = new Vector3(-10,-10,0); goButton.SetActive(false);}
 	
 	public virtual IEnumerator ResetCats (){
-		foreach (Transform ct in buttonGrid.transform) 
+		for (int i = buttonGrid.transform.childCount - 1; i >= 0; i--) 
 		{    		
-			DestroyImmediate(ct.gameObject);   
+			DestroyImmediate(buttonGrid.transform.GetChild(i).gameObject);   
 		}
 		buttonGrid.Reposition();
 		yield return null;catsPopulated = false;PopulateCatSelect();}
