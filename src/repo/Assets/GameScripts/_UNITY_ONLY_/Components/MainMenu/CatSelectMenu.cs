@@ -17,7 +17,7 @@ public class CatSelectMenu : MonoBehaviour{
 	private bool catsPopulated;
 	private GameObject lastSelectedButton;
 	public Texture2D lockedTex;
-	public virtual void Start (){PopulateCatSelect();selectedCatInd = LevelManager.currCatInd;LevelManager.currCat = catList.catList[selectedCatInd];UpdateCatArt();namePlate.text = catList.catList[0].catName;goButton.SetActive(false);highlight = NGUITools.AddChild(this.gameObject, buttonHighlight);Vector3 highlightPos = highlight.transform.position;highlightPos.x = -10;highlightPos.y = -10;highlight.transform.position = highlightPos;}
+	public virtual void Start (){PopulateCatSelect();selectedCatInd = LevelManager.currCatInd;LevelManager.currCat = catList.catList[selectedCatInd];namePlate.text = catList.catList[0].catName;UpdateCatArt();goButton.SetActive(false);highlight = NGUITools.AddChild(this.gameObject, buttonHighlight);Vector3 highlightPos = highlight.transform.position;highlightPos.x = -10;highlightPos.y = -10;highlight.transform.position = highlightPos;}
 	public virtual void Update (){if(catChosen){if(ControlManager.currActions.UIStart.WasPressed) UICamera.selectedObject = goButton; }if(ControlManager.currActions.UICancel.WasPressed){if(catChosen){catChosen = false;highlight.transform.position = new Vector3(-10, -10, 0);goButton.SetActive(false);
 				if((UICamera.selectedObject == null) || (!NGUITools.GetActive(UICamera.selectedObject))) //only do this if we haven't gone back to the start button selection yet
 				{	UICamera.currentScheme = UICamera.ControlScheme.Controller;
