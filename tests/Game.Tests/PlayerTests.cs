@@ -33,6 +33,7 @@ public class PlayerTests
 			Assert.NotEqual(0f, pawCam.localPosition.y);	// the head bobs
 			Play.Run("key W up", "look 10 10", "frames 30");
 			Assert.Equal(States.STANDING, p.currState);
+			Assert.Equal(0f, pawCam.localPosition.y, 3);	// back at its rest height
 			Assert.InRange(p.thisRB.velocity.z, -0.1f, 0.1f);	// stopped
 			Assert.Equal(20f, p.transform.eulerAngles.y, 1);	// sensitivity 2
 			Assert.Equal(20f, cam.localEulerAngles.x, 1);	// mouse up looks down, inverted

@@ -8,11 +8,17 @@ public class Headbobber : MonoBehaviour
     public float bobbingSpeed;
     public float bobbingAmount;
     private float bobOffset;
+    private float midpoint;
 
     public Headbobber()
     {
         bobbingSpeed = 0.4f;
         bobbingAmount = 0.05f;
+    }
+
+    public void Start()
+    {
+        midpoint = transform.localPosition.y;
     }
 
     public void Update()
@@ -39,7 +45,7 @@ public class Headbobber : MonoBehaviour
         }
         else
             bobOffset = 0;
-        float tempLocalPos = transform.localPosition.y + bobOffset;
+        float tempLocalPos = midpoint + bobOffset;
         Vector3 v1 = transform.localPosition;
 
         v1.y = tempLocalPos;
