@@ -92,9 +92,20 @@ public class PlayerTests
 			Assert.Equal(0, Stat("A_CARRY_1_MINUTE"));
 			Assert.Contains("Mine!", Play.Run("wait 60", "print"));
 			Assert.Equal(1, Stat("A_CARRY_1_MINUTE"));
-			Play.Run("key F");
+			Play.Run("look 0 -30", "frames 20", "key F");	// dropped, looking down at the couch
 			Assert.False(mouth.holdingObj);
 			Assert.Equal(1, Stat("TotalMeows"));
+			Play.Run("wait 1", "key F");	// a meow, not the drop again
+			Assert.Equal(2, Stat("TotalMeows"));
+			Play.Run("look 0 30", "frames 20", "look 0 -30", "frames 20", "key F");	// aimed at the mug, then at the couch
+			Assert.False(mouth.holdingObj);
+			Play.Run("look 0 30", "frames 20");	// the mug in view again, then a book before it
+			Vector3 nearer = InFront - 0.2f * Player.FPSCamera.transform.forward;
+			Play.On<Rigidbody>("Book(Clone)").mass = 9;
+			Play.Run(Play.Place("Book(Clone)", nearer), "key F");
+			Assert.False(mouth.holdingObj);	// a heavy book
+			Play.Run(Play.Place("Book(Clone)", Vector3.up * 8), "frames 20", Play.Place("Book(Clone)#2", nearer), "key F");
+			Assert.True(mouth.holdingObj && !mug.GetComponent<SpringJoint>());	// a light book, not the mug behind it
 		});
 	}
 

@@ -275,7 +275,7 @@ public class MeowthButton : MonoBehaviour {
                 GameObject hitObj = hitInfo.transform.gameObject;
                 Rigidbody hitObjRB = hitObj.GetComponent(typeof(Rigidbody)) as Rigidbody;
 
-                if (currAction != Actions.PICKUP && hitObjRB != null && hitInfo.distance <= 0.9f && //If current action is not already pick up, hit rigidbody is not null
+                if ((currAction != Actions.PICKUP || hitObj != targetObj) && hitObjRB != null && hitObjRB.mass < 8 && hitInfo.distance <= 0.9f && //If current action is not already pick up of this object, hit rigidbody is not null and light
                     hitObj.GetComponent(typeof(SpringJoint)) == null && //if hit object does not already have spring joint component
                     !Physics.Linecast(thisCamTransform.position, hitObj.transform.position, LevelManager.roomManager.physLayerMask)) //If the hit object does not collide with wall
                 {
@@ -294,7 +294,7 @@ public class MeowthButton : MonoBehaviour {
                         spriteOL.spriteName = (objName.Contains("(Clone)")) ? objName.Substring(0, objName.IndexOf("(Clone)")) : objName;
                     }
                 }
-                else if (currAction != Actions.BITE && hitObj.GetComponent("DamageableObject") != null && ((DamageableObject)hitObj.GetComponent(typeof(DamageableObject))).hitpoints > 0)
+                else if ((currAction != Actions.BITE || hitObj != targetObj) && hitObj.GetComponent("DamageableObject") != null && ((DamageableObject)hitObj.GetComponent(typeof(DamageableObject))).hitpoints > 0)
                 {
                     //Show crosshair prompt for BITE
                     currAction = Actions.BITE;
@@ -305,7 +305,7 @@ public class MeowthButton : MonoBehaviour {
                     crosshairSprite.gameObject.SetActive(true);
                     crosshairSprite.spriteName = "CrosshairBite";
                 }
-                else if (currAction == Actions.BITE) //If current action is bite
+                else if (currAction != Actions.PICKUP || hitObj != targetObj) //If current action is not pick up of this object
                 {
                     //If did not hit an object or hit one without a DamageableObject component or
                     //Hit one with a DamageableObject component but it has already been destroyed/does not have hitpoints
