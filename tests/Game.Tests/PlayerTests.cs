@@ -106,6 +106,8 @@ public class PlayerTests
 			Assert.False(mouth.holdingObj);	// a heavy book
 			Play.Run(Play.Place("Book(Clone)", Vector3.up * 8), "frames 20", Play.Place("Book(Clone)#2", nearer), "key F");
 			Assert.True(mouth.holdingObj && !mug.GetComponent<SpringJoint>());	// a light book, not the mug behind it
+			Play.Run("key F", Play.Place("Book(Clone)#2", Vector3.up * 7), Play.Place("Plate(Clone)", nearer), "frames 20", "key F", "collide Plate(Clone) Floor", "key F");
+			Assert.False(mouth.holdingObj);	// the carried plate broke: the button drops nothing more
 		});
 	}
 

@@ -338,6 +338,7 @@ public class MeowthButton : MonoBehaviour {
                 //Release object from being held
                 targetObjRB = null;
                 holdingObj = false;
+                currAction = Actions.MEOW;
                 spriteOL.gameObject.SetActive(false);
 
                 //Play Sound
