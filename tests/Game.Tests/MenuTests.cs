@@ -104,6 +104,8 @@ public class MenuTests
 			Assert.Equal(0.5f, Play.On<AudioSource>("Music").volume);
 			Play.Run("click OptionsResetButton");
 			Assert.Equal(new object[] { 10, 1, "Purrfect" }, new object[] { PlayerPrefs.GetInt("MusicVolume", 0), PlayerPrefs.GetInt("Fullscreen", 0), PlayerPrefs.GetString("QualityName") });
+			Play.Run("click QualityLeft", "click OptionsSaveButton");
+			Assert.Equal("Fancy", PlayerPrefs.GetString("QualityName"));
 			Assert.Contains("FOVValue: 110", Play.Run("click ControlsTab", "drag FOVSlider 0", "click OptionsBackButton", "click OptionsButton", "print"));
 			Assert.Contains("OtherTab/Label: その他", Play.Run("click OtherTab", "click LangRight", "print"));
 			Assert.Equal("Japanese", PlayerPrefs.GetString("LastLanguage"));

@@ -643,7 +643,7 @@ public class OptionsPanel : MonoBehaviour
 			resHeight = Screen.currentResolution.height;
 			fllscrnBool = true;
 			qualityName = "Purrfect";
-			qualityInd = 2;
+			qualityInd = qualityNames.IndexOf(qualityName);
 
 			newQualityLabel.text = qualityName;
 			newResolutionLabel.text = (resWidth + " x " + resHeight);
