@@ -43,8 +43,11 @@ public class LevelTests
 			Assert.Contains("score: 0/" + Mode.targetNum, game);
 			Assert.Contains("label PreGame/PreGameLabel: Knock over " + Mode.targetNum + " objects!", game);
 
-			// the same seed again, from the menu, gives the same building
+			// the same seed again, from the menu, gives the same building, and so does a gap that the inspector leaves in a surface's object list
 			Play.Run("key Escape", "click QuitButton", "frames 2");
+			AllowedPhysObjs table = (AllowedPhysObjs)((GameObject)Resources.Load("Prefabs/Furniture/CoffeeTable")).GetComponentInChildren(typeof(AllowedPhysObjs));
+			table.allowedObjs.Insert(0, null);
+			(table.objChances, table.maxNumObjs, table.rotatable) = (table.objChances.Prepend(100).ToArray(), table.maxNumObjs.Prepend(9).ToArray(), table.rotatable.Prepend(false).ToArray());
 			Play.Objective(7, false);
 			Assert.Equal(layout, Play.Run("print layout"));
 		});

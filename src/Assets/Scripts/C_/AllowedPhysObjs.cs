@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 [Serializable]
@@ -29,7 +30,12 @@ public class AllowedPhysObjs : MonoBehaviour {
 
         for (int i = allowedObjs.Count - 1; i >= 0; i--)
             if (allowedObjs[i] == null)
+            {
                 allowedObjs.RemoveAt(i);
+                objChances = objChances.Where((chance, j) => j != i).ToArray();
+                maxNumObjs = maxNumObjs.Where((max, j) => j != i).ToArray();
+                rotatable = rotatable.Where((rotate, j) => j != i).ToArray();
+            }
         if (allowedObjs.Count > 0)
         {
             for (int i = 0; i < allowedObjs.Count; i++)
