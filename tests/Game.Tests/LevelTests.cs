@@ -113,6 +113,13 @@ public class LevelTests
 			Assert.Equal(all.Length, GameManager.saveData.statInts["HighestLitterbox"]);
 			Assert.True(GameManager.saveData.statFloats["LitterboxPlaytime"] > 0f);
 			Assert.Contains("menu: LITTERBOXOPTIONS", Play.Run("click NextButton", "frames 2", "print"));
+
+			// a box that fits nowhere in its room stands in the middle of the spawn room: the level starts and ends in it
+			((GameObject)Resources.Load("Prefabs/Level/TransitionBox")).transform.Find("RoomSpace").GetComponent<BoxCollider>().size = new Vector3(99f, 99f, 1f);
+			Assert.Contains("state: MAIN\n", Play.Run("click StartButton", "wait 4", "print"));
+			Vector3 box = GameObject.Find("TransitionBox(Clone)").transform.position;
+			Assert.Contains(LevelManager.roomTransforms, r => r.Find("Trigger").position.x == box.x && r.Find("Trigger").position.z == box.z);
+			Assert.Contains("TallyLabel: [f6f06d]Score: 0[-]", Play.IntoBox());
 		});
 	}
 

@@ -639,6 +639,9 @@ public class RoomManager : MonoBehaviour {
 				log.Close();
 				
 				Debug.Log("Transition Box didn't spawn! Seed: " + LevelManager.actualSeed.ToString());
+				
+				// Put it in the middle of the spawn room instead
+				tBox = (GameObject)Instantiate(transitionBox, new Vector3(bGen.spawnTB.center.x, 0, -bGen.spawnTB.center.y), transitionBox.transform.rotation);
 			}
 			
 			// Set meshes
