@@ -275,6 +275,10 @@ public class EventAndPropTests
 			Assert.True(water.isPlaying);
 			Play.Run("wait 3");
 			Assert.Contains("Water (loop)", Playing());
+			Play.Run("key Escape", "frames 3");	// paused: no new sound is taken from the pool, and it plays again on resume
+			Assert.DoesNotContain(Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>(), a => a.clip && a.clip.name == "Water");
+			Play.Run("click ResumeButton", "frames 2");
+			Assert.Contains("Water (loop)", Playing());
 			Play.Run(swat, reach, "trigger Faucet Paw", "trigger PianoKeys Paw", done);
 			Assert.False(water.isPlaying);
 			Assert.DoesNotContain("Water (loop)", Playing());

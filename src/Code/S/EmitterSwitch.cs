@@ -18,10 +18,10 @@ public class EmitterSwitch : MonoBehaviour
 		emitter.Pause();
 	}
 	
-	// Re-request audio object if it's done playing
+	// Re-request audio object if it's done playing (not while the game is paused)
 	public virtual void Update()
 	{
-		if(switched)
+		if(switched && Time.timeScale != 0)
 			if(audioSource == null || !audioSource.isPlaying)
 			{
 				// Request audio source
