@@ -80,6 +80,17 @@ public class LevelTests
 			Assert.Contains("SecObjLabel: Done!", Play.Knock(secs[^1]));
 			Assert.NotNull(GameObject.Find("TreasureBox(Clone)"));
 
+			// a plate under a parent away from the origin breaks into pieces that fly apart from where it broke
+			PhysObj plate = Play.Standing(n => n == "Plate")[0];
+			Transform shelf = new GameObject("Shelf").transform;
+			shelf.position = new Vector3(5f, 0f, 5f);
+			plate.transform.SetParent(shelf, true);
+			Vector3 at = plate.transform.position;
+			Play.Knock(plate);
+			Component[] pieces = shelf.GetComponentsInChildren(typeof(Rigidbody));
+			Assert.Equal(2, pieces.Length);
+			Assert.All(pieces, p => Assert.True(Vector3.Dot(((Rigidbody)p).velocity, p.transform.position - at) > 0f));
+
 			Assert.NotNull(GameObject.Find("TransitionBox(Clone)/BoxCover"));
 			s = Play.KnockAll();
 			Assert.Contains("state: INTERMISSION", s);

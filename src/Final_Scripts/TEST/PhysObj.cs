@@ -182,7 +182,7 @@ public class PhysObj : MonoBehaviour {
 		tempBreakPieces.transform.parent = dObj.transform.parent;
 		LevelManager.roomManager.RequestAudioObject(transform.position, breakSound);
 		broken = true;
-		Vector3 origPos = tempBreakPieces.transform.localPosition;
+		Vector3 origPos = tempBreakPieces.transform.position;
 		foreach(Rigidbody ua in tempBreakPieces.GetComponentsInChildren(typeof(Rigidbody))){
 			Vector3 forceVect = new Vector3(ua.transform.TransformPoint(ua.centerOfMass).x-origPos.x,0.5F,ua.transform.TransformPoint(ua.centerOfMass).z-origPos.z);
 			ua.AddForce(force * forceVect.normalized,ForceMode.Impulse);
