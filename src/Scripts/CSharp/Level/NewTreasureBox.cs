@@ -81,13 +81,13 @@ public class NewTreasureBox : DamageableObject
       breakPieces.transform.localScale = transform.localScale;
       breakPieces.transform.parent = transform.parent;
       LevelManager.roomManager.RequestAudioObject(transform.position, breakSound);
-      Vector3 localPosition = breakPieces.transform.localPosition;
+      Vector3 position = breakPieces.transform.position;
       int num = 0;
       Component[] componentsInChildren = breakPieces.GetComponentsInChildren(typeof(Rigidbody));
       int length = componentsInChildren.Length;
       while(num<length)
       {
-        Vector3 vector3 = new Vector3(((Rigidbody) componentsInChildren[num]).transform.TransformPoint(((Rigidbody) componentsInChildren[num]).centerOfMass).x-localPosition.x, 0.5f, ((Rigidbody) componentsInChildren[num]).transform.TransformPoint(((Rigidbody) componentsInChildren[num]).centerOfMass).z-localPosition.z);
+        Vector3 vector3 = new Vector3(((Rigidbody) componentsInChildren[num]).transform.TransformPoint(((Rigidbody) componentsInChildren[num]).centerOfMass).x-position.x, 0.5f, ((Rigidbody) componentsInChildren[num]).transform.TransformPoint(((Rigidbody) componentsInChildren[num]).centerOfMass).z-position.z);
         ((Rigidbody) componentsInChildren[num]).AddForce(30*vector3.normalized, ForceMode.Impulse);
         ++num;
       }
