@@ -257,6 +257,18 @@ public class EventAndPropTests
 			Assert.True(Shown(furniture, false));
 			Play.Run(Play.Place("FPSController(Clone)", at), "wait 0.6");
 			Assert.True(Shown(furniture));
+
+			// the culling rays show what they hit until 5 s after the last hit
+			OcclusionCulling culling = new GameObject("Culling").AddComponent<OcclusionCulling>();
+			(culling.cam, culling.renderDistance, culling.maxNumRays, culling.rayLayers) = (LevelManager.roomManager.playerCamera, 50f, 4, 1 << 31);
+			GameObject seen = new GameObject("Seen") { layer = 31 };
+			seen.AddComponent<BoxCollider>().size = Vector3.one * 4f;
+			Renderer shown = seen.AddComponent<MeshRenderer>();
+			string inView = Play.Place("Seen", culling.cam.transform.position + culling.cam.transform.forward * 10f), away = "place Seen 0 -100 0";
+			Play.Run(inView, "frames 5", away, "wait 3", inView, "frames 5", away, "wait 2.5");
+			Assert.True(shown.enabled);
+			Play.Run("wait 3");
+			Assert.False(shown.enabled);
 		});
 	}
 

@@ -13,6 +13,7 @@ public class OcclusionCulling : MonoBehaviour
     private RaycastHit hitInfo;
     private float screenRatio = 0.625f;
     private bool genDone = true;
+    private Dictionary<GameObject, int> activations = new Dictionary<GameObject, int>();
 
     public void Start()
     {
@@ -48,7 +49,10 @@ public class OcclusionCulling : MonoBehaviour
             Renderer goRend = go.GetComponent(typeof(Renderer)) as Renderer;
       Debug.Log((go.name+" activated."));
       goRend.enabled = true;
+      activations[go] = activations.TryGetValue(go, out int count) ? count + 1 : 1;
       yield return new WaitForSeconds(dur);
+      if(--activations[go] > 0)
+        yield break;
       goRend.enabled = false;
       Debug.Log((go.name+" deactivated."));
     }
