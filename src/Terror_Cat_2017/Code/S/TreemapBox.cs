@@ -68,7 +68,7 @@ public class TreemapBox
 		widthR = xMaxR - xR;
 		heightR = yMaxR - yR;
 		
-		centerR = new Vector2(Mathf.Round(xR + widthR / 2), Mathf.Round(y + heightR / 2));
+		centerR = new Vector2(Mathf.Round(xR + widthR / 2), Mathf.Round(yR + heightR / 2));
 	}
 	
 	// Gets area of box
