@@ -35,6 +35,16 @@ namespace UnityEngine
 		public static float Clamp01(float v) => Clamp(v, 0f, 1f);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
+		public static float DeltaAngle(float current, float target)
+		{
+			float d = Repeat(target - current, 360f);
+			return d > 180f ? d - 360f : d;
+		}
+		public static float MoveTowardsAngle(float current, float target, float maxDelta)
+		{
+			float d = DeltaAngle(current, target);
+			return -maxDelta < d && d < maxDelta ? target : current + Sign(d) * maxDelta;
+		}
 		public static float PingPong(float t, float length)
 		{
 			t = Repeat(t, length * 2f);

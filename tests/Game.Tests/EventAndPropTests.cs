@@ -325,6 +325,9 @@ public class EventAndPropTests
 			float[] closed = doors.Select(d => d.transform.localEulerAngles.y).ToArray();
 			Play.Run("wait 4", "trigger GroundCheck Floor stay");
 			for (int i = 0; i < doors.Length; i++) Assert.InRange((doors[i].transform.localEulerAngles.y - closed[i] + 360f) % 360f, 85f, 90f);	// caught on their first step
+			Transform door = ((GameObject)Object.Instantiate(Resources.Load("Prefabs/Walls/Door"), Vector3.zero, Quaternion.Euler(-90f, 270f, 0f))).transform;
+			Play.Run("wait 2");
+			Assert.Equal(0f, door.localEulerAngles.y);	// closed at 270, it opens to 360 and stops there
 			foreach (RandomizeMesh book in Object.FindObjectsOfType(typeof(RandomizeMesh)))
 			{
 				int n = Array.IndexOf(book.meshVariants, book.GetComponent<MeshFilter>().sharedMesh);

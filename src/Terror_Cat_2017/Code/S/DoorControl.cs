@@ -48,12 +48,12 @@ public class DoorControl : MonoBehaviour
 		{
 			Quaternion rot = thisTransform.localRotation;
 			rot.eulerAngles = new Vector3(rot.eulerAngles.x, 
-				locked ? Mathf.Min(angUnlocked, rot.eulerAngles.y + Time.deltaTime * 100) : 
-				Mathf.Max(angLocked, rot.eulerAngles.y - Time.deltaTime * 100),
+				locked ? Mathf.MoveTowardsAngle(rot.eulerAngles.y, angUnlocked, Time.deltaTime * 100) : 
+				Mathf.MoveTowardsAngle(rot.eulerAngles.y, angLocked, Time.deltaTime * 100),
 				rot.eulerAngles.z);
 			thisTransform.localRotation = rot;
 			
-			done = !locked ? Mathf.FloorToInt(thisTransform.localRotation.eulerAngles.y) == angLocked : Mathf.FloorToInt(thisTransform.localRotation.eulerAngles.y) == angUnlocked;
+			done = Mathf.Abs(Mathf.DeltaAngle(thisTransform.localRotation.eulerAngles.y, locked ? angUnlocked : angLocked)) < 0.01f;
 			
 			yield return null;
 		}
@@ -69,9 +69,9 @@ public class DoorControl : MonoBehaviour
 		while(!done)
 		{
 			Quaternion rot = thisTransform.localRotation;
-			rot.eulerAngles = new Vector3(rot.eulerAngles.x, Mathf.Max(angLocked, rot.eulerAngles.y - Time.deltaTime * 100), rot.eulerAngles.z);
+			rot.eulerAngles = new Vector3(rot.eulerAngles.x, Mathf.MoveTowardsAngle(rot.eulerAngles.y, angLocked, Time.deltaTime * 100), rot.eulerAngles.z);
 			thisTransform.localRotation = rot;
-			done = Mathf.FloorToInt(thisTransform.localRotation.eulerAngles.y) == angLocked;
+			done = Mathf.Abs(Mathf.DeltaAngle(thisTransform.localRotation.eulerAngles.y, angLocked)) < 0.01f;
 			
 			yield return null;
 		}
@@ -86,9 +86,9 @@ public class DoorControl : MonoBehaviour
 		while(!done)
 		{
 			Quaternion rot = thisTransform.localRotation;
-			rot.eulerAngles = new Vector3(rot.eulerAngles.x, Mathf.Min(angUnlocked, rot.eulerAngles.y + Time.deltaTime * 100), rot.eulerAngles.z);
+			rot.eulerAngles = new Vector3(rot.eulerAngles.x, Mathf.MoveTowardsAngle(rot.eulerAngles.y, angUnlocked, Time.deltaTime * 100), rot.eulerAngles.z);
 			thisTransform.localRotation = rot;
-			done = Mathf.FloorToInt(thisTransform.localRotation.eulerAngles.y) == angUnlocked;
+			done = Mathf.Abs(Mathf.DeltaAngle(thisTransform.localRotation.eulerAngles.y, angUnlocked)) < 0.01f;
 			
 			yield return null;
 		}
