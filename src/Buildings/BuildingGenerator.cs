@@ -524,7 +524,7 @@ public partial class BuildingGenerator : MonoBehaviour
                         isTemporal = true;
                 if (isTemporal == false)
                 {
-                    LevelManager.upgradePoolCommon.Add(go);
+                    LevelManager.upgradePoolRare.Add(go);
                 }
             }
             else if (LevelManager.isLitterbox == false ||  ((Collectible)go.GetComponent(typeof(Collectible))).isTemporal == false)
