@@ -650,7 +650,7 @@ public partial class BuildingGenerator : MonoBehaviour
                     else if (ax == buildingData.width && ay == 0)
                         wallsAround = new[] {0, 0, buildingArray[ax, ay + 1], buildingArray[ax - 1, ay]};
                     else if (ax == buildingData.width && ay == buildingData.height)
-                        wallsAround = new[] {buildingArray[ax, ay - 1], 0, 0, buildingArray[ax, ay - 1]};
+                        wallsAround = new[] {buildingArray[ax, ay - 1], 0, 0, buildingArray[ax - 1, ay]};
                     else if (ax == 0 && ay == buildingData.height)
                         wallsAround = new[] {buildingArray[ax, ay - 1], buildingArray[ax + 1, ay], 0, 0};
                     else if (ay == 0)
