@@ -1153,7 +1153,7 @@ public partial class BuildingGenerator : MonoBehaviour
                             toDestroy.Add(pair.Key);
                     while (prog < 500 && toDestroyAmnt.Count < 5 && toDestroy.Count > 0)
                     {
-                        var rand = Random.Range(0, toDestroy.Count - 1);
+                        var rand = Random.Range(0, toDestroy.Count);
                         toDestroyAmnt.Add(toDestroy[rand]);
                         var thisAmnt = (int) Mathf.Min(itemsInRoom[toDestroy[rand]]*.8f, 100);
                         toDestroyAmntVal.Add(thisAmnt);
