@@ -34,7 +34,7 @@ public class EnableObjectOnDates : MonoBehaviour
 		}
 
 		DateTime startDate = new DateTime(startYear, startMonth, startDay);
-		DateTime endDate = new DateTime(endYear, endMonth, endDay);
+		DateTime endDate = new DateTime(endYear, endMonth, endDay).AddDays(1);	// the end day is in the range
 
 		gameObject.SetActive(DateTime.Compare(now, startDate) > 0 && DateTime.Compare(now, endDate) <= 0);
 	}
