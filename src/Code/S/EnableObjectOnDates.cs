@@ -31,6 +31,13 @@ public class EnableObjectOnDates : MonoBehaviour
 		{
 			startYear = now.Year;
 			endYear = now.Year;
+
+			// A range across New Year began last year, or ends next year
+			if(new DateTime(endYear, endMonth, endDay) < new DateTime(startYear, startMonth, startDay))
+			{
+				if(now < new DateTime(endYear, endMonth, endDay).AddDays(1)) startYear--;
+				else endYear++;
+			}
 		}
 
 		DateTime startDate = new DateTime(startYear, startMonth, startDay);
