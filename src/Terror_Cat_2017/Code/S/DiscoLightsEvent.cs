@@ -19,6 +19,7 @@ public class DiscoLightsEvent : EventObject
 	float startInt;								// Old intensity
 	
 	Quaternion startRot;							// Old rotation
+	Texture startCookie;							// Old cookie
 	
 	GameObject newLight;
 	Light newLightLight;
@@ -70,6 +71,7 @@ public class DiscoLightsEvent : EventObject
 		startInt = LevelManager.roomManager.roomLight.intensity;
 		LevelManager.roomManager.roomLight.intensity = intensity;
 		
+		startCookie = LevelManager.roomManager.roomLight.cookie;
 		LevelManager.roomManager.roomLight.cookie = lightCookie;
 
 		startColor = new HSBColor(LevelManager.roomManager.roomLight.color);
@@ -86,7 +88,7 @@ public class DiscoLightsEvent : EventObject
 		Destroy(newLight);
 		
 		LevelManager.roomManager.roomLight.intensity = startInt;
-		LevelManager.roomManager.roomLight.cookie = null;
+		LevelManager.roomManager.roomLight.cookie = startCookie;
 		
 		LevelManager.roomManager.roomLight.color = HSBColor.ToColor(startColor);
 		
