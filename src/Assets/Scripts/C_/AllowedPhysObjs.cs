@@ -59,7 +59,7 @@ public class AllowedPhysObjs : MonoBehaviour {
 
         foreach (SkinnedMeshRenderer skinnedMeshRenderersItem in skinnedMeshRenderers)
         {
-            combinedBounds.Encapsulate(skinnedMeshRenderersItem.localBounds);
+            combinedBounds.Encapsulate(skinnedMeshRenderersItem.bounds);
         }
 
         return combinedBounds;
