@@ -3579,7 +3579,7 @@ public class RoomManager : MonoBehaviour {
 		float displayTimerSeconds = t % 60;
 		string str = string.Empty;
 		
-		if (t > 30) str = displayTimerMinutes.ToString("00") + ":" + displayTimerSeconds.ToString("00");
+		if (t > 30) str = displayTimerMinutes.ToString("00") + ":" + ((int)displayTimerSeconds).ToString("00");
 		else str = displayTimerMinutes.ToString("00") + ":" + displayTimerSeconds.ToString("00.00");
 		
 		return str;
