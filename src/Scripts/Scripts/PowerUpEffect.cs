@@ -77,7 +77,7 @@ public class PowerUpEffect : MonoBehaviour
 				startColor.a = 0.25f;
 				endColor.a = 0.1f;
 			}
-			colorOverlay.color = Color.Lerp(startColor, endColor, Mathf.PingPong(Time.time / Time.timeScale * 2f, 0.5f));
+			colorOverlay.color = Color.Lerp(startColor, endColor, Mathf.PingPong(Time.realtimeSinceStartup * 2f, 0.5f));
 		}
 		else
 		{
