@@ -42,15 +42,15 @@ public class BICrabParticles : MonoBehaviour {
 
         ParticleSystem.Particle[] particles = new ParticleSystem.Particle[_particleSystem.maxParticles];
 
-        _particleSystem.GetParticles(particles);
+        int alive = _particleSystem.GetParticles(particles);
 
-        for (int i = 0; i < particles.Length; i++)
+        for (int i = 0; i < alive; i++)
         {
             if (_rainbow)
                 particles[i].color = GetRainbowColor();
         }
 
-        _particleSystem.SetParticles(particles, particles.Length);
+        _particleSystem.SetParticles(particles, alive);
 
     }
 
