@@ -82,14 +82,7 @@ public class LevelTests
 
 			// a plate under a parent away from the origin breaks into pieces that fly apart from where it broke
 			PhysObj plate = Play.Standing(n => n == "Plate")[0];
-			Transform shelf = new GameObject("Shelf").transform;
-			shelf.position = new Vector3(5f, 0f, 5f);
-			plate.transform.SetParent(shelf, true);
-			Vector3 at = plate.transform.position;
-			Play.Knock(plate);
-			Component[] pieces = shelf.GetComponentsInChildren(typeof(Rigidbody));
-			Assert.Equal(2, pieces.Length);
-			Assert.All(pieces, p => Assert.True(Vector3.Dot(((Rigidbody)p).velocity, p.transform.position - at) > 0f));
+			Play.BreaksApartUnderAParent(plate.transform, () => Play.Knock(plate));
 
 			Assert.NotNull(GameObject.Find("TransitionBox(Clone)/BoxCover"));
 			s = Play.KnockAll();

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using Xunit;
 using Object = UnityEngine.Object;
 
 static class Play
@@ -88,6 +89,19 @@ static class Play
 		foreach (PhysObj o in objs)	// one at a time: a plate breaks into pieces
 			Run("collide " + o.name + "#" + (Array.IndexOf(Active(o.name), o.gameObject) + 1) + " Floor");
 		return Run("print");
+	}
+
+	// Puts an object under a parent away from the origin, breaks it, and checks that its two pieces fly apart from where it broke.
+	public static void BreaksApartUnderAParent(Transform obj, Action breakIt)
+	{
+		Transform shelf = new GameObject("Shelf").transform;
+		shelf.position = new Vector3(5f, 0f, 5f);
+		obj.SetParent(shelf, true);
+		Vector3 at = obj.position;
+		breakIt();
+		Component[] pieces = shelf.GetComponentsInChildren(typeof(Rigidbody));
+		Assert.Equal(2, pieces.Length);
+		Assert.All(pieces, p => Assert.True(Vector3.Dot(((Rigidbody)p).velocity, p.transform.position - at) > 0f));
 	}
 
 	// Knocks standing objects down, one at a time, while the level is on and its count is under count; returns the print after.

@@ -144,15 +144,8 @@ public class PlayerTests
 			Play.Run("collide Plate(Clone)#1 Floor", "collide Plate(Clone)#2 Floor", "collide Plate(Clone)#3 Floor");	// the second objective: a treasure box
 			for (int i = 0; i < 2; i++) Play.Run("mouse 0", "trigger Paw TreasureBox(Clone)", "frames 30");
 			Assert.Equal(1, Play.On<NewTreasureBox>("TreasureBox(Clone)").hitpoints);
-			Transform shelf = new GameObject("Shelf").transform, box = GameObject.Find("TreasureBox(Clone)").transform;
-			shelf.position = new Vector3(5f, 0f, 5f);
-			box.SetParent(shelf, true);	// under a parent away from the origin, its pieces fly apart from where it broke
-			Vector3 at = box.position;
-			Play.Run("mouse 0", "trigger Paw TreasureBox(Clone)", "frames 2");
+			Play.BreaksApartUnderAParent(GameObject.Find("TreasureBox(Clone)").transform, () => Play.Run("mouse 0", "trigger Paw TreasureBox(Clone)", "frames 2"));
 			Assert.Null(GameObject.Find("TreasureBox(Clone)"));
-			Component[] pieces = shelf.GetComponentsInChildren(typeof(Rigidbody));
-			Assert.Equal(2, pieces.Length);
-			Assert.All(pieces, p => Assert.True(Vector3.Dot(((Rigidbody)p).velocity, p.transform.position - at) > 0f));
 			Assert.False(Play.On<Collectible>("Collectibles/SlowMo(Clone)").isActive);
 			Play.Run("wait 1.1");
 			Camera cam = Player.FPSCamera;
