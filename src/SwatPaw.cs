@@ -64,8 +64,8 @@ public class SwatPaw : MonoBehaviour {
 		swatPower = startSwatPower;
 		
 		defaultAng = (int)thisRigidbody.transform.localRotation.eulerAngles.y;
-		startAng = defaultAng + ((int)swatArc/2);
-		endAng = defaultAng - ((int)swatArc/2);
+		startAng = defaultAng + (swatArc/2);
+		endAng = defaultAng - (swatArc/2);
 		
 		defaultPos = thisRigidbody.transform.localPosition;
 		startPosZ = -1;
@@ -275,14 +275,14 @@ public class SwatPaw : MonoBehaviour {
 		
 		//only valid prey/flatmate objects - not in the foreground already
 		if (swatting != 0) {
-			if ((col.gameObject.layer == 11) || (col.gameObject.layer == 20)) {			
+			if ((col.gameObject.layer == (int)AltetiaLayers.MOVABLE_ITEMS) || (col.gameObject.layer == (int)AltetiaLayers.REACTABLE_OBJECTS)) {			
 				if (col.attachedRigidbody != null) {	//some objects have nonscaled colliders, ie the fish plant tank (exclude those)
 					if (!swattedObjs.Contains(col.attachedRigidbody.gameObject)) {			//the object was not hit already
 						if (!Physics.Linecast(col.transform.position, transform.parent.position, roomManager.physLayerMask)) {	//the object is not obscured by anything else
 						
 		
-							var objRbEm = col.attachedRigidbody.mass;
-							var objSPower = swatPower * (6.316f + objRbEm * 3.684f);		//proportional increase in swallop based on mass
+							var objMass = col.attachedRigidbody.mass;
+							var objSPower = swatPower * (6.316f + objMass * 3.684f);		//proportional increase in swallop based on mass
 							
 							//forward swipe direction, flattened to the ground plane
 							var objVec = new Vector3(thisTransform.parent.forward.x, 0, thisTransform.parent.forward.z);
@@ -302,12 +302,12 @@ public class SwatPaw : MonoBehaviour {
 							
 							//swat left
 							case 1:
-								col.attachedRigidbody.AddForce((thisTransform.parent.right * objSPower) + (Vector3.up * Mathf.Clamp(objRbEm, 0, 20)), ForceMode.Impulse);
+								col.attachedRigidbody.AddForce((thisTransform.parent.right * objSPower) + (Vector3.up * Mathf.Clamp(objMass, 0, 20)), ForceMode.Impulse);
 							break;
 							
 							//swat right
 							case 2:
-								col.attachedRigidbody.AddForce((-thisTransform.parent.right * objSPower) + (Vector3.up * Mathf.Clamp(objRbEm, 0, 20)), ForceMode.Impulse);
+								col.attachedRigidbody.AddForce((-thisTransform.parent.right * objSPower) + (Vector3.up * Mathf.Clamp(objMass, 0, 20)), ForceMode.Impulse);
 							break;
 							
 							//swat forwards
