@@ -46,11 +46,11 @@ public class Headbobber : MonoBehaviour
         else
             bobOffset = 0;
         float tempLocalPos = midpoint + bobOffset;
-        Vector3 v1 = transform.localPosition;
+        Vector3 localPos = transform.localPosition;
 
-        v1.y = tempLocalPos;
+        localPos.y = tempLocalPos;
 
-        transform.localPosition = v1;
+        transform.localPosition = localPos;
         Debug.Log(bobOffset);
     }
 }

@@ -446,27 +446,27 @@ public class RigidbodyFPS : MonoBehaviour
 
 	public virtual void BobCamera()
 	{
-		float cosPart = 0;
+		float waveSlice = 0;
 
 		float moveHorizontal = ControlManager.currActions.MoveHoriz.Value;
 		float moveVertical = -ControlManager.currActions.MoveVert.Value;
 
-		float row = currState != States.CROUCHWALKING ? bobbingSpeed : bobbingSpeedSlow;
+		float bobSpeed = currState != States.CROUCHWALKING ? bobbingSpeed : bobbingSpeedSlow;
 
 		if (Mathf.Abs(moveHorizontal) == 0 && Mathf.Abs(moveVertical) == 0)
 			bobTimer = 0;
 		else
 		{
-			cosPart = Mathf.Sin(bobTimer);
-			bobTimer += row * Time.deltaTime;
+			waveSlice = Mathf.Sin(bobTimer);
+			bobTimer += bobSpeed * Time.deltaTime;
 
 			if (bobTimer > Mathf.PI * 2)
 				bobTimer = bobTimer - (Mathf.PI * 2);
 		}
 
-		if (cosPart != 0)
+		if (waveSlice != 0)
 		{
-			float translateChange = (cosPart) * bobbingAmount;
+			float translateChange = waveSlice * bobbingAmount;
 			float totalAxes = Mathf.Abs(moveHorizontal) + Mathf.Abs(moveVertical);
 			totalAxes = Mathf.Clamp(totalAxes, 0f, 1f);
 			translateChange = totalAxes * translateChange;

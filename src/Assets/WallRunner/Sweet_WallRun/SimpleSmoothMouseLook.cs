@@ -50,11 +50,11 @@ public class SimpleSmoothMouseLook : MonoBehaviour
             if (ControlManager.currActions.LastInputType.ToString() == "DeviceBindingSource")
                 mouseDelta = mouseDelta.magnitude >= deadzone ? mouseDelta.normalized * ((mouseDelta.magnitude - deadzone) / (1 - deadzone)) : Vector2.zero;
 
-            var invertX = new Vector2(invX * mouseDelta.x, invY * mouseDelta.y);
+            var invertedDelta = new Vector2(invX * mouseDelta.x, invY * mouseDelta.y);
 
-            invertX = Vector2.Scale(invertX, new Vector2(sensitivity.x * smoothing.x * Time.deltaTime * timeModifier, sensitivity.y * smoothing.y * Time.deltaTime * timeModifier));
-            _smoothMouse.x = Mathf.Lerp(_smoothMouse.x, invertX.x, 1f / smoothing.x);
-            _smoothMouse.y = Mathf.Lerp(_smoothMouse.y, invertX.y, 1f / smoothing.y);
+            invertedDelta = Vector2.Scale(invertedDelta, new Vector2(sensitivity.x * smoothing.x * Time.deltaTime * timeModifier, sensitivity.y * smoothing.y * Time.deltaTime * timeModifier));
+            _smoothMouse.x = Mathf.Lerp(_smoothMouse.x, invertedDelta.x, 1f / smoothing.x);
+            _smoothMouse.y = Mathf.Lerp(_smoothMouse.y, invertedDelta.y, 1f / smoothing.y);
 
             _mouseAbsolute += _smoothMouse;
 
