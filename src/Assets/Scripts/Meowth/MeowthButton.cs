@@ -207,7 +207,7 @@ public class MeowthButton : MonoBehaviour {
 
                     //Store and set physics layer to be less collidable
                     tempLayer = targetObj.layer;
-                    targetObj.layer = 16;
+                    targetObj.layer = (int)AltetiaLayers.PLAYER_ODD;
 
                     //Store old physics parameters and set for object movement stuff
                     tempDrag = targetObjRB.drag;
