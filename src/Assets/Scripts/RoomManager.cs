@@ -646,11 +646,11 @@ public class RoomManager : MonoBehaviour {
 			
 			// Set meshes
 		
-			((TransitionBox)((GameObject)tBox.transform.Find("BoxTrigger").gameObject).GetComponent(typeof(TransitionBox))).SetMeshes(tBoxMesh, tBoxOutline);
+			((TransitionBox)tBox.transform.Find("BoxTrigger").gameObject.GetComponent(typeof(TransitionBox))).SetMeshes(tBoxMesh, tBoxOutline);
 		
 			// Set transition box to open in litterbox mode
 		
-			if (LevelManager.isLitterbox) ((TransitionBox)((GameObject)tBox.transform.Find("BoxTrigger").gameObject).GetComponent(typeof(TransitionBox))).UnlockBox(tBoxOpenMesh, tBoxOpenOutline);
+			if (LevelManager.isLitterbox) ((TransitionBox)tBox.transform.Find("BoxTrigger").gameObject.GetComponent(typeof(TransitionBox))).UnlockBox(tBoxOpenMesh, tBoxOpenOutline);
 		}
 		
 		Time.timeScale = LevelManager.currTimeScale;
@@ -741,7 +741,7 @@ public class RoomManager : MonoBehaviour {
 			
 			tBox = GameObject.Find("Transition Box");
 			
-			((TransitionBox)((GameObject)tBox.transform.Find("BoxTrigger").gameObject).GetComponent(typeof(TransitionBox))).SetMeshes(tBoxMesh, tBoxOutline);
+			((TransitionBox)tBox.transform.Find("BoxTrigger").gameObject.GetComponent(typeof(TransitionBox))).SetMeshes(tBoxMesh, tBoxOutline);
 		}
 		// Player and game state
 		
@@ -761,7 +761,7 @@ public class RoomManager : MonoBehaviour {
 		playerObj = (GameObject)Instantiate(playerPrefab, LevelManager.spawnObj.transform.position, Quaternion.Euler(0, LevelManager.spawnObj.transform.rotation.eulerAngles.y, 0));
 		playerRB = playerObj.GetComponent(typeof(Rigidbody)) as Rigidbody;
 		playerObj.name = "FPSController(Clone)";
-		playerCamera = ((GameObject)playerObj.transform.Find("Main Camera").gameObject).GetComponent(typeof(Camera)) as Camera;
+		playerCamera = playerObj.transform.Find("Main Camera").gameObject.GetComponent(typeof(Camera)) as Camera;
 		
 		// Set up UI
 		
@@ -774,7 +774,7 @@ public class RoomManager : MonoBehaviour {
 		}
 		
 		// Set the paw texture of the current cat
-		MeshRenderer catRend = (MeshRenderer)(((GameObject)playerObj.transform.GetChild(0).GetChild(0).GetChild(0).gameObject).GetComponent(typeof(MeshRenderer)));
+		MeshRenderer catRend = (MeshRenderer)(playerObj.transform.GetChild(0).GetChild(0).GetChild(0).gameObject.GetComponent(typeof(MeshRenderer)));
 		
 		catRend.material.mainTexture = LevelManager.currCat.pawTex;
 		
@@ -816,7 +816,7 @@ public class RoomManager : MonoBehaviour {
 		
 		audioControl.UpdateVolumes((float)PlayerPrefs.GetInt("MusicVolume", 10)*(1f/10f), (float)PlayerPrefs.GetInt("EffectsVolume", 10)*(1f/10f));
 		
-		Camera mainCamera = (Camera)((GameObject)GameObject.Find("Main Camera").gameObject).GetComponent(typeof(Camera));
+		Camera mainCamera = (Camera)GameObject.Find("Main Camera").gameObject.GetComponent(typeof(Camera));
 		op.cameraLook = ((SimpleSmoothMouseLook)mainCamera.GetComponent(typeof(SimpleSmoothMouseLook)));
 
 		// Run initial UI updates
@@ -2254,16 +2254,16 @@ public class RoomManager : MonoBehaviour {
 		switch(gm.mode)
 		{
 		case 2:
-			LevelManager.currMaxScore = (int)(LevelManager.currMaxScore + gm.targetNum + ((float)LevelManager.startTimer - 15));
+			LevelManager.currMaxScore = (int)(LevelManager.currMaxScore + gm.targetNum + (LevelManager.startTimer - 15));
 			break;
 		case 3: 
-			LevelManager.currMaxScore = (int)(LevelManager.currMaxScore + (gm.targetNum/1000) + ((float)LevelManager.startTimer - 15));
+			LevelManager.currMaxScore = (int)(LevelManager.currMaxScore + (gm.targetNum/1000) + (LevelManager.startTimer - 15));
 			break;
 		case 4:
-			LevelManager.currMaxScore = (int)(LevelManager.currMaxScore + (gm.targetNum*2) + ((float)LevelManager.startTimer - 15));
+			LevelManager.currMaxScore = (int)(LevelManager.currMaxScore + (gm.targetNum*2) + (LevelManager.startTimer - 15));
 			break;
 		case 6:
-			LevelManager.currMaxScore = (int)(LevelManager.currMaxScore + (gm.targetNum) + ((float)LevelManager.startTimer - 15));
+			LevelManager.currMaxScore = (int)(LevelManager.currMaxScore + (gm.targetNum) + (LevelManager.startTimer - 15));
 			break;
 		default: break;
 		}
@@ -2343,8 +2343,8 @@ public class RoomManager : MonoBehaviour {
 				tempSprScr.UpdateLabels();
 				
 				tempShopIconParent = NGUITools.AddChild(playerUI.shopListGrid.gameObject, playerUI.shopListItem.gameObject);
-				((UISprite)((GameObject)tempShopIconParent.transform.GetChild(0).gameObject).GetComponent(typeof(UISprite))).spriteName = tempKey;
-				UILabel tempLabel = (UILabel)((GameObject)tempShopIconParent.transform.GetChild(1).gameObject).GetComponent(typeof(UILabel));
+				((UISprite)tempShopIconParent.transform.GetChild(0).gameObject.GetComponent(typeof(UISprite))).spriteName = tempKey;
+				UILabel tempLabel = (UILabel)tempShopIconParent.transform.GetChild(1).gameObject.GetComponent(typeof(UILabel));
 				tempLabel.text = "x" + LevelManager.currGameMode.targetObjDict[tempKey];
 				shopLabelList.Add(tempKey, tempLabel);
 
@@ -2433,8 +2433,8 @@ public class RoomManager : MonoBehaviour {
 
 
 		tBox.GetComponent<MeshFilter>().mesh = tBoxMesh;
-		((MeshFilter)((GameObject)tBox.transform.Find("ObjOutline").gameObject).GetComponent(typeof(MeshFilter))).mesh = tBoxOutline;
-		((TransitionBox)((GameObject)tBox.transform.Find("BoxTrigger").gameObject).GetComponent(typeof(TransitionBox))).UnlockBox(tBoxOpenMesh, tBoxOpenOutline);
+		((MeshFilter)tBox.transform.Find("ObjOutline").gameObject.GetComponent(typeof(MeshFilter))).mesh = tBoxOutline;
+		((TransitionBox)tBox.transform.Find("BoxTrigger").gameObject.GetComponent(typeof(TransitionBox))).UnlockBox(tBoxOpenMesh, tBoxOpenOutline);
 
 		if (inEvent) StopEvent();
 		done = true;
@@ -2472,7 +2472,7 @@ public class RoomManager : MonoBehaviour {
 				if(!SteamStatsManager.AchievementList[23].achievementAchieved) SteamStatsManager.UnlockAchievement(SteamStatsManager.AchievementList[23]);
 			}
 		}
-		SwatPaw swatPawScr = (SwatPaw)((GameObject)playerObj.transform.GetChild(0).GetChild(0).GetChild(0).gameObject).GetComponent(typeof(SwatPaw));
+		SwatPaw swatPawScr = (SwatPaw)playerObj.transform.GetChild(0).GetChild(0).GetChild(0).gameObject.GetComponent(typeof(SwatPaw));
 		
 		if(!swatPawScr.pawsSwatted)
 		{
@@ -2498,7 +2498,7 @@ public class RoomManager : MonoBehaviour {
 	{
 		gameOver = true;
 		
-		MeowthButton meowthScr = (MeowthButton)((GameObject)playerObj.transform.GetChild(0).gameObject).GetComponent(typeof(MeowthButton));
+		MeowthButton meowthScr = (MeowthButton)playerObj.transform.GetChild(0).gameObject.GetComponent(typeof(MeowthButton));
 		if (meowthScr.holdingObj) meowthScr.DropObject();
 		
 		// Add the level score to the total
@@ -2584,7 +2584,7 @@ public class RoomManager : MonoBehaviour {
 			
 			((SimpleSmoothMouseLook)playerObj.transform.GetChild(0).gameObject.GetComponent(typeof(SimpleSmoothMouseLook))).enabled = false;
 			((RigidbodyFPS)playerObj.GetComponent(typeof(RigidbodyFPS))).enabled = false;
-			Destroy(((GameObject)playerObj.transform.GetChild(0).GetChild(0).GetChild(0).gameObject));
+			Destroy(playerObj.transform.GetChild(0).GetChild(0).GetChild(0).gameObject);
 			playerObj.transform.position = new Vector3(tBox.transform.position.x, playerObj.transform.position.y, tBox.transform.position.z); // Snap to ground
 			
 			StartCoroutine(EndGameCamera(playerObj.transform.position + 3f*Vector3.up, isTutorial ? 5 : type));
@@ -3092,12 +3092,12 @@ public class RoomManager : MonoBehaviour {
 		if (!LevelManager.isLitterbox && !done)
 		{
 			tBox.GetComponent<MeshFilter>().mesh = tBoxMesh;
-			((MeshFilter)((GameObject)tBox.transform.Find("ObjOutline").gameObject).GetComponent(typeof(MeshFilter))).mesh = tBoxOutline;
+			((MeshFilter)tBox.transform.Find("ObjOutline").gameObject.GetComponent(typeof(MeshFilter))).mesh = tBoxOutline;
 		}
 		else
 		{
 			tBox.GetComponent<MeshFilter>().mesh = tBoxOpenMesh;
-			((MeshFilter)((GameObject)tBox.transform.Find("ObjOutline").gameObject).GetComponent(typeof(MeshFilter))).mesh = tBoxOpenOutline;
+			((MeshFilter)tBox.transform.Find("ObjOutline").gameObject.GetComponent(typeof(MeshFilter))).mesh = tBoxOpenOutline;
 			if (!LevelManager.isLitterbox) ((UILabel)tBoxInd.GetComponent(typeof(UILabel))).text = tBoxText; // update indicator text if opened quickly
 		}
 		
@@ -3164,13 +3164,13 @@ public class RoomManager : MonoBehaviour {
 		tempCatModel.transform.localRotation = cat.transform.localRotation;
 		tempCatModel.transform.localScale = cat.transform.localScale;
 		
-		CapsuleCollider newCollider = (CapsuleCollider)tempCatModel.AddComponent(typeof(CapsuleCollider)) as CapsuleCollider;
+		CapsuleCollider newCollider = (CapsuleCollider)tempCatModel.AddComponent(typeof(CapsuleCollider));
 		newCollider.center = oldCollider.center;
 		newCollider.radius = oldCollider.radius;
 		newCollider.height = oldCollider.height;
 		newCollider.direction = oldCollider.direction;
 		
-		CatAnimationManager newCam = (CatAnimationManager)tempCatModel.AddComponent(typeof(CatAnimationManager)) as CatAnimationManager;
+		CatAnimationManager newCam = (CatAnimationManager)tempCatModel.AddComponent(typeof(CatAnimationManager));
 		newCam.thisAnimator = (Animator)tempCatModel.GetComponent(typeof(Animator));
 		
 		Destroy(cat);
@@ -3185,13 +3185,13 @@ public class RoomManager : MonoBehaviour {
 		
 		// Set properties
 
-		((SkinnedMeshRenderer)((GameObject)cat.transform.GetChild(0).gameObject).GetComponent(typeof(SkinnedMeshRenderer))).material = LevelManager.currCat.furMat;
-		((SkinnedMeshRenderer)((GameObject)cat.transform.GetChild(0).gameObject).GetComponent(typeof(SkinnedMeshRenderer))).material.mainTexture = LevelManager.currCat.furTex;
-		((SkinnedMeshRenderer)((GameObject)cat.transform.GetChild(0).gameObject).GetComponent(typeof(SkinnedMeshRenderer))).material.SetFloat("_OutlineWidth", 0.012f);
+		((SkinnedMeshRenderer)cat.transform.GetChild(0).gameObject.GetComponent(typeof(SkinnedMeshRenderer))).material = LevelManager.currCat.furMat;
+		((SkinnedMeshRenderer)cat.transform.GetChild(0).gameObject.GetComponent(typeof(SkinnedMeshRenderer))).material.mainTexture = LevelManager.currCat.furTex;
+		((SkinnedMeshRenderer)cat.transform.GetChild(0).gameObject.GetComponent(typeof(SkinnedMeshRenderer))).material.SetFloat("_OutlineWidth", 0.012f);
 		
 		if (forceAnim == string.Empty)
 		{
-		    ((Animator)cat.GetComponent(typeof(Animator))).Play(LevelManager.catAnimStates[(int)Random.Range(0, LevelManager.catAnimStates.Count)], 0, Random.Range(0.0f, 1.0f));
+		    ((Animator)cat.GetComponent(typeof(Animator))).Play(LevelManager.catAnimStates[Random.Range(0, LevelManager.catAnimStates.Count)], 0, Random.Range(0.0f, 1.0f));
 		}
 		else
 		{
