@@ -944,7 +944,7 @@ public class RoomManager : MonoBehaviour {
 				
 				if (hValObj == null) hValObj = GameObject.Find(LevelManager.currGameMode.highValObj + "(Clone)");
 				
-				if (LevelManager.currGameMode.mode == 3)
+				if (LevelManager.currGameMode.mode == GameModes.YarnHoarder)
 				{
 					multi = LevelManager.currGameMode.valMultiplier;
 				}
@@ -952,7 +952,7 @@ public class RoomManager : MonoBehaviour {
 				{
 					multi = LevelManager.currGameMode.valMultiplier;
 				}
-				playerUI.highValObjPts.text = "= " + (LevelManager.currGameMode.mode != 3 ? multi.ToString("n0") : Localization.Get("ScoreCurrency").Replace("#", multi.ToString("n0")));
+				playerUI.highValObjPts.text = "= " + (LevelManager.currGameMode.mode != GameModes.YarnHoarder ? multi.ToString("n0") : Localization.Get("ScoreCurrency").Replace("#", multi.ToString("n0")));
 				
 				playerUI.secObjSpr.spriteName = LevelManager.currGameMode.secTarget;
 				playerUI.secObjLabel.text = "x" + (LevelManager.currGameMode.secTargetNum - LevelManager.currGameMode.currSecNum).ToString("n0");
@@ -960,7 +960,7 @@ public class RoomManager : MonoBehaviour {
 				// Set up pregame text
 				
 				playerUI.preGameHiValSpr.spriteName = LevelManager.currGameMode.highValObj;
-				playerUI.preGameHiValPts.text = "= " + (LevelManager.currGameMode.mode != 3 ? multi.ToString("n0") : Localization.Get("ScoreCurrency").Replace("#", multi.ToString("n0")));
+				playerUI.preGameHiValPts.text = "= " + (LevelManager.currGameMode.mode != GameModes.YarnHoarder ? multi.ToString("n0") : Localization.Get("ScoreCurrency").Replace("#", multi.ToString("n0")));
 				
 				playerUI.preGameBonusSpr.spriteName = LevelManager.currGameMode.secTarget;
 				playerUI.preGameBonusLabel.text = "x" + LevelManager.currGameMode.secTargetNum;
@@ -1757,7 +1757,7 @@ public class RoomManager : MonoBehaviour {
 			
 			// Money score accumulation
 			
-			case 3:
+			case GameModes.YarnHoarder:
 				
 				objectsHit += 1; // ANY object counts
 				
@@ -2078,7 +2078,7 @@ public class RoomManager : MonoBehaviour {
 			// In classic mode, add points; in money mode, add money; in all other modes, a multiplier
 			
 			if(LevelManager.currGameMode.mode == 1 && currGameState == GameStates.MAIN) pTemp.SetPoints(points);
-			else if (LevelManager.currGameMode.mode == 3) pTemp.SetPoints(dolVal);
+			else if (LevelManager.currGameMode.mode == GameModes.YarnHoarder) pTemp.SetPoints(dolVal);
 			else pTemp.SetPoints(numVal <= 1 ? -1 : numVal);
 
 			pTemp.UpdateLabels();
@@ -2256,7 +2256,7 @@ public class RoomManager : MonoBehaviour {
 		case 2:
 			LevelManager.currMaxScore = (int)(LevelManager.currMaxScore + gm.targetNum + (LevelManager.startTimer - 15));
 			break;
-		case 3: 
+		case GameModes.YarnHoarder: 
 			LevelManager.currMaxScore = (int)(LevelManager.currMaxScore + (gm.targetNum/1000) + (LevelManager.startTimer - 15));
 			break;
 		case 4:
@@ -2309,7 +2309,7 @@ public class RoomManager : MonoBehaviour {
 			playerUI.shopTitle.SetActive(false);
 			break;
 			
-		case 3: // Money
+		case GameModes.YarnHoarder: // Money
 			playerUI.preGameLabel.text = Localization.Get("ObjGetMoney").Replace("#", gm.targetNum.ToString("n0"));
 			playerUI.preGameLabel.alignment = NGUIText.Alignment.Center;
 			playerUI.scoreLabel.text = Localization.Get("ScoreCurrency").Replace("#", LevelManager.currGameMode.currNum.ToString("n0")) + "\n/" +
@@ -2401,7 +2401,7 @@ public class RoomManager : MonoBehaviour {
 		case 1: result = LevelManager.currGameMode.currScore >= LevelManager.currGameMode.targetScore;
 			break;
 		case 2:
-		case 3:
+		case GameModes.YarnHoarder:
 		case 6:
 		case 5: result = LevelManager.currGameMode.currNum >= LevelManager.currGameMode.targetNum;
 			break;
@@ -2507,7 +2507,7 @@ public class RoomManager : MonoBehaviour {
 		{
 		case 0: case 2: LevelManager.currScore = LevelManager.currScore + LevelManager.currGameMode.currNum + bonusScore; 
 			break;
-		case 3: LevelManager.currScore = LevelManager.currScore + (LevelManager.currGameMode.currNum / 1000) + bonusScore;
+		case GameModes.YarnHoarder: LevelManager.currScore = LevelManager.currScore + (LevelManager.currGameMode.currNum / 1000) + bonusScore;
 			break;
 		case 4: LevelManager.currScore = LevelManager.currScore + (LevelManager.currGameMode.currNum * 2) + bonusScore;
 			break;
@@ -2647,7 +2647,7 @@ public class RoomManager : MonoBehaviour {
 		case 0:
 		case 2: tempScore = LevelManager.currGameMode.currNum + bonusScore; 
 			break;
-		case 3: tempScore = LevelManager.currGameMode.currNum/1000 + bonusScore;
+		case GameModes.YarnHoarder: tempScore = LevelManager.currGameMode.currNum/1000 + bonusScore;
 			break;
 		case 4: tempScore = (LevelManager.currGameMode.currNum*2) + bonusScore;
 			break;
@@ -2710,7 +2710,7 @@ public class RoomManager : MonoBehaviour {
 					case 2:
 						playerUI.newTallyScoreLabel.text = Localization.Get("Score") + ": " + LevelManager.currGameMode.currNum.ToString("n0") + " + " + bonusScore.ToString("n0") + " = " + roomScore; 
 						break;
-					case 3: playerUI.newTallyScoreLabel.text = Localization.Get("Score") + ": $" + LevelManager.currGameMode.currNum.ToString("n0") + " ÷ 1000 + " + bonusScore.ToString("n0") + " = " + roomScore; 
+					case GameModes.YarnHoarder: playerUI.newTallyScoreLabel.text = Localization.Get("Score") + ": $" + LevelManager.currGameMode.currNum.ToString("n0") + " ÷ 1000 + " + bonusScore.ToString("n0") + " = " + roomScore; 
 						break;
 					case 4: playerUI.newTallyScoreLabel.text = Localization.Get("Score") + ": " + LevelManager.currGameMode.currNum.ToString("n0") + " x 2 + " + bonusScore.ToString("n0") + " = " + roomScore; 
 						break;
