@@ -1077,11 +1077,11 @@ public class RoomManager : MonoBehaviour {
 			{
 				if(forceColl == null)
 				{
-					SpawnCollectible(playerObj.transform.position + 2*playerObj.transform.forward.normalized, null, 0, true);
+					SpawnCollectible(playerObj.transform.position + 2*playerObj.transform.forward.normalized, null, (int)BonusCollType.UPGRADE, true);
 				}
 				else
 				{
-					SpawnCollectible(playerObj.transform.position + 2*playerObj.transform.forward.normalized, forceColl, 0, true);
+					SpawnCollectible(playerObj.transform.position + 2*playerObj.transform.forward.normalized, forceColl, (int)BonusCollType.UPGRADE, true);
 				}
 			}
 			
@@ -1089,7 +1089,7 @@ public class RoomManager : MonoBehaviour {
 			
 			if(Input.GetKeyDown(KeyCode.J))
 			{
-				SpawnCollectible(playerObj.transform.position + 2*playerObj.transform.forward.normalized, null, 1, true);
+				SpawnCollectible(playerObj.transform.position + 2*playerObj.transform.forward.normalized, null, (int)BonusCollType.POWERUP, true);
 			}
 			
 			// TEST: Stopping/Resuming camera spin
@@ -2104,14 +2104,14 @@ public class RoomManager : MonoBehaviour {
 		{
 			switch(collType)
 			{
-			case 0: // Upgrades
+			case (int)BonusCollType.UPGRADE: // Upgrades
 				if(LevelManager.upgradePoolCommon.Count > 0)
 				{
 					collObj = LevelManager.upgradePoolCommon[0];
 					LevelManager.upgradePoolCommon.RemoveAt(0);
 				}
 				break;
-			case 1: // Power-ups
+			case (int)BonusCollType.POWERUP: // Power-ups
 				if(LevelManager.powerUpPool.Count > 0)
 				{
 					collObj = LevelManager.powerUpPool[0];
@@ -2123,17 +2123,17 @@ public class RoomManager : MonoBehaviour {
 
 		if(collObj == null)
 		{
-			if(collType == 0)
+			if(collType == (int)BonusCollType.UPGRADE)
 			{
 				bGen.GenerateUpgradePool();
-				result = SpawnCollectible(spawnPos, collObj, 0, disInd);
+				result = SpawnCollectible(spawnPos, collObj, (int)BonusCollType.UPGRADE, disInd);
 				result.transform.parent = collParent.transform;
 				return result;
 			}
-			else if (collType == 1)
+			else if (collType == (int)BonusCollType.POWERUP)
 			{
 				bGen.GeneratePowerUpPool();
-				result = SpawnCollectible(spawnPos, collObj, 1, disInd);
+				result = SpawnCollectible(spawnPos, collObj, (int)BonusCollType.POWERUP, disInd);
 				result.transform.parent = collParent.transform;
 				return result;
 			}
@@ -2147,8 +2147,8 @@ public class RoomManager : MonoBehaviour {
 				result.transform.parent = collParent.transform; // Put everything in one room to make culling easier to manage
 				switch(collType)
 				{
-				case 0: CreateIndicator(result.transform, "NewUpgrade", true, new Vector3(0, 0.75f, 0)); break;
-				case 1: CreateIndicator(result.transform, "PowerUp", true, new Vector3(0, 0.75f ,0)); break;
+				case (int)BonusCollType.UPGRADE: CreateIndicator(result.transform, "NewUpgrade", true, new Vector3(0, 0.75f, 0)); break;
+				case (int)BonusCollType.POWERUP: CreateIndicator(result.transform, "PowerUp", true, new Vector3(0, 0.75f ,0)); break;
 				}
 			}
 		}
@@ -3067,9 +3067,9 @@ public class RoomManager : MonoBehaviour {
 			}
 		}
 		
-		if(collType == 0 || collType == 5) UpdatePawseStats();
+		if(collType == (int)CollTypes.STATMOD || collType == (int)CollTypes.POWERUP) UpdatePawseStats();
 		
-		if(collType >= 0 && collType <= 4)
+		if(collType >= (int)CollTypes.STATMOD && collType <= (int)CollTypes.COSMETIC)
 		{
 			GameObject tempUpIcon = NGUITools.AddChild(playerUI.upgradeGrid.gameObject, upgradeSprite.gameObject);
 			((UISprite)tempUpIcon.GetComponent(typeof(UISprite))).spriteName = collName;
