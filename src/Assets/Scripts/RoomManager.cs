@@ -70,7 +70,7 @@ public class RoomManager : MonoBehaviour {
 	private Mesh tBoxOpenMesh;
 	private Mesh tBoxOpenOutline;
 	private List<GameObject> debugKeys = new List<GameObject>();
-	private List<string> debugKeys2 = new List<string>();
+	private List<string> debugKeyNames = new List<string>();
 	
 	/// <summary>
 	/// Scripting references
@@ -315,10 +315,10 @@ public class RoomManager : MonoBehaviour {
 			audioPool.Add(tempAudio);
 		}
 		
-		debugKeys2 = new List<string>();
+		debugKeyNames = new List<string>();
 		foreach(string key in bonusKeys2)
 		{
-			debugKeys2.Add(key);
+			debugKeyNames.Add(key);
 		}
 		if (!dontGenerate)
 		{
@@ -670,9 +670,9 @@ public class RoomManager : MonoBehaviour {
 			Renderer spawnRenderer = ((Renderer)LevelManager.spawnObj.GetComponent(typeof(Renderer)));
 			spawnedCat = SpawnCatAnimation(new Vector3(LevelManager.spawnObj.transform.position.x,LevelManager.spawnObj.transform.position.y-spawnRenderer.bounds.extents.y,LevelManager.spawnObj.transform.position.z),
 			   LevelManager.spawnObj.transform.rotation, string.Empty);
-			Collider temp = (Collider)spawnedCat.GetComponent(typeof(Collider));
+			Collider catCollider = (Collider)spawnedCat.GetComponent(typeof(Collider));
 			
-			spinCamera = (GameObject)Instantiate(spinCamera, new Vector3(spawnedCat.transform.position.x, spawnedCat.transform.position.y + (temp.bounds.size.y*0.83f), spawnedCat.transform.position.z), LevelManager.spawnObj.transform.rotation);
+			spinCamera = (GameObject)Instantiate(spinCamera, new Vector3(spawnedCat.transform.position.x, spawnedCat.transform.position.y + (catCollider.bounds.size.y*0.83f), spawnedCat.transform.position.z), LevelManager.spawnObj.transform.rotation);
 			
 			if (!isTutorial)
 			{
@@ -1193,7 +1193,7 @@ public class RoomManager : MonoBehaviour {
 			if(Input.GetKeyDown(KeyCode.Alpha5) || Input.GetKeyDown(KeyCode.Keypad5))
 			{
 
-				Instantiate(Resources.Load("Keys/" + debugKeys2[0]) as GameObject,
+				Instantiate(Resources.Load("Keys/" + debugKeyNames[0]) as GameObject,
 				            playerObj.transform.position + 2*playerObj.transform.forward.normalized + 1.5f*Vector3.up,
 				            Quaternion.Euler(-90, 0, 0));
 			}
@@ -1201,7 +1201,7 @@ public class RoomManager : MonoBehaviour {
 			if(Input.GetKeyDown(KeyCode.Alpha6) || Input.GetKeyDown(KeyCode.Keypad6))
 			{
 
-				Instantiate(Resources.Load("Keys/" + debugKeys2[1]) as GameObject,
+				Instantiate(Resources.Load("Keys/" + debugKeyNames[1]) as GameObject,
 				            playerObj.transform.position + 2*playerObj.transform.forward.normalized + 1.5f*Vector3.up,
 				            Quaternion.Euler(-90, 0, 0));
 			}
@@ -1209,7 +1209,7 @@ public class RoomManager : MonoBehaviour {
 			if(Input.GetKeyDown(KeyCode.Alpha7) || Input.GetKeyDown(KeyCode.Keypad7))
 			{
 
-				Instantiate(Resources.Load("Keys/" + debugKeys2[2]) as GameObject,
+				Instantiate(Resources.Load("Keys/" + debugKeyNames[2]) as GameObject,
 				            playerObj.transform.position + 2*playerObj.transform.forward.normalized + 1.5f*Vector3.up,
 				            Quaternion.Euler(-90, 0, 0));
 			}
@@ -1217,7 +1217,7 @@ public class RoomManager : MonoBehaviour {
 			if(Input.GetKeyDown(KeyCode.Alpha8) || Input.GetKeyDown(KeyCode.Keypad8))
 			{
 
-				Instantiate(Resources.Load("Keys/" + debugKeys2[3]) as GameObject,
+				Instantiate(Resources.Load("Keys/" + debugKeyNames[3]) as GameObject,
 				            playerObj.transform.position + 2*playerObj.transform.forward.normalized + 1.5f*Vector3.up,
 				            Quaternion.Euler(-90, 0, 0));
 			}
@@ -2641,21 +2641,21 @@ public class RoomManager : MonoBehaviour {
 		ShowEndGame();
 		
 		string roomScore = string.Empty;
-		int tempScore = 0;
+		int levelScore = 0;
 		switch(LevelManager.currGameMode.mode)
 		{
 		case 0:
-		case 2: tempScore = LevelManager.currGameMode.currNum + bonusScore; 
+		case 2: levelScore = LevelManager.currGameMode.currNum + bonusScore; 
 			break;
-		case GameModes.YarnHoarder: tempScore = LevelManager.currGameMode.currNum/1000 + bonusScore;
+		case GameModes.YarnHoarder: levelScore = LevelManager.currGameMode.currNum/1000 + bonusScore;
 			break;
-		case 4: tempScore = (LevelManager.currGameMode.currNum*2) + bonusScore;
+		case 4: levelScore = (LevelManager.currGameMode.currNum*2) + bonusScore;
 			break;
-		case 6: tempScore = LevelManager.currGameMode.currNum + bonusScore; 
+		case 6: levelScore = LevelManager.currGameMode.currNum + bonusScore; 
 			break;
 		default: break;
 		}
-		roomScore = tempScore.ToString("n0");
+		roomScore = levelScore.ToString("n0");
 		
 		if(!LevelManager.demoBuild && !isTutorial)
 		{
@@ -2721,7 +2721,7 @@ public class RoomManager : MonoBehaviour {
 
 					LevelManager.completedBuildings++;
 					
-					LevelManager.levelScores[LevelManager.completedBuildings-1] = tempScore; // Index might look weird-ish because we increment building before we get here
+					LevelManager.levelScores[LevelManager.completedBuildings-1] = levelScore; // Index might look weird-ish because we increment building before we get here
 					
 					playerUI.tallyLabel.transform.parent.gameObject.SetActive(false);
 					playerUI.newTallyWidget.SetActive(true);
@@ -3157,7 +3157,7 @@ public class RoomManager : MonoBehaviour {
 		SkinnedMeshRenderer catSkinnedMeshRenderer = null;
 		
 		CapsuleCollider oldCollider = (CapsuleCollider)cat.GetComponent(typeof(CapsuleCollider));
-		CatAnimationManager cam = (CatAnimationManager)cat.GetComponent(typeof(CatAnimationManager));
+		CatAnimationManager oldAnimManager = (CatAnimationManager)cat.GetComponent(typeof(CatAnimationManager));
 		
 		tempCatModel.transform.parent = cat.transform.parent;
 		tempCatModel.transform.localPosition = cat.transform.localPosition;
@@ -3170,8 +3170,8 @@ public class RoomManager : MonoBehaviour {
 		newCollider.height = oldCollider.height;
 		newCollider.direction = oldCollider.direction;
 		
-		CatAnimationManager newCam = (CatAnimationManager)tempCatModel.AddComponent(typeof(CatAnimationManager));
-		newCam.thisAnimator = (Animator)tempCatModel.GetComponent(typeof(Animator));
+		CatAnimationManager newAnimManager = (CatAnimationManager)tempCatModel.AddComponent(typeof(CatAnimationManager));
+		newAnimManager.thisAnimator = (Animator)tempCatModel.GetComponent(typeof(Animator));
 		
 		Destroy(cat);
 		cat = tempCatModel;
@@ -3502,14 +3502,14 @@ public class RoomManager : MonoBehaviour {
 		StartCoroutine(MoveBonusTime(bonusTimeObj, 3));
 	}
 	
-	public IEnumerator MoveBonusTime(GameObject bTO, float tm)
+	public IEnumerator MoveBonusTime(GameObject bonusObj, float delay)
 	{
 		// Survive game over
 		if (gameOver) yield break;
 		
 		// Delay
 		
-		yield return new WaitForSeconds(tm);
+		yield return new WaitForSeconds(delay);
 		
 		// Survive game over during waiting
 		
@@ -3519,13 +3519,13 @@ public class RoomManager : MonoBehaviour {
 		
 		GameObject scoreObj = GameObject.Find("ScoreBG");
 		
-		while (Vector3.Distance(scoreObj.transform.position, bTO.transform.position) > 0.1f) 
+		while (Vector3.Distance(scoreObj.transform.position, bonusObj.transform.position) > 0.1f) 
 		{
-			bTO.transform.position = Vector3.MoveTowards(bTO.transform.position, scoreObj.transform.position, 5 * Time.deltaTime);
+			bonusObj.transform.position = Vector3.MoveTowards(bonusObj.transform.position, scoreObj.transform.position, 5 * Time.deltaTime);
 			yield return null;
 		}
 
-		Destroy(bTO);
+		Destroy(bonusObj);
 		playerUI.scoreLabel.text = LevelManager.currGameMode.currNum.ToString("n0") + " +" + bonusScore;
 	}
 	
@@ -3538,9 +3538,9 @@ public class RoomManager : MonoBehaviour {
 	/// Displays debug information on screen
 	/// </summary>
 	
-	public IEnumerator HideDebugReadout(string ro)
+	public IEnumerator HideDebugReadout(string readout)
 	{
-		debugReadout = ro;
+		debugReadout = readout;
 		yield return new WaitForSeconds(15);
 		debugReadout = string.Empty;
 	}
