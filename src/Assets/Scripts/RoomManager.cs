@@ -589,7 +589,6 @@ public class RoomManager : MonoBehaviour {
 	
 	public void PreInitialize()
 	{
-		bool enteringTutorial = true;
 		// Destroy loading screen
 		
 		if (currLoadingScreen != null)
@@ -665,7 +664,7 @@ public class RoomManager : MonoBehaviour {
 		
 		// Handle what kind of cat animation to spawn, if any
 
-		if (isTutorial || (LevelManager.completedBuildings == 0 && LevelManager.mainMenuLaunched == enteringTutorial))
+		if (isTutorial || (LevelManager.completedBuildings == 0 && LevelManager.mainMenuLaunched))
 		{
 			Renderer spawnRenderer = ((Renderer)LevelManager.spawnObj.GetComponent(typeof(Renderer)));
 			spawnedCat = SpawnCatAnimation(new Vector3(LevelManager.spawnObj.transform.position.x,LevelManager.spawnObj.transform.position.y-spawnRenderer.bounds.extents.y,LevelManager.spawnObj.transform.position.z),
@@ -709,8 +708,6 @@ public class RoomManager : MonoBehaviour {
 	public void InitializeGame()
 	{
 		
-		bool enteringTutorial = true;
-		
 		if(isTutorial)
 		{
 			Tutorial tutObj = (Tutorial)GameObject.Find("TutorialObject").GetComponent(typeof(Tutorial));
@@ -746,7 +743,7 @@ public class RoomManager : MonoBehaviour {
 		// Player and game state
 		
 		if (!dontGenerate || isTutorial)
-		if (isTutorial || (LevelManager.completedBuildings == 0 && LevelManager.mainMenuLaunched == enteringTutorial))
+		if (isTutorial || (LevelManager.completedBuildings == 0 && LevelManager.mainMenuLaunched))
 		{
 			Destroy(spawnedCat); // Destroy animation cat
 			Destroy(spinCamera); // Destroy spin cam
