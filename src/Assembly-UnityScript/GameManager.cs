@@ -104,23 +104,23 @@ public static class GameManager
 		}
 		else
 		{
-			string text = Application.dataPath;
+			string saveFolder = Application.dataPath;
 			if (Application.platform == RuntimePlatform.OSXPlayer)
 			{
-				text = RuntimeServices.op_Addition(text, "/../../");
+				saveFolder = RuntimeServices.op_Addition(saveFolder, "/../../");
 			}
 			else if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.LinuxPlayer)
 			{
-				text = RuntimeServices.op_Addition(text, "/../");
+				saveFolder = RuntimeServices.op_Addition(saveFolder, "/../");
 			}
-			if (File.Exists(RuntimeServices.op_Addition(text, "/purrofile.cds")))
+			if (File.Exists(RuntimeServices.op_Addition(saveFolder, "/purrofile.cds")))
 			{
-				BinaryFormatter binaryFormatter2 = new BinaryFormatter();
-				FileStream fileStream2 = File.Open(RuntimeServices.op_Addition(text, "/purrofile.cds"), FileMode.Open);
-				saveData = (binaryFormatter2.Deserialize(fileStream2) as SaveDatas);
-				fileStream2.Close();
+				BinaryFormatter binaryFormatter = new BinaryFormatter();
+				FileStream fileStream = File.Open(RuntimeServices.op_Addition(saveFolder, "/purrofile.cds"), FileMode.Open);
+				saveData = (binaryFormatter.Deserialize(fileStream) as SaveDatas);
+				fileStream.Close();
 				result = true;
-				Debug.Log(RuntimeServices.op_Addition("Data loaded from ", text));
+				Debug.Log(RuntimeServices.op_Addition("Data loaded from ", saveFolder));
 			}
 		}
 		return result;
@@ -129,19 +129,19 @@ public static class GameManager
 	public static void SaveData()
 	{
 		BinaryFormatter binaryFormatter = new BinaryFormatter();
-		string text = Application.dataPath;
+		string saveFolder = Application.dataPath;
 		if (Application.platform == RuntimePlatform.OSXPlayer)
 		{
-			text = RuntimeServices.op_Addition(text, "/../../");
+			saveFolder = RuntimeServices.op_Addition(saveFolder, "/../../");
 		}
 		else if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.LinuxPlayer)
 		{
-			text = RuntimeServices.op_Addition(text, "/../");
+			saveFolder = RuntimeServices.op_Addition(saveFolder, "/../");
 		}
-		FileStream fileStream = File.Create(RuntimeServices.op_Addition(text, "/purrofile.cds"));
+		FileStream fileStream = File.Create(RuntimeServices.op_Addition(saveFolder, "/purrofile.cds"));
 		binaryFormatter.Serialize(fileStream, saveData);
 		fileStream.Close();
-		Debug.Log(RuntimeServices.op_Addition("Data saved! At: ", text));
+		Debug.Log(RuntimeServices.op_Addition("Data saved! At: ", saveFolder));
 		isSaving = false;
 	}
 
@@ -271,21 +271,21 @@ public static class GameManager
 		}
 		else
 		{
-			string text = Application.dataPath;
+			string saveFolder = Application.dataPath;
 			if (Application.platform == RuntimePlatform.OSXPlayer)
 			{
-				text = RuntimeServices.op_Addition(text, "/../../");
+				saveFolder = RuntimeServices.op_Addition(saveFolder, "/../../");
 			}
 			else if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.LinuxPlayer)
 			{
-				text = RuntimeServices.op_Addition(text, "/../");
+				saveFolder = RuntimeServices.op_Addition(saveFolder, "/../");
 			}
-			if (File.Exists(RuntimeServices.op_Addition(text, "/savedlevels.cds")))
+			if (File.Exists(RuntimeServices.op_Addition(saveFolder, "/savedlevels.cds")))
 			{
-				BinaryFormatter binaryFormatter2 = new BinaryFormatter();
-				FileStream fileStream2 = File.Open(RuntimeServices.op_Addition(text, "/savedlevels.cds"), FileMode.Open);
-				savedLevels = (binaryFormatter2.Deserialize(fileStream2) as SavedLevels);
-				fileStream2.Close();
+				BinaryFormatter binaryFormatter = new BinaryFormatter();
+				FileStream fileStream = File.Open(RuntimeServices.op_Addition(saveFolder, "/savedlevels.cds"), FileMode.Open);
+				savedLevels = (binaryFormatter.Deserialize(fileStream) as SavedLevels);
+				fileStream.Close();
 				result = true;
 			}
 		}
@@ -295,19 +295,19 @@ public static class GameManager
 	public static void SaveLevels()
 	{
 		BinaryFormatter binaryFormatter = new BinaryFormatter();
-		string text = Application.dataPath;
+		string saveFolder = Application.dataPath;
 		if (Application.platform == RuntimePlatform.OSXPlayer)
 		{
-			text = RuntimeServices.op_Addition(text, "/../../");
+			saveFolder = RuntimeServices.op_Addition(saveFolder, "/../../");
 		}
 		else if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.LinuxPlayer)
 		{
-			text = RuntimeServices.op_Addition(text, "/../");
+			saveFolder = RuntimeServices.op_Addition(saveFolder, "/../");
 		}
-		FileStream fileStream = File.Create(RuntimeServices.op_Addition(text, "/savedlevels.cds"));
+		FileStream fileStream = File.Create(RuntimeServices.op_Addition(saveFolder, "/savedlevels.cds"));
 		binaryFormatter.Serialize(fileStream, savedLevels);
 		fileStream.Close();
-		Debug.Log(RuntimeServices.op_Addition("Levels saved! At: ", text));
+		Debug.Log(RuntimeServices.op_Addition("Levels saved! At: ", saveFolder));
 	}
 
 	public static void CreateSavedLevels()
