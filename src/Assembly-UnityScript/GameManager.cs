@@ -157,22 +157,22 @@ public static class GameManager
 	public static SaveDatas UpdateData()
 	{
 		SaveDatas saveDatas = new SaveDatas(catsGM, objsGM, catPhotos, otherPhotos);
-		List<string> list = new List<string>();
-		List<bool> list2 = new List<bool>();
+		List<string> catNames = new List<string>();
+		List<bool> catsUnlocked = new List<bool>();
 		for (int i = 0; i < catsGM.catList.Length; i++)
 		{
-			list.Add(catsGM.catList[i].catName);
+			catNames.Add(catsGM.catList[i].catName);
 			if (saveData.catNames.IndexOf(catsGM.catList[i].catName) != -1)
 			{
-				list2.Add(saveData.catsUnlocked[saveData.catNames.IndexOf(catsGM.catList[i].catName)]);
+				catsUnlocked.Add(saveData.catsUnlocked[saveData.catNames.IndexOf(catsGM.catList[i].catName)]);
 			}
 			else
 			{
-				list2.Add(catsGM.catList[i].unlocked);
+				catsUnlocked.Add(catsGM.catList[i].unlocked);
 			}
 		}
-		saveDatas.catNames = new List<string>(list);
-		saveDatas.catsUnlocked = new List<bool>(list2);
+		saveDatas.catNames = new List<string>(catNames);
+		saveDatas.catsUnlocked = new List<bool>(catsUnlocked);
 		saveDatas.catPhotosLUnlocked = GenerateNewUnlockList(catPhotos.landscapePhotos, saveData.catPhotosL, saveData.catPhotosLUnlocked);
 		saveDatas.catPhotosL = new List<string>(catPhotos.landscapePhotos);
 		saveDatas.catPhotosPUnlocked = GenerateNewUnlockList(catPhotos.portraitPhotos, saveData.catPhotosP, saveData.catPhotosPUnlocked);
@@ -185,73 +185,72 @@ public static class GameManager
 		saveDatas.otherPhotosP = new List<string>(otherPhotos.portraitPhotos);
 		saveDatas.otherPhotosSUnlocked = GenerateNewUnlockList(otherPhotos.squarePhotos, saveData.otherPhotosS, saveData.otherPhotosSUnlocked);
 		saveDatas.otherPhotosS = new List<string>(otherPhotos.squarePhotos);
-		Dictionary<string, Dictionary<string, int>> dictionary = new Dictionary<string, Dictionary<string, int>>();
-		int num = 0;
-		ObjList[] typeList;
-		ObjList[] array = typeList = objsGM.typeList;
+		Dictionary<string, Dictionary<string, int>> objHitDict = new Dictionary<string, Dictionary<string, int>>();
+		int typeInd = 0;
+		ObjList[] typeList = objsGM.typeList;
 		int length = typeList.Length;
-		while (num < length)
+		while (typeInd < length)
 		{
-			Dictionary<string, int> dictionary2 = new Dictionary<string, int>();
-			for (int j = 0; j < array[num].objList.Length; j++)
+			Dictionary<string, int> typeDict = new Dictionary<string, int>();
+			for (int j = 0; j < typeList[typeInd].objList.Length; j++)
 			{
-				if (saveData.objHitDict.ContainsKey(array[num].typeName) && saveData.objHitDict[array[num].typeName].ContainsKey(array[num].objList[j].name))
+				if (saveData.objHitDict.ContainsKey(typeList[typeInd].typeName) && saveData.objHitDict[typeList[typeInd].typeName].ContainsKey(typeList[typeInd].objList[j].name))
 				{
-					dictionary2.Add(array[num].objList[j].name, saveData.objHitDict[array[num].typeName][array[num].objList[j].name]);
+					typeDict.Add(typeList[typeInd].objList[j].name, saveData.objHitDict[typeList[typeInd].typeName][typeList[typeInd].objList[j].name]);
 				}
 				else
 				{
-					dictionary2.Add(array[num].objList[j].name, 0);
+					typeDict.Add(typeList[typeInd].objList[j].name, 0);
 				}
 			}
-			dictionary.Add(array[num].typeName, dictionary2);
-			num++;
+			objHitDict.Add(typeList[typeInd].typeName, typeDict);
+			typeInd++;
 		}
-		saveDatas.objHitDict = new Dictionary<string, Dictionary<string, int>>(dictionary);
-		Dictionary<string, int> dictionary3 = new Dictionary<string, int>();
+		saveDatas.objHitDict = new Dictionary<string, Dictionary<string, int>>(objHitDict);
+		Dictionary<string, int> statInts = new Dictionary<string, int>();
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(saveDatas.statInts.Keys);
 		while (enumerator.MoveNext())
 		{
-			object current = enumerator.Current;
-			if (!(current is string))
+			object key = enumerator.Current;
+			if (!(key is string))
 			{
-				current = RuntimeServices.Coerce(current, typeof(string));
+				key = RuntimeServices.Coerce(key, typeof(string));
 			}
-			string text = (string)current;
-			if (saveData.statInts.ContainsKey(text))
+			string statName = (string)key;
+			if (saveData.statInts.ContainsKey(statName))
 			{
-				dictionary3.Add(text, saveData.statInts[text]);
-				UnityRuntimeServices.Update(enumerator, text);
+				statInts.Add(statName, saveData.statInts[statName]);
+				UnityRuntimeServices.Update(enumerator, statName);
 			}
 			else
 			{
-				dictionary3.Add(text, 0);
-				UnityRuntimeServices.Update(enumerator, text);
+				statInts.Add(statName, 0);
+				UnityRuntimeServices.Update(enumerator, statName);
 			}
 		}
-		saveDatas.statInts = new Dictionary<string, int>(dictionary3);
-		Dictionary<string, float> dictionary4 = new Dictionary<string, float>();
-		IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(saveDatas.statFloats.Keys);
-		while (enumerator2.MoveNext())
+		saveDatas.statInts = new Dictionary<string, int>(statInts);
+		Dictionary<string, float> statFloats = new Dictionary<string, float>();
+		IEnumerator floatEnumerator = UnityRuntimeServices.GetEnumerator(saveDatas.statFloats.Keys);
+		while (floatEnumerator.MoveNext())
 		{
-			object current2 = enumerator2.Current;
-			if (!(current2 is string))
+			object key = floatEnumerator.Current;
+			if (!(key is string))
 			{
-				current2 = RuntimeServices.Coerce(current2, typeof(string));
+				key = RuntimeServices.Coerce(key, typeof(string));
 			}
-			string text2 = (string)current2;
-			if (saveData.statFloats.ContainsKey(text2))
+			string statName = (string)key;
+			if (saveData.statFloats.ContainsKey(statName))
 			{
-				dictionary4.Add(text2, saveData.statFloats[text2]);
-				UnityRuntimeServices.Update(enumerator2, text2);
+				statFloats.Add(statName, saveData.statFloats[statName]);
+				UnityRuntimeServices.Update(floatEnumerator, statName);
 			}
 			else
 			{
-				dictionary4.Add(text2, 0f);
-				UnityRuntimeServices.Update(enumerator2, text2);
+				statFloats.Add(statName, 0f);
+				UnityRuntimeServices.Update(floatEnumerator, statName);
 			}
 		}
-		saveDatas.statFloats = new Dictionary<string, float>(dictionary4);
+		saveDatas.statFloats = new Dictionary<string, float>(statFloats);
 		return saveDatas;
 	}
 
@@ -337,21 +336,21 @@ public static class GameManager
 
 	public static List<bool> GenerateNewUnlockList(List<string> dataList, List<string> nameList, List<bool> unlockList)
 	{
-		List<bool> list = new List<bool>();
-		int num = 0;
-		while (num < dataList.Count)
+		List<bool> newUnlockList = new List<bool>();
+		int i = 0;
+		while (i < dataList.Count)
 		{
-			if (nameList.IndexOf(dataList[num]) != -1)
+			if (nameList.IndexOf(dataList[i]) != -1)
 			{
-				list.Add(unlockList[nameList.IndexOf(dataList[num])]);
+				newUnlockList.Add(unlockList[nameList.IndexOf(dataList[i])]);
 			}
 			else
 			{
-				list.Add(false);
+				newUnlockList.Add(false);
 			}
-			num++;
+			i++;
 		}
-		return list;
+		return newUnlockList;
 	}
 
 	public static void CountUnlockedCats()
