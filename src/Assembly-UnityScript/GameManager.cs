@@ -439,96 +439,96 @@ public static class GameManager
 
 	public static void UnlockPhoto(int photoList, string photoName)
 	{
-		int num = 0;
+		int listInd = 0;
 		bool photoUnlocked = false;
 		switch (photoList)
 		{
 		case 0:
 		{
-			num = saveData.catPhotosL.IndexOf(photoName);
-			if (num != -1 && !saveData.catPhotosLUnlocked[num])
+			listInd = saveData.catPhotosL.IndexOf(photoName);
+			if (listInd != -1 && !saveData.catPhotosLUnlocked[listInd])
 			{
-				saveData.catPhotosLUnlocked[num] = true;
+				saveData.catPhotosLUnlocked[listInd] = true;
 				photoUnlocked = true;
 				if (LevelManager.roomManager != null)
 				{
-					LevelManager.roomManager.ShowUpgradeText(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Localization.Get("NewPhoto"), " ("), FormatCatName(saveData.catPhotosL[num])), ")"), string.Empty, 99);
+					LevelManager.roomManager.ShowUpgradeText(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Localization.Get("NewPhoto"), " ("), FormatCatName(saveData.catPhotosL[listInd])), ")"), string.Empty, 99);
 				}
 			}
 			break;
 		}
 		case 1:
 		{
-			num = saveData.catPhotosP.IndexOf(photoName);
-			if (num != -1 && !saveData.catPhotosPUnlocked[num])
+			listInd = saveData.catPhotosP.IndexOf(photoName);
+			if (listInd != -1 && !saveData.catPhotosPUnlocked[listInd])
 			{
-				saveData.catPhotosPUnlocked[num] = true;
+				saveData.catPhotosPUnlocked[listInd] = true;
 				photoUnlocked = true;
 				if (LevelManager.roomManager != null)
 				{
-					LevelManager.roomManager.ShowUpgradeText(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Localization.Get("NewPhoto"), " ("), FormatCatName(saveData.catPhotosP[num])), ")"), string.Empty, 99);
+					LevelManager.roomManager.ShowUpgradeText(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Localization.Get("NewPhoto"), " ("), FormatCatName(saveData.catPhotosP[listInd])), ")"), string.Empty, 99);
 				}
 			}
 			break;
 		}
 		case 2:
 		{
-			num = saveData.catPhotosS.IndexOf(photoName);
-			if (num != -1 && !saveData.catPhotosSUnlocked[num])
+			listInd = saveData.catPhotosS.IndexOf(photoName);
+			if (listInd != -1 && !saveData.catPhotosSUnlocked[listInd])
 			{
-				saveData.catPhotosSUnlocked[num] = true;
+				saveData.catPhotosSUnlocked[listInd] = true;
 				photoUnlocked = true;
 				if (LevelManager.roomManager != null)
 				{
-					LevelManager.roomManager.ShowUpgradeText(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Localization.Get("NewPhoto"), " ("), FormatCatName(saveData.catPhotosS[num])), ")"), string.Empty, 99);
+					LevelManager.roomManager.ShowUpgradeText(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Localization.Get("NewPhoto"), " ("), FormatCatName(saveData.catPhotosS[listInd])), ")"), string.Empty, 99);
 				}
 			}
 			break;
 		}
 		case 3:
 		{
-			num = saveData.otherPhotosL.IndexOf(photoName);
-			if (num != -1 && !saveData.otherPhotosLUnlocked[num])
+			listInd = saveData.otherPhotosL.IndexOf(photoName);
+			if (listInd != -1 && !saveData.otherPhotosLUnlocked[listInd])
 			{
-				saveData.otherPhotosLUnlocked[num] = true;
+				saveData.otherPhotosLUnlocked[listInd] = true;
 				photoUnlocked = true;
 				if (LevelManager.roomManager != null)
 				{
-					LevelManager.roomManager.ShowUpgradeText(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Localization.Get("NewPhoto"), " ("), FormatCatName(saveData.otherPhotosL[num])), ")"), string.Empty, 99);
+					LevelManager.roomManager.ShowUpgradeText(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Localization.Get("NewPhoto"), " ("), FormatCatName(saveData.otherPhotosL[listInd])), ")"), string.Empty, 99);
 				}
 			}
 			break;
 		}
 		case 4:
 		{
-			num = saveData.otherPhotosP.IndexOf(photoName);
-			if (num != -1 && !saveData.otherPhotosPUnlocked[num])
+			listInd = saveData.otherPhotosP.IndexOf(photoName);
+			if (listInd != -1 && !saveData.otherPhotosPUnlocked[listInd])
 			{
-				saveData.otherPhotosPUnlocked[num] = true;
+				saveData.otherPhotosPUnlocked[listInd] = true;
 				photoUnlocked = true;
 				if (LevelManager.roomManager != null)
 				{
-					LevelManager.roomManager.ShowUpgradeText(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Localization.Get("NewPhoto"), " ("), FormatCatName(saveData.otherPhotosP[num])), ")"), string.Empty, 99);
+					LevelManager.roomManager.ShowUpgradeText(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Localization.Get("NewPhoto"), " ("), FormatCatName(saveData.otherPhotosP[listInd])), ")"), string.Empty, 99);
 				}
 			}
 			break;
 		}
 		case 5:
 		{
-			num = saveData.otherPhotosS.IndexOf(photoName);
-			if (num != -1 && !saveData.otherPhotosSUnlocked[num])
+			listInd = saveData.otherPhotosS.IndexOf(photoName);
+			if (listInd != -1 && !saveData.otherPhotosSUnlocked[listInd])
 			{
-				saveData.otherPhotosSUnlocked[num] = true;
+				saveData.otherPhotosSUnlocked[listInd] = true;
 				photoUnlocked = true;
 				if (LevelManager.roomManager != null)
 				{
-					LevelManager.roomManager.ShowUpgradeText(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Localization.Get("NewPhoto"), " ("), FormatCatName(saveData.otherPhotosS[num])), ")"), string.Empty, 99);
+					LevelManager.roomManager.ShowUpgradeText(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Localization.Get("NewPhoto"), " ("), FormatCatName(saveData.otherPhotosS[listInd])), ")"), string.Empty, 99);
 				}
 			}
 			break;
 		}
 		}
-		if (num == -1)
+		if (listInd == -1)
 		{
 			Debug.Log("Error! Photo not found!");
 		}
@@ -739,22 +739,22 @@ public static class GameManager
 
 	public static void CreateAchievementNotification(SteamStatsManager.Achievement achvmnt)
 	{
-		GameObject obj = null;
+		GameObject notification = null;
 		Transform panel = currUICamera.transform.Find("NotificationPanel");
-		GameObject gameObject = (panel != null) ? panel.gameObject : null;
-		if (gameObject != null)
+		GameObject notificationPanel = (panel != null) ? panel.gameObject : null;
+		if (notificationPanel != null)
 		{
-			obj = NGUITools.AddChild(gameObject.transform.GetChild(0).GetChild(0).gameObject, achievementNotification);
-			((UIGrid)gameObject.transform.GetChild(0).GetChild(0).GetComponent(typeof(UIGrid))).Reposition();
+			notification = NGUITools.AddChild(notificationPanel.transform.GetChild(0).GetChild(0).gameObject, achievementNotification);
+			((UIGrid)notificationPanel.transform.GetChild(0).GetChild(0).GetComponent(typeof(UIGrid))).Reposition();
 		}
 		else
 		{
-			obj = NGUITools.AddChild(currUICamera, achievementNotification);
-			obj.transform.localPosition = new Vector3(obj.transform.localPosition.x, -220f, obj.transform.localPosition.z);
+			notification = NGUITools.AddChild(currUICamera, achievementNotification);
+			notification.transform.localPosition = new Vector3(notification.transform.localPosition.x, -220f, notification.transform.localPosition.z);
 		}
-		((UISprite)obj.transform.GetChild(0).gameObject.GetComponent(typeof(UISprite))).spriteName = achvmnt.achievementID.ToString();
-		((UILabel)obj.transform.GetChild(1).gameObject.GetComponent(typeof(UILabel))).text = Localization.Get(RuntimeServices.op_Addition(achvmnt.achievementID, "_Name"));
-		((UILabel)obj.transform.GetChild(2).gameObject.GetComponent(typeof(UILabel))).text = Localization.Get(RuntimeServices.op_Addition(achvmnt.achievementID, "_Desc"));
+		((UISprite)notification.transform.GetChild(0).gameObject.GetComponent(typeof(UISprite))).spriteName = achvmnt.achievementID.ToString();
+		((UILabel)notification.transform.GetChild(1).gameObject.GetComponent(typeof(UILabel))).text = Localization.Get(RuntimeServices.op_Addition(achvmnt.achievementID, "_Name"));
+		((UILabel)notification.transform.GetChild(2).gameObject.GetComponent(typeof(UILabel))).text = Localization.Get(RuntimeServices.op_Addition(achvmnt.achievementID, "_Desc"));
 	}
 
 	public static void CreateDebugNotification(string debugText)
@@ -763,21 +763,21 @@ public static class GameManager
 		{
 			return;
 		}
-		GameObject obj = null;
+		GameObject notification = null;
 		Transform panel = currUICamera.transform.Find("NotificationPanel");
-		GameObject gameObject = (panel != null) ? panel.gameObject : null;
-		if (gameObject != null)
+		GameObject notificationPanel = (panel != null) ? panel.gameObject : null;
+		if (notificationPanel != null)
 		{
-			obj = NGUITools.AddChild(gameObject.transform.GetChild(0).GetChild(0).gameObject, achievementNotification);
-			((UIGrid)gameObject.transform.GetChild(0).GetChild(0).GetComponent(typeof(UIGrid))).Reposition();
+			notification = NGUITools.AddChild(notificationPanel.transform.GetChild(0).GetChild(0).gameObject, achievementNotification);
+			((UIGrid)notificationPanel.transform.GetChild(0).GetChild(0).GetComponent(typeof(UIGrid))).Reposition();
 		}
 		else
 		{
-			obj = NGUITools.AddChild(currUICamera, achievementNotification);
-			obj.transform.localPosition = new Vector3(obj.transform.localPosition.x, -220f, obj.transform.localPosition.z);
+			notification = NGUITools.AddChild(currUICamera, achievementNotification);
+			notification.transform.localPosition = new Vector3(notification.transform.localPosition.x, -220f, notification.transform.localPosition.z);
 		}
-		((UISprite)obj.transform.GetChild(0).gameObject.GetComponent(typeof(UISprite))).spriteName = "LockedAchievement";
-		((UILabel)obj.transform.GetChild(1).gameObject.GetComponent(typeof(UILabel))).text = "DEBUG";
-		((UILabel)obj.transform.GetChild(2).gameObject.GetComponent(typeof(UILabel))).text = debugText;
+		((UISprite)notification.transform.GetChild(0).gameObject.GetComponent(typeof(UISprite))).spriteName = "LockedAchievement";
+		((UILabel)notification.transform.GetChild(1).gameObject.GetComponent(typeof(UILabel))).text = "DEBUG";
+		((UILabel)notification.transform.GetChild(2).gameObject.GetComponent(typeof(UILabel))).text = debugText;
 	}
 }
