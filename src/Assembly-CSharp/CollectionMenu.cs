@@ -98,8 +98,7 @@ public class CollectionMenu : UnityEngine.MonoBehaviour
     public virtual void Update()
     {
         currDevice = InControl.InputManager.ActiveDevice;
-        int num = currScreen;
-        if (num == 1)
+        if (currScreen == 1)
         {
             if (ControlManager.currActions.LastInputType.ToString() == "DeviceBindingSource")
             {
@@ -125,7 +124,7 @@ public class CollectionMenu : UnityEngine.MonoBehaviour
                                 .value - UnityEngine.Input.GetAxis("Mouse ScrollWheel") / 6f;
             }
         }
-        else if (num == 2)
+        else if (currScreen == 2)
         {
             if (ControlManager.currActions.LastInputType.ToString() == "DeviceBindingSource")
             {
@@ -143,7 +142,7 @@ public class CollectionMenu : UnityEngine.MonoBehaviour
                     UnityEngine.Input.GetAxis("Mouse ScrollWheel") / 10f;
             }
         }
-        else if (num == 3)
+        else if (currScreen == 3)
         {
             if (ControlManager.currActions.LastInputType.ToString() == "DeviceBindingSource")
             {
@@ -219,12 +218,12 @@ public class CollectionMenu : UnityEngine.MonoBehaviour
         this.photosWidget.SetActive(false);
         if (!SteamManager.Initialized)
         {
-            int num = 0;
-            SteamStatsManager.Achievement[] array = SteamStatsManager.AchievementList;
-            for (int num2 = array.Length; num < num2; num++)
+            int i = 0;
+            SteamStatsManager.Achievement[] achievements = SteamStatsManager.AchievementList;
+            for (int count = achievements.Length; i < count; i++)
             {
-                array[num].achievementLocallyAchieved =
-                    GameManager.saveData.statInts[array[num].achievementID.ToString()] == 1;
+                achievements[i].achievementLocallyAchieved =
+                    GameManager.saveData.statInts[achievements[i].achievementID.ToString()] == 1;
             }
 
             useLocalAchievements = true;
@@ -336,55 +335,55 @@ public class CollectionMenu : UnityEngine.MonoBehaviour
 
     public virtual void UpdatePhotoPreview()
     {
-        string text = string.Empty;
+        string texPath = string.Empty;
         if (chosenPhoto.IndexOf("CL") != -1)
         {
             previewSprite.width = 288;
             previewSprite.height = 195;
-            text = "Cats/Landscape/" + chosenPhoto.Substring(chosenPhoto.IndexOf("_") + 1, chosenPhoto.Length - 3);
-            previewTex.mainTexture = UnityEngine.Resources.Load(text) as UnityEngine.Texture2D;
+            texPath = "Cats/Landscape/" + chosenPhoto.Substring(chosenPhoto.IndexOf("_") + 1, chosenPhoto.Length - 3);
+            previewTex.mainTexture = UnityEngine.Resources.Load(texPath) as UnityEngine.Texture2D;
             previewLabel.text = chosenPhoto.Substring(chosenPhoto.IndexOf("CL_") + 3, chosenPhoto.Length - 3);
         }
         else if (chosenPhoto.IndexOf("CP") != -1)
         {
             previewSprite.width = 195;
             previewSprite.height = 288;
-            text = "Cats/Portrait/" + chosenPhoto.Substring(chosenPhoto.IndexOf("_") + 1, chosenPhoto.Length - 3);
-            previewTex.mainTexture = UnityEngine.Resources.Load(text) as UnityEngine.Texture2D;
+            texPath = "Cats/Portrait/" + chosenPhoto.Substring(chosenPhoto.IndexOf("_") + 1, chosenPhoto.Length - 3);
+            previewTex.mainTexture = UnityEngine.Resources.Load(texPath) as UnityEngine.Texture2D;
             previewLabel.text = chosenPhoto.Substring(chosenPhoto.IndexOf("CP_") + 3, chosenPhoto.Length - 3);
         }
         else if (chosenPhoto.IndexOf("CS") != -1)
         {
             previewSprite.width = 288;
             previewSprite.height = 288;
-            text = "Cats/Square/" + chosenPhoto.Substring(chosenPhoto.IndexOf("_") + 1, chosenPhoto.Length - 3);
-            previewTex.mainTexture = UnityEngine.Resources.Load(text) as UnityEngine.Texture2D;
+            texPath = "Cats/Square/" + chosenPhoto.Substring(chosenPhoto.IndexOf("_") + 1, chosenPhoto.Length - 3);
+            previewTex.mainTexture = UnityEngine.Resources.Load(texPath) as UnityEngine.Texture2D;
             previewLabel.text = chosenPhoto.Substring(chosenPhoto.IndexOf("CS_") + 3, chosenPhoto.Length - 3);
         }
         else if (chosenPhoto.IndexOf("OL") != -1)
         {
             previewSprite.width = 288;
             previewSprite.height = 195;
-            text = "OtherPets/Landscape/" +
+            texPath = "OtherPets/Landscape/" +
                    chosenPhoto.Substring(chosenPhoto.IndexOf("_") + 1, chosenPhoto.Length - 3);
-            previewTex.mainTexture = UnityEngine.Resources.Load(text) as UnityEngine.Texture2D;
+            previewTex.mainTexture = UnityEngine.Resources.Load(texPath) as UnityEngine.Texture2D;
             previewLabel.text = chosenPhoto.Substring(chosenPhoto.IndexOf("OL_") + 3, chosenPhoto.Length - 3);
         }
         else if (chosenPhoto.IndexOf("OP") != -1)
         {
             previewSprite.width = 195;
             previewSprite.height = 288;
-            text = "OtherPets/Portrait/" +
+            texPath = "OtherPets/Portrait/" +
                    chosenPhoto.Substring(chosenPhoto.IndexOf("_") + 1, chosenPhoto.Length - 3);
-            previewTex.mainTexture = UnityEngine.Resources.Load(text) as UnityEngine.Texture2D;
+            previewTex.mainTexture = UnityEngine.Resources.Load(texPath) as UnityEngine.Texture2D;
             previewLabel.text = chosenPhoto.Substring(chosenPhoto.IndexOf("OP_") + 3, chosenPhoto.Length - 3);
         }
         else if (chosenPhoto.IndexOf("OS") != -1)
         {
             previewSprite.width = 288;
             previewSprite.height = 288;
-            text = "OtherPets/Square/" + chosenPhoto.Substring(chosenPhoto.IndexOf("_") + 1, chosenPhoto.Length - 3);
-            previewTex.mainTexture = UnityEngine.Resources.Load(text) as UnityEngine.Texture2D;
+            texPath = "OtherPets/Square/" + chosenPhoto.Substring(chosenPhoto.IndexOf("_") + 1, chosenPhoto.Length - 3);
+            previewTex.mainTexture = UnityEngine.Resources.Load(texPath) as UnityEngine.Texture2D;
             previewLabel.text = chosenPhoto.Substring(chosenPhoto.IndexOf("OS_") + 3, chosenPhoto.Length - 3);
         }
         else
@@ -408,23 +407,23 @@ public class CollectionMenu : UnityEngine.MonoBehaviour
             {
                 obj = RuntimeServices.Coerce(obj, typeof(UnityEngine.Transform));
             }
-            UnityEngine.Transform value = (UnityEngine.Transform)obj;
-            UnityEngine.Object.Destroy(value.gameObject);
-            UnityScript.Lang.UnityRuntimeServices.Update(enumerator, value);
+            UnityEngine.Transform child = (UnityEngine.Transform)obj;
+            UnityEngine.Object.Destroy(child.gameObject);
+            UnityScript.Lang.UnityRuntimeServices.Update(enumerator, child);
         }
 
         objsPopulated = false;
         System.Collections.IEnumerator enumerator2 = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(photoGrid.transform);
         while (enumerator2.MoveNext())
         {
-            object obj2 = enumerator2.Current;
-            if (!(obj2 is UnityEngine.Transform))
+            object obj = enumerator2.Current;
+            if (!(obj is UnityEngine.Transform))
             {
-                obj2 = RuntimeServices.Coerce(obj2, typeof(UnityEngine.Transform));
+                obj = RuntimeServices.Coerce(obj, typeof(UnityEngine.Transform));
             }
-            UnityEngine.Transform value2 = (UnityEngine.Transform)obj2;
-            UnityEngine.Object.Destroy(value2.gameObject);
-            UnityScript.Lang.UnityRuntimeServices.Update(enumerator2, value2);
+            UnityEngine.Transform child = (UnityEngine.Transform)obj;
+            UnityEngine.Object.Destroy(child.gameObject);
+            UnityScript.Lang.UnityRuntimeServices.Update(enumerator2, child);
         }
 
         gridPopulated = false;
@@ -432,9 +431,9 @@ public class CollectionMenu : UnityEngine.MonoBehaviour
 
     public virtual string GetTimeString(float t)
     {
-        int num    = (int)(t / 3600f);
-        int num2   = (int)(t % 3600f / 60f);
-        int num3   = (int)(t % 60f);
-        return num.ToString("00") + ":" + num2.ToString("00") + ":" + num3.ToString("00");
+        int hours   = (int)(t / 3600f);
+        int minutes = (int)(t % 3600f / 60f);
+        int seconds = (int)(t % 60f);
+        return hours.ToString("00") + ":" + minutes.ToString("00") + ":" + seconds.ToString("00");
     }
 }
