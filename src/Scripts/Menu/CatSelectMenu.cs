@@ -24,8 +24,8 @@ public class CatSelectMenu : MonoBehaviour{
 					UICamera.selectedObject = lastSelectedButton;}}else{menuScript.HideCatSelect();
 			menuScript.mainCamScript.MoveToStart();menuScript.ShowHome();BackButtonClicked();}}}
 	
-	public virtual void  PopulateCatSelect (){if (catsPopulated){return;}catsPopulated = true;for(int i = 0; i < catList.catList.Length;i++){var tempButton1 = (GameObject)NGUITools.AddChild(buttonGrid.gameObject, buttonPrefab);tempButton1.name = i.ToString();if(GameManager.saveData.catsUnlocked[i]) tempButton1.transform.GetChild(0).GetComponent<UISprite>().spriteName = catList.catList[i].catName;UIEventTrigger buttonTrigger = tempButton1.GetComponent<UIEventTrigger>();
-			EventDelegate.Add(buttonTrigger.onHoverOver, CatHovered);EventDelegate.Add(buttonTrigger.onSelect, CatSelected);UIEventListener.Get(tempButton1).onClick = delegate(GameObject go) { CatButtonClicked(); };if(i == 0) startButton = tempButton1;}buttonGrid.Reposition();}
+	public virtual void  PopulateCatSelect (){if (catsPopulated){return;}catsPopulated = true;for(int i = 0; i < catList.catList.Length;i++){var catButton = (GameObject)NGUITools.AddChild(buttonGrid.gameObject, buttonPrefab);catButton.name = i.ToString();if(GameManager.saveData.catsUnlocked[i]) catButton.transform.GetChild(0).GetComponent<UISprite>().spriteName = catList.catList[i].catName;UIEventTrigger buttonTrigger = catButton.GetComponent<UIEventTrigger>();
+			EventDelegate.Add(buttonTrigger.onHoverOver, CatHovered);EventDelegate.Add(buttonTrigger.onSelect, CatSelected);UIEventListener.Get(catButton).onClick = delegate(GameObject go) { CatButtonClicked(); };if(i == 0) startButton = catButton;}buttonGrid.Reposition();}
 	
 	
 	public virtual void OnEnable (){if(LevelManager.isLitterbox) goButton.transform.GetChild(0).gameObject.GetComponent<UILabel>().text = Localization.Get("Next");else goButton.transform.GetChild(0).gameObject.GetComponent<UILabel>().text = Localization.Get("Go!");}

@@ -493,7 +493,7 @@ public class NewMainMenu : MonoBehaviour
 			}
 			else
 			{
-				tempButton.transform.GetChild(0).GetChild(0).GetComponent<UITexture>().mainTexture = collectionScr.lockTex as Texture;
+				tempButton.transform.GetChild(0).GetChild(0).GetComponent<UITexture>().mainTexture = collectionScr.lockTex;
 				tempUISprite.width = 80;
 				tempUISprite.height = 80;
 			}
@@ -544,8 +544,8 @@ public class NewMainMenu : MonoBehaviour
 			HideOptions();
 			int resX = PlayerPrefs.GetInt("ResolutionWidth",Screen.currentResolution.width);
 			int resY = PlayerPrefs.GetInt("ResolutionHeight",Screen.currentResolution.height);
-			int fll = PlayerPrefs.GetInt("Fullscreen",1);
-			Screen.SetResolution(resX,resY,(fll==0?false:true));
+			int fullscreen = PlayerPrefs.GetInt("Fullscreen",1);
+			Screen.SetResolution(resX,resY,(fullscreen==0?false:true));
 		}
 	}
 
@@ -564,8 +564,8 @@ public class NewMainMenu : MonoBehaviour
 	
 	public virtual void CatAnimationFinished()
 	{
-		int catNum = Random.Range(0, catStateNames.Count);
-		catAnim.Play(catStateNames[catNum], 0, 0);
+		int stateInd = Random.Range(0, catStateNames.Count);
+		catAnim.Play(catStateNames[stateInd], 0, 0);
 	}
 	
 	public virtual void PlayNavSound()
