@@ -8,7 +8,7 @@ public class AnimateCameraSpin : MonoBehaviour
 {
     public float speed;
     public float radius;
-    private GameObject obj;
+    private GameObject spawnObj;
     private Vector3 objPos2D;
     private int stage;
     private float rot;
@@ -23,12 +23,12 @@ public class AnimateCameraSpin : MonoBehaviour
     }
     public void Start ()
     {
-        obj = LevelManager.spawnObj;
-        objPos2D = new Vector3(obj.transform.position.x, transform.position.y, obj.transform.position.z);
+        spawnObj = LevelManager.spawnObj;
+        objPos2D = new Vector3(spawnObj.transform.position.x, transform.position.y, spawnObj.transform.position.z);
         rot = transform.eulerAngles.y;
         endRot = rot + 540;
         transform.position = new Vector3(objPos2D.x + radius * Mathf.Sin(rot * Mathf.Deg2Rad), transform.position.y, objPos2D.z + radius * Mathf.Cos(rot * Mathf.Deg2Rad));
-        transform.LookAt(obj.transform);
+        transform.LookAt(spawnObj.transform);
 
         StartCoroutine_Auto(UpdatePosition());
     }
@@ -37,7 +37,7 @@ public class AnimateCameraSpin : MonoBehaviour
     public void Update()
     {
         if (stage == 1)
-            transform.LookAt(obj.transform);
+            transform.LookAt(spawnObj.transform);
         if (stage == 1 && rot >= endRot)
             stage = 2;
         if (animating && stage == 2 && Vector3.Distance(objPos2D, transform.position) <= 0)
@@ -56,7 +56,7 @@ public class AnimateCameraSpin : MonoBehaviour
                 transform.position = Vector3.MoveTowards(transform.position, objPos2D, speed * Time.deltaTime);
             else if (stage == 1)
             {
-                transform.RotateAround(obj.transform.position, Vector3.up, 40 * speed * Time.deltaTime);
+                transform.RotateAround(spawnObj.transform.position, Vector3.up, 40 * speed * Time.deltaTime);
                 rot += 40 * speed * Time.deltaTime;
             }
             yield return null;
