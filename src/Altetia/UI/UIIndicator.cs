@@ -77,12 +77,12 @@ public class UIIndicator : MonoBehaviour
 	}
 	
 	
-    public virtual Vector3 ClampViewportValue (Vector3 fromViewportFunc) 
+    public virtual Vector3 ClampViewportValue (Vector3 viewportPoint) 
     {
 		var relToCenter     = new Vector3(0.5f, 0.5f, 0f);
-		var fromCenterPoint = fromViewportFunc-relToCenter;
+		var fromCenterPoint = viewportPoint-relToCenter;
 		var unitsOut        = Mathf.Min(Mathf.Abs(fromCenterPoint.x), Mathf.Abs(fromCenterPoint.y));
-		return (unitsOut < 0.5f) ? fromViewportFunc : relToCenter + (fromCenterPoint*(0.5f/unitsOut));
+		return (unitsOut < 0.5f) ? viewportPoint : relToCenter + (fromCenterPoint*(0.5f/unitsOut));
     }
 	
 	public virtual void FixedUpdate ()
