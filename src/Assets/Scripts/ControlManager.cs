@@ -73,7 +73,7 @@ public static class ControlManager{
 		
 		currActions.ListenOptions.MaxAllowedBindings = 2;
 		currActions.ListenOptions.OnBindingFound = IgnoreBinding;
-        currActions.ListenOptions.OnBindingAdded = LogNewBinding;
+        currActions.ListenOptions.OnBindingAdded = BindingAdded;
 	}
 	
 	//This is an incredibly hacky way to keep the Escape key from rebinding a control
@@ -88,7 +88,7 @@ public static class ControlManager{
 		return result;
 	}
 	
-	public static  void LogNewBinding (InControl.PlayerAction action, InControl.BindingSource binding){
+	public static  void BindingAdded (InControl.PlayerAction action, InControl.BindingSource binding){
 		optionsScript.currentlyListening = false;
 		optionsScript.ShowEditBindingButtons();
 	}
@@ -137,9 +137,9 @@ public static class ControlManager{
 		{
 			s += currActions.Actions[i].Name + "\n| ";
 			
-			foreach(InControl.BindingSource j in currActions.Actions[i].Bindings)
+			foreach(InControl.BindingSource binding in currActions.Actions[i].Bindings)
 			{
-				s += j.Name + " | ";
+				s += binding.Name + " | ";
 			}
 			s += "\n";
 		}
