@@ -27,9 +27,9 @@ public class SavedLevelButton : MonoBehaviour
 			((UICenterOnChild)this.transform.parent.GetComponent(typeof(UICenterOnChild))).CenterOn(this.transform);
 	}
 	
-	public virtual void SetLastSelectedButton () { StartCoroutine_Auto(SetLastSelectedButtonTwo()); }
+	public virtual void SetLastSelectedButton () { StartCoroutine_Auto(WaitAndSetLastSelectedButton()); }
 	
-	public virtual IEnumerator SetLastSelectedButtonTwo ()
+	public virtual IEnumerator WaitAndSetLastSelectedButton ()
 	{
 		while(litterboxOptions == null)
 			yield return null;
