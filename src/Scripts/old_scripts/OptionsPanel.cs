@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using InControl;
 
-using Boo.Lang.Runtime;
-
 [System.Serializable]
 public class OptionsPanel : MonoBehaviour
 {
