@@ -156,7 +156,7 @@ public static class GameManager
 
 	public static SaveDatas UpdateData()
 	{
-		SaveDatas saveDatas = new SaveDatas(catsGM, objsGM, catPhotos, otherPhotos);
+		SaveDatas updatedData = new SaveDatas(catsGM, objsGM, catPhotos, otherPhotos);
 		List<string> catNames = new List<string>();
 		List<bool> catsUnlocked = new List<bool>();
 		for (int i = 0; i < catsGM.catList.Length; i++)
@@ -171,20 +171,20 @@ public static class GameManager
 				catsUnlocked.Add(catsGM.catList[i].unlocked);
 			}
 		}
-		saveDatas.catNames = new List<string>(catNames);
-		saveDatas.catsUnlocked = new List<bool>(catsUnlocked);
-		saveDatas.catPhotosLUnlocked = GenerateNewUnlockList(catPhotos.landscapePhotos, saveData.catPhotosL, saveData.catPhotosLUnlocked);
-		saveDatas.catPhotosL = new List<string>(catPhotos.landscapePhotos);
-		saveDatas.catPhotosPUnlocked = GenerateNewUnlockList(catPhotos.portraitPhotos, saveData.catPhotosP, saveData.catPhotosPUnlocked);
-		saveDatas.catPhotosP = new List<string>(catPhotos.portraitPhotos);
-		saveDatas.catPhotosSUnlocked = GenerateNewUnlockList(catPhotos.squarePhotos, saveData.catPhotosS, saveData.catPhotosSUnlocked);
-		saveDatas.catPhotosS = new List<string>(catPhotos.squarePhotos);
-		saveDatas.otherPhotosLUnlocked = GenerateNewUnlockList(otherPhotos.landscapePhotos, saveData.otherPhotosL, saveData.otherPhotosLUnlocked);
-		saveDatas.otherPhotosL = new List<string>(otherPhotos.landscapePhotos);
-		saveDatas.otherPhotosPUnlocked = GenerateNewUnlockList(otherPhotos.portraitPhotos, saveData.otherPhotosP, saveData.otherPhotosPUnlocked);
-		saveDatas.otherPhotosP = new List<string>(otherPhotos.portraitPhotos);
-		saveDatas.otherPhotosSUnlocked = GenerateNewUnlockList(otherPhotos.squarePhotos, saveData.otherPhotosS, saveData.otherPhotosSUnlocked);
-		saveDatas.otherPhotosS = new List<string>(otherPhotos.squarePhotos);
+		updatedData.catNames = new List<string>(catNames);
+		updatedData.catsUnlocked = new List<bool>(catsUnlocked);
+		updatedData.catPhotosLUnlocked = GenerateNewUnlockList(catPhotos.landscapePhotos, saveData.catPhotosL, saveData.catPhotosLUnlocked);
+		updatedData.catPhotosL = new List<string>(catPhotos.landscapePhotos);
+		updatedData.catPhotosPUnlocked = GenerateNewUnlockList(catPhotos.portraitPhotos, saveData.catPhotosP, saveData.catPhotosPUnlocked);
+		updatedData.catPhotosP = new List<string>(catPhotos.portraitPhotos);
+		updatedData.catPhotosSUnlocked = GenerateNewUnlockList(catPhotos.squarePhotos, saveData.catPhotosS, saveData.catPhotosSUnlocked);
+		updatedData.catPhotosS = new List<string>(catPhotos.squarePhotos);
+		updatedData.otherPhotosLUnlocked = GenerateNewUnlockList(otherPhotos.landscapePhotos, saveData.otherPhotosL, saveData.otherPhotosLUnlocked);
+		updatedData.otherPhotosL = new List<string>(otherPhotos.landscapePhotos);
+		updatedData.otherPhotosPUnlocked = GenerateNewUnlockList(otherPhotos.portraitPhotos, saveData.otherPhotosP, saveData.otherPhotosPUnlocked);
+		updatedData.otherPhotosP = new List<string>(otherPhotos.portraitPhotos);
+		updatedData.otherPhotosSUnlocked = GenerateNewUnlockList(otherPhotos.squarePhotos, saveData.otherPhotosS, saveData.otherPhotosSUnlocked);
+		updatedData.otherPhotosS = new List<string>(otherPhotos.squarePhotos);
 		Dictionary<string, Dictionary<string, int>> objHitDict = new Dictionary<string, Dictionary<string, int>>();
 		int typeInd = 0;
 		ObjList[] typeList = objsGM.typeList;
@@ -206,9 +206,9 @@ public static class GameManager
 			objHitDict.Add(typeList[typeInd].typeName, typeDict);
 			typeInd++;
 		}
-		saveDatas.objHitDict = new Dictionary<string, Dictionary<string, int>>(objHitDict);
+		updatedData.objHitDict = new Dictionary<string, Dictionary<string, int>>(objHitDict);
 		Dictionary<string, int> statInts = new Dictionary<string, int>();
-		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(saveDatas.statInts.Keys);
+		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(updatedData.statInts.Keys);
 		while (enumerator.MoveNext())
 		{
 			object key = enumerator.Current;
@@ -228,9 +228,9 @@ public static class GameManager
 				UnityRuntimeServices.Update(enumerator, statName);
 			}
 		}
-		saveDatas.statInts = new Dictionary<string, int>(statInts);
+		updatedData.statInts = new Dictionary<string, int>(statInts);
 		Dictionary<string, float> statFloats = new Dictionary<string, float>();
-		IEnumerator floatEnumerator = UnityRuntimeServices.GetEnumerator(saveDatas.statFloats.Keys);
+		IEnumerator floatEnumerator = UnityRuntimeServices.GetEnumerator(updatedData.statFloats.Keys);
 		while (floatEnumerator.MoveNext())
 		{
 			object key = floatEnumerator.Current;
@@ -250,8 +250,8 @@ public static class GameManager
 				UnityRuntimeServices.Update(floatEnumerator, statName);
 			}
 		}
-		saveDatas.statFloats = new Dictionary<string, float>(statFloats);
-		return saveDatas;
+		updatedData.statFloats = new Dictionary<string, float>(statFloats);
+		return updatedData;
 	}
 
 	public static bool LoadSavedLevels()
