@@ -305,9 +305,9 @@ public class OptionsPanel : MonoBehaviour
 				((UILabel)bindingButtonList[bindingButtonList.Count - 1].transform.GetChild(1).GetChild(0).GetComponent(typeof(UILabel))).text = act.Bindings[0].Name;
 			else
 				((UILabel)bindingButtonList[bindingButtonList.Count - 1].transform.GetChild(1).GetChild(0).GetComponent(typeof(UILabel))).text = string.Empty;
-			EventDelegate myDel = new EventDelegate(this, "BindingButtonClicked");
-			myDel.parameters[0].value = bindingButtonList[bindingButtonList.Count - 1]; 
-			EventDelegate.Set(((UIButton)bindingButtonList[bindingButtonList.Count - 1].GetComponent(typeof(UIButton))).onClick, myDel);
+			EventDelegate clickDelegate = new EventDelegate(this, "BindingButtonClicked");
+			clickDelegate.parameters[0].value = bindingButtonList[bindingButtonList.Count - 1]; 
+			EventDelegate.Set(((UIButton)bindingButtonList[bindingButtonList.Count - 1].GetComponent(typeof(UIButton))).onClick, clickDelegate);
 
 			((BindingButton)bindingButtonList[bindingButtonList.Count - 1].GetComponent(typeof(BindingButton))).actionIndex = i;
 			((BindingButton)bindingButtonList[bindingButtonList.Count - 1].GetComponent(typeof(BindingButton))).optionsScr = this;
@@ -330,7 +330,7 @@ public class OptionsPanel : MonoBehaviour
 			collider.enabled = false;
 
 			PlayerAction act = ControlManager.currActions.Actions[bindingButtonList.IndexOf(bttn) + actStartInd];
-			BindingButton bnd = (BindingButton)bttn.GetComponent(typeof(BindingButton));
+			BindingButton bindingButtonScr = (BindingButton)bttn.GetComponent(typeof(BindingButton));
 
 			if (ControlManager.currActions.LastInputType.ToString() == "DeviceBindingSource")
 			{
@@ -342,7 +342,7 @@ public class OptionsPanel : MonoBehaviour
 				else oldBinding = null;
 				
 				tempBinding = act.Bindings.Count > 0 ? act.Bindings[0] : null;
-				bnd.bindingsSwapped = true;
+				bindingButtonScr.bindingsSwapped = true;
 			}
 			else
 			{
@@ -354,7 +354,7 @@ public class OptionsPanel : MonoBehaviour
 				
 				if (act.Bindings.Count > 1) tempBinding = act.Bindings[1];
 				else tempBinding = null;
-				bnd.bindingsSwapped = false;
+				bindingButtonScr.bindingsSwapped = false;
 
 			}
 			act.ClearBindings();
