@@ -16,7 +16,7 @@ public class ScienceMachineElectricity : MonoBehaviour
 
 	private int elecInd;
 
-	public new virtual void Update()
+	public virtual void Update()
 	{
 		if (!switchedOn)
 		{

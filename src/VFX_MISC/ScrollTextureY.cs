@@ -8,7 +8,7 @@ public class ScrollTextureY : MonoBehaviour
 
 	public Renderer rend;
 
-	public new virtual void Update()
+	public virtual void Update()
 	{
 		rend.material.mainTextureOffset = new Vector2(0f, Time.time * scrollSpeed);
 	}

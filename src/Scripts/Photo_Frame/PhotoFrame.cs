@@ -60,7 +60,7 @@ public class PhotoFrame : MonoBehaviour
 
 	private int totalPhotos;
 
-	public new virtual void Awake()
+	public virtual void Awake()
 	{
 		catPhotos = LevelManager.currCatPhotos;
 		dogPhotos = LevelManager.currDogPhotos;

@@ -17,7 +17,7 @@ public class PhotoSpawnerTest : MonoBehaviour
 
 	private GameObject photoParent;
 
-	public new virtual void Start()
+	public virtual void Start()
 	{
 		photoParent = new GameObject("Photo Frames");
 		StartCoroutine_Auto(Initialize());

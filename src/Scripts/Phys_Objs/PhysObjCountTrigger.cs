@@ -12,7 +12,7 @@ public class PhysObjCountTrigger : MonoBehaviour
 
 	private bool counted;
 
-	public new virtual void OnTriggerEnter(Collider col)
+	public virtual void OnTriggerEnter(Collider col)
 	{
 		if (!counted && ((countPlayer && col.gameObject.layer == 9) || col.gameObject.layer == 11))
 		{

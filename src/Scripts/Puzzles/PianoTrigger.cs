@@ -6,7 +6,7 @@ public class PianoTrigger : MonoBehaviour
 {
 	public AudioClip noteSound;
 
-	public new virtual void OnTriggerEnter(Collider col)
+	public virtual void OnTriggerEnter(Collider col)
 	{
 		if (col.gameObject.layer == 9 || col.CompareTag("Paw") || col.gameObject.layer == 11)
 		{

@@ -36,7 +36,7 @@ public class PowerUpEffect : MonoBehaviour
 
 	private bool disableFlashy;
 
-	public new virtual void Awake()
+	public virtual void Awake()
 	{
 		disableFlashy = ((PlayerPrefs.GetInt("FlashyEffects", 0) != 0) ? true : false);
 		playerCamObj = GameObject.Find("Main Camera");
@@ -63,7 +63,7 @@ public class PowerUpEffect : MonoBehaviour
 		endColor.a = 0f;
 	}
 
-	public new virtual void Update()
+	public virtual void Update()
 	{
 		disableFlashy = ((PlayerPrefs.GetInt("FlashyEffects", 0) != 0) ? true : false);
 		if (!disableFlashy)

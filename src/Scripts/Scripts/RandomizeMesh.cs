@@ -12,7 +12,7 @@ public class RandomizeMesh : MonoBehaviour
 
 	public ParticleSystem interactParticles;
 
-	public new virtual void Awake()
+	public virtual void Awake()
 	{
 		if (meshVariants.Length > 1)
 		{

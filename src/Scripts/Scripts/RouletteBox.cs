@@ -27,7 +27,7 @@ public class RouletteBox : MonoBehaviour
 
 	private List<Vector2> collRefs = new List<Vector2>();
 
-	public new virtual void Awake()
+	public virtual void Awake()
 	{
 		for (int i = 0; i < numUpgrades; i++)
 		{
@@ -59,7 +59,7 @@ public class RouletteBox : MonoBehaviour
 		}
 	}
 
-	public new virtual void Update()
+	public virtual void Update()
 	{
 		if (switchTimer >= timeInterval)
 		{
@@ -74,7 +74,7 @@ public class RouletteBox : MonoBehaviour
 		}
 	}
 
-	public new virtual void OnTriggerEnter(Collider collider)
+	public virtual void OnTriggerEnter(Collider collider)
 	{
 		if (collider.CompareTag("Paw"))
 		{

@@ -13,12 +13,12 @@ public class SpawnBonusUpgrade : MonoBehaviour
 
 	private float rndVal;
 
-	public new virtual void Start()
+	public virtual void Start()
 	{
 		rndVal = UnityEngine.Random.value;
 	}
 
-	public new virtual void Update()
+	public virtual void Update()
 	{
 		if (!spawned && LevelManager.roomManager.initialized && !(rndVal >= chance))
 		{
