@@ -8,7 +8,7 @@ public class ConveyorMovement : MonoBehaviour {
 	
 	void OnTriggerStay(Collider col) {
 		
-			if ((col.gameObject.layer == 11) || (col.gameObject.layer == 9)) {	//both flatmates and prey can be pushed	
+			if ((col.gameObject.layer == (int)AltetiaLayers.MOVABLE_ITEMS) || (col.gameObject.layer == (int)AltetiaLayers.PLAYER_HIGH)) {	//both flatmates and prey can be pushed	
 			
 				if (col.attachedRigidbody != null) {	//some objects have nonscaled colliders, ie the fish plant tank (exclude those)
 					

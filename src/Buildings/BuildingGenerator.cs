@@ -1135,10 +1135,10 @@ public partial class BuildingGenerator : MonoBehaviour
                             break;
                     }
                 }
-                else if (LevelManager.currGameMode.mode == 3)
+                else if (LevelManager.currGameMode.mode == GameModes.YarnHoarder)
                 {
                     var smartNum = (int) Mathf.Round(physDollarValues*.75f/10);
-                    LevelManager.currGameMode.SetGameMode(3, Mathf.Max(100, smartNum*10 - 10));
+                    LevelManager.currGameMode.SetGameMode(GameModes.YarnHoarder, Mathf.Max(100, smartNum*10 - 10));
                     LevelManager.currGameMode.gameTimer = Mathf.Ceil(0.0025f*LevelManager.currGameMode.targetNum*1f/10)*10;
                 }
                 else if (LevelManager.currGameMode.mode == 4)

@@ -159,7 +159,7 @@ public class PhysObj : MonoBehaviour {
 	}
 
 	void  OnCollisionEnter (Collision collision) {
-		if(collision.gameObject.CompareTag("Player") || collision.gameObject.CompareTag("PhysObj") || collision.gameObject.layer == 20)
+		if(collision.gameObject.CompareTag("Player") || collision.gameObject.CompareTag("PhysObj") || collision.gameObject.layer == (int)AltetiaLayers.REACTABLE_OBJECTS)
 			thisRB.isKinematic = false;
 		if(isBreakable && !broken){
 			if(collision.relativeVelocity.magnitude >= breakForce && !collision.gameObject.CompareTag("Player")){

@@ -14,7 +14,7 @@ public class PhysObjCountTrigger : MonoBehaviour
 
 	public virtual void OnTriggerEnter(Collider col)
 	{
-		if (!counted && ((countPlayer && col.gameObject.layer == 9) || col.gameObject.layer == 11))
+		if (!counted && ((countPlayer && col.gameObject.layer == (int)AltetiaLayers.PLAYER_HIGH) || col.gameObject.layer == (int)AltetiaLayers.MOVABLE_ITEMS))
 		{
 			LevelManager.roomManager.RequestAudioObject(this.transform.position, countSound);
 			PhysObj physObj = (PhysObj)col.gameObject.GetComponent(typeof(PhysObj));

@@ -8,7 +8,7 @@ public class PianoTrigger : MonoBehaviour
 
 	public virtual void OnTriggerEnter(Collider col)
 	{
-		if (col.gameObject.layer == 9 || col.CompareTag("Paw") || col.gameObject.layer == 11)
+		if (col.gameObject.layer == (int)AltetiaLayers.PLAYER_HIGH || col.CompareTag("Paw") || col.gameObject.layer == (int)AltetiaLayers.MOVABLE_ITEMS)
 		{
 			LevelManager.roomManager.RequestAudioObject(this.transform.position, noteSound);
 		}

@@ -24,9 +24,9 @@ public class NewTreasureBox : DamageableObject
     {
       base.Awake();
       if(collType == CollTypes.STATMOD)
-        thisColl = roomManager.SpawnCollectible(transform.position, null, 0, displayIndicator);
+        thisColl = roomManager.SpawnCollectible(transform.position, null, (int)BonusCollType.UPGRADE, displayIndicator);
       else if(collType == CollTypes.POWERUP)
-        thisColl = roomManager.SpawnCollectible(transform.position, null, 1, displayIndicator);
+        thisColl = roomManager.SpawnCollectible(transform.position, null, (int)BonusCollType.POWERUP, displayIndicator);
       if(thisColl == null)
       {
         UnityEngine.Object.Destroy(gameObject);
