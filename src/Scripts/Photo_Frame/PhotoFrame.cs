@@ -83,10 +83,9 @@ public class PhotoFrame : MonoBehaviour
 			photoList = 0;
 			interiorRenderer.material.mainTexture = UnityEngine.Resources.Load(texPath) as Texture2D;
 			catPhotos.landscapePhotos.RemoveAt(randInd);
-			float num = landscapeComps.nameplateZ;
 			Vector3 localPosition = nameplate.transform.localPosition;
-			num = (localPosition.z = num);
-			Vector3 localPosition2 = nameplate.transform.localPosition = localPosition;
+			localPosition.z = landscapeComps.nameplateZ;
+			nameplate.transform.localPosition = localPosition;
 			if (hasStand)
 			{
 				standMeshFilter.mesh = landscapeComps.standMesh;
@@ -103,10 +102,9 @@ public class PhotoFrame : MonoBehaviour
 			photoList = 1;
 			interiorRenderer.material.mainTexture = UnityEngine.Resources.Load(texPath) as Texture2D;
 			catPhotos.portraitPhotos.RemoveAt(randInd - catPhotos.landscapePhotos.Count);
-			float num = portraitComps.nameplateZ;
-			Vector3 localPosition3 = nameplate.transform.localPosition;
-			num = (localPosition3.z = num);
-			Vector3 localPosition2 = nameplate.transform.localPosition = localPosition3;
+			Vector3 localPosition = nameplate.transform.localPosition;
+			localPosition.z = portraitComps.nameplateZ;
+			nameplate.transform.localPosition = localPosition;
 			if (hasStand)
 			{
 				standMeshFilter.mesh = portraitComps.standMesh;
@@ -123,10 +121,9 @@ public class PhotoFrame : MonoBehaviour
 			photoList = 2;
 			interiorRenderer.material.mainTexture = UnityEngine.Resources.Load(texPath) as Texture2D;
 			catPhotos.squarePhotos.RemoveAt(randInd - catPhotos.landscapePhotos.Count - catPhotos.portraitPhotos.Count);
-			float num = squareComps.nameplateZ;
-			Vector3 localPosition4 = nameplate.transform.localPosition;
-			num = (localPosition4.z = num);
-			Vector3 localPosition2 = nameplate.transform.localPosition = localPosition4;
+			Vector3 localPosition = nameplate.transform.localPosition;
+			localPosition.z = squareComps.nameplateZ;
+			nameplate.transform.localPosition = localPosition;
 			if (hasStand)
 			{
 				standMeshFilter.mesh = squareComps.standMesh;
@@ -144,10 +141,9 @@ public class PhotoFrame : MonoBehaviour
 			photoList = 3;
 			interiorRenderer.material.mainTexture = UnityEngine.Resources.Load(texPath) as Texture2D;
 			dogPhotos.landscapePhotos.RemoveAt(randInd - catPhotos.landscapePhotos.Count - catPhotos.portraitPhotos.Count - catPhotos.squarePhotos.Count);
-			float num = dogLandscapeComps.nameplateZ;
-			Vector3 localPosition5 = nameplate.transform.localPosition;
-			num = (localPosition5.z = num);
-			Vector3 localPosition2 = nameplate.transform.localPosition = localPosition5;
+			Vector3 localPosition = nameplate.transform.localPosition;
+			localPosition.z = dogLandscapeComps.nameplateZ;
+			nameplate.transform.localPosition = localPosition;
 			if (hasStand)
 			{
 				standMeshFilter.mesh = dogLandscapeComps.standMesh;
@@ -165,10 +161,9 @@ public class PhotoFrame : MonoBehaviour
 			photoList = 4;
 			interiorRenderer.material.mainTexture = UnityEngine.Resources.Load(texPath) as Texture2D;
 			dogPhotos.portraitPhotos.RemoveAt(randInd - catPhotos.landscapePhotos.Count - catPhotos.portraitPhotos.Count - catPhotos.squarePhotos.Count - dogPhotos.landscapePhotos.Count);
-			float num = dogPortraitComps.nameplateZ;
-			Vector3 localPosition6 = nameplate.transform.localPosition;
-			num = (localPosition6.z = num);
-			Vector3 localPosition2 = nameplate.transform.localPosition = localPosition6;
+			Vector3 localPosition = nameplate.transform.localPosition;
+			localPosition.z = dogPortraitComps.nameplateZ;
+			nameplate.transform.localPosition = localPosition;
 			if (hasStand)
 			{
 				standMeshFilter.mesh = dogPortraitComps.standMesh;
@@ -186,10 +181,9 @@ public class PhotoFrame : MonoBehaviour
 			photoList = 5;
 			interiorRenderer.material.mainTexture = UnityEngine.Resources.Load(texPath) as Texture2D;
 			dogPhotos.squarePhotos.RemoveAt(randInd - catPhotos.landscapePhotos.Count - catPhotos.portraitPhotos.Count - catPhotos.squarePhotos.Count - dogPhotos.landscapePhotos.Count - dogPhotos.portraitPhotos.Count);
-			float num = dogSquareComps.nameplateZ;
-			Vector3 localPosition7 = nameplate.transform.localPosition;
-			num = (localPosition7.z = num);
-			Vector3 localPosition2 = nameplate.transform.localPosition = localPosition7;
+			Vector3 localPosition = nameplate.transform.localPosition;
+			localPosition.z = dogSquareComps.nameplateZ;
+			nameplate.transform.localPosition = localPosition;
 			if (hasStand)
 			{
 				standMeshFilter.mesh = dogSquareComps.standMesh;
@@ -202,20 +196,20 @@ public class PhotoFrame : MonoBehaviour
 		UnityEngine.Object.Destroy(boxCollider);
 		if (hasStand)
 		{
-			BoxCollider boxCollider2 = (BoxCollider)standOutlineRenderer.gameObject.AddComponent(typeof(BoxCollider));
-			standCollider.center = boxCollider2.center;
-			standCollider.size = boxCollider2.size;
-			UnityEngine.Object.Destroy(boxCollider2);
+			BoxCollider standBoxCollider = (BoxCollider)standOutlineRenderer.gameObject.AddComponent(typeof(BoxCollider));
+			standCollider.center = standBoxCollider.center;
+			standCollider.size = standBoxCollider.size;
+			UnityEngine.Object.Destroy(standBoxCollider);
 		}
-		string text = "404: CAT NOT FOUND!";
+		string catName = "404: CAT NOT FOUND!";
 		if (interiorRenderer.material.mainTexture == null)
 		{
 			UnityEngine.Debug.Log(texPath);
 		}
 		else
 		{
-			text = ((interiorRenderer.material.mainTexture.name.IndexOf("_") != -1) ? interiorRenderer.material.mainTexture.name.Substring(0, interiorRenderer.material.mainTexture.name.IndexOf("_")) : interiorRenderer.material.mainTexture.name);
+			catName = ((interiorRenderer.material.mainTexture.name.IndexOf("_") != -1) ? interiorRenderer.material.mainTexture.name.Substring(0, interiorRenderer.material.mainTexture.name.IndexOf("_")) : interiorRenderer.material.mainTexture.name);
 		}
-		((TextMesh)nameplate.GetComponent(typeof(TextMesh))).text = GameManager.FormatCatName(text);
+		((TextMesh)nameplate.GetComponent(typeof(TextMesh))).text = GameManager.FormatCatName(catName);
 	}
 }

@@ -70,8 +70,8 @@ public class PowerUpEffect : MonoBehaviour
 		{
 			if (rainbow)
 			{
-				float num = Time.deltaTime / 10f;
-				rainbowColor.h = ((!(rainbowColor.h + num < 1f)) ? 0f : (rainbowColor.h + num));
+				float hueStep = Time.deltaTime / 10f;
+				rainbowColor.h = ((!(rainbowColor.h + hueStep < 1f)) ? 0f : (rainbowColor.h + hueStep));
 				startColor = HSBColor.ToColor(rainbowColor);
 				endColor = startColor;
 				startColor.a = 0.25f;

@@ -16,12 +16,12 @@ public class RandomizeMesh : MonoBehaviour
 	{
 		if (meshVariants.Length > 1)
 		{
-			int num = UnityEngine.Random.Range(0, meshVariants.Length);
-			((MeshFilter)GetComponent(typeof(MeshFilter))).mesh = meshVariants[num];
+			int meshInd = UnityEngine.Random.Range(0, meshVariants.Length);
+			((MeshFilter)GetComponent(typeof(MeshFilter))).mesh = meshVariants[meshInd];
 			if ((bool)interactParticles)
 			{
 				ParticleSystem.ShapeModule shape = interactParticles.shape;
-				shape.mesh = meshVariants[num];
+				shape.mesh = meshVariants[meshInd];
 			}
 			if (!switchOutline)
 			{
@@ -31,7 +31,7 @@ public class RandomizeMesh : MonoBehaviour
 			{
 				if (child.gameObject.name == "ObjOutline")
 				{
-					((MeshFilter)child.gameObject.GetComponent(typeof(MeshFilter))).mesh = outlineMeshes[num];
+					((MeshFilter)child.gameObject.GetComponent(typeof(MeshFilter))).mesh = outlineMeshes[meshInd];
 				}
 			}
 		}
