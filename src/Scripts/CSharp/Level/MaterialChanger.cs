@@ -20,17 +20,17 @@ public class MaterialChanger : MonoBehaviour
             target = gameObject;
       if((MeshRenderer) target.GetComponent(typeof(MeshRenderer)) != null)
         colorRenderers.Add((MeshRenderer) target.GetComponent(typeof(MeshRenderer)));
-      int num = 0;
-            Component[] componentsInChildren = target.GetComponentsInChildren(typeof(Transform));
-      int length = componentsInChildren.Length;
-      while(num<length)
+      int i = 0;
+            Component[] childTransforms = target.GetComponentsInChildren(typeof(Transform));
+      int length = childTransforms.Length;
+      while(i<length)
       {
-        MeshRenderer component = (MeshRenderer) componentsInChildren[num].gameObject.GetComponent(typeof(MeshRenderer));
-        if(componentsInChildren[num].gameObject.name == "ObjOutline")
-          outlineRenderers.Add(component);
-        else if(component != null && (TextMesh) componentsInChildren[num].gameObject.GetComponent(typeof(TextMesh)) == null)
-          colorRenderers.Add(component);
-        ++num;
+        MeshRenderer rend = (MeshRenderer) childTransforms[i].gameObject.GetComponent(typeof(MeshRenderer));
+        if(childTransforms[i].gameObject.name == "ObjOutline")
+          outlineRenderers.Add(rend);
+        else if(rend != null && (TextMesh) childTransforms[i].gameObject.GetComponent(typeof(TextMesh)) == null)
+          colorRenderers.Add(rend);
+        ++i;
       }
     }
 

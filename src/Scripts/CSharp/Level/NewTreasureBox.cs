@@ -35,14 +35,13 @@ public class NewTreasureBox : DamageableObject
       {
         thisColl.transform.parent = transform;
         thisCollScr = thisColl.GetComponent(typeof(Collectible)) as Collectible;
-        collColliders = thisColl.GetComponents<SphereCollider>() as SphereCollider[];
-        int num = 0;
-        SphereCollider[] sphereColliderArray = collColliders;
-        int length = sphereColliderArray.Length;
-        while(num<length)
+        collColliders = thisColl.GetComponents<SphereCollider>();
+        int i = 0;
+        int length = collColliders.Length;
+        while(i<length)
         {
-          sphereColliderArray[num].enabled = false;
-          ++num;
+          collColliders[i].enabled = false;
+          ++i;
         }
         collRB = thisColl.GetComponent(typeof(Rigidbody)) as Rigidbody;
         collRB.isKinematic = true;
@@ -81,26 +80,25 @@ public class NewTreasureBox : DamageableObject
       breakPieces.transform.localScale = transform.localScale;
       breakPieces.transform.parent = transform.parent;
       LevelManager.roomManager.RequestAudioObject(transform.position, breakSound);
-      Vector3 position = breakPieces.transform.position;
-      int num = 0;
-      Component[] componentsInChildren = breakPieces.GetComponentsInChildren(typeof(Rigidbody));
-      int length = componentsInChildren.Length;
-      while(num<length)
+      Vector3 origPos = breakPieces.transform.position;
+      int i = 0;
+      Component[] pieceRBs = breakPieces.GetComponentsInChildren(typeof(Rigidbody));
+      int length = pieceRBs.Length;
+      while(i<length)
       {
-        Vector3 vector3 = new Vector3(((Rigidbody) componentsInChildren[num]).transform.TransformPoint(((Rigidbody) componentsInChildren[num]).centerOfMass).x-position.x, 0.5f, ((Rigidbody) componentsInChildren[num]).transform.TransformPoint(((Rigidbody) componentsInChildren[num]).centerOfMass).z-position.z);
-        ((Rigidbody) componentsInChildren[num]).AddForce(30*vector3.normalized, ForceMode.Impulse);
-        ++num;
+        Vector3 forceVect = new Vector3(((Rigidbody) pieceRBs[i]).transform.TransformPoint(((Rigidbody) pieceRBs[i]).centerOfMass).x-origPos.x, 0.5f, ((Rigidbody) pieceRBs[i]).transform.TransformPoint(((Rigidbody) pieceRBs[i]).centerOfMass).z-origPos.z);
+        ((Rigidbody) pieceRBs[i]).AddForce(30*forceVect.normalized, ForceMode.Impulse);
+        ++i;
       }
       thisCollScr.isActive = false;
       thisCollScr.activateTimer = 1;
       thisColl.transform.parent = GameObject.Find("Collectibles").transform;
-      int num1 = 0;
-      SphereCollider[] sphereColliderArray1 = collColliders;
-      int length1 = sphereColliderArray1.Length;
-      while(num1<length1)
+      int j = 0;
+      int numColliders = collColliders.Length;
+      while(j<numColliders)
       {
-        sphereColliderArray1[num1].enabled = true;
-        ++num1;
+        collColliders[j].enabled = true;
+        ++j;
       }
       UnityEngine.Object.Destroy(gameObject);
     }
@@ -110,9 +108,7 @@ public class NewTreasureBox : DamageableObject
       thisColl.transform.position = transform.position;
       if(hasBeenHit)
         return;
-      Renderer renderer = thisRend;
-      Color color1 = thisBoxColor;
-      Color color2 = new Color(0.5f, 0.5f, 0.5f, 1);
-      renderer.material.color = Color.Lerp(color1, Color.white-(Color.white-thisBoxColor)*(Color.white-color2), Mathf.PingPong(Time.time, 1));
+      Color grey = new Color(0.5f, 0.5f, 0.5f, 1);
+      thisRend.material.color = Color.Lerp(thisBoxColor, Color.white-(Color.white-thisBoxColor)*(Color.white-grey), Mathf.PingPong(Time.time, 1));
     }
   }

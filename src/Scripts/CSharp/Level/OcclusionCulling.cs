@@ -30,13 +30,13 @@ public class OcclusionCulling : MonoBehaviour
     public IEnumerator GenerateRays()
     {
       Ray tempRay = new Ray();
-      for(int num1 = 0; num1<Mathf.RoundToInt(maxNumRays*screenRatio); ++num1)
+      for(int x = 0; x<Mathf.RoundToInt(maxNumRays*screenRatio); ++x)
       {
-        for(int num2 = 0; num2<Mathf.RoundToInt(maxNumRays*(1-screenRatio)); ++num2)
+        for(int y = 0; y<Mathf.RoundToInt(maxNumRays*(1-screenRatio)); ++y)
         {
-          tempRay = cam.ViewportPointToRay(new Vector3(num1*1.0f/Mathf.RoundToInt(maxNumRays*screenRatio)*1.0f, num2*1.0f/Mathf.RoundToInt(maxNumRays*(1-screenRatio))*1.0f, 0));
+          tempRay = cam.ViewportPointToRay(new Vector3(x*1.0f/Mathf.RoundToInt(maxNumRays*screenRatio)*1.0f, y*1.0f/Mathf.RoundToInt(maxNumRays*(1-screenRatio))*1.0f, 0));
           Physics.Raycast(tempRay, out hitInfo, renderDistance, rayLayers);
-          if((UnityEngine.Object) hitInfo.transform != null)
+          if(hitInfo.transform != null)
             StartCoroutine_Auto(ActivateObject(hitInfo.transform.gameObject, 5));
           yield return null;
         }
