@@ -30,25 +30,25 @@ public class DoorIndicator : UnityEngine.MonoBehaviour
     {
         if (varsSet)
         {
-            UnityEngine.Vector3 vector = doorRend.bounds.center;
-            vector.y = playerObj.transform.position.y;
-            drDir    = (vector - playerObj.transform.position).normalized;
+            UnityEngine.Vector3 doorCenter = doorRend.bounds.center;
+            doorCenter.y = playerObj.transform.position.y;
+            drDir    = (doorCenter - playerObj.transform.position).normalized;
             playerR  = playerObj.transform.right;
             playerL  = -playerR;
             if (UnityEngine.Vector3.Angle(drDir, playerObj.transform.forward) >= 40f)
             {
-                float num = 1.036f - UnityEngine.Vector3.Angle(playerObj.transform.forward, drDir) * 0.011f;
+                float heightFactor = 1.036f - UnityEngine.Vector3.Angle(playerObj.transform.forward, drDir) * 0.011f;
                 if (UnityEngine.Vector3.Angle(drDir, playerR) < UnityEngine.Vector3.Angle(drDir, playerL))
                 {
                     doorSprite.spriteName = "DoorIndicatorR";
                     drIndPos =
-                        new UnityEngine.Vector3(UnityEngine.Screen.width / 2 * 0.8f, UnityEngine.Screen.height / 2 * num, 0f);
+                        new UnityEngine.Vector3(UnityEngine.Screen.width / 2 * 0.8f, UnityEngine.Screen.height / 2 * heightFactor, 0f);
                 }
                 else
                 {
                     doorSprite.spriteName = "DoorIndicatorL";
                     drIndPos =
-                        new UnityEngine.Vector3(-(UnityEngine.Screen.width / 2) * 0.8f, UnityEngine.Screen.height / 2 * num, 0f);
+                        new UnityEngine.Vector3(-(UnityEngine.Screen.width / 2) * 0.8f, UnityEngine.Screen.height / 2 * heightFactor, 0f);
                 }
                 transform.localPosition = drIndPos;
             }

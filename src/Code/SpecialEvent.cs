@@ -78,12 +78,12 @@ public class SpecialEvent : ScriptableObject
 	public virtual Vector3 GetSpawnPos(Bounds roomBounds)
 	{
 		Vector3 pos = new Vector3 (0, 0, 0);
-		int temp = 0;
+		int parsed = 0;
 
 		if(spawnInRoom)
 		{
-			if(int.TryParse(spawnX, out temp))
-				pos.x = (int)temp;
+			if(int.TryParse(spawnX, out parsed))
+				pos.x = parsed;
 			else if(spawnX == "center")
 				pos.x = roomBounds.center.x;
 			else if(spawnX == "random")
@@ -93,8 +93,8 @@ public class SpecialEvent : ScriptableObject
 			else if(spawnX == "max")
 				pos.x = roomBounds.max.x;
 			
-			if(int.TryParse(spawnY, out temp))
-				pos.y = (int)temp;
+			if(int.TryParse(spawnY, out parsed))
+				pos.y = parsed;
 			else if(spawnY == "center")
 				pos.y = roomBounds.center.y;
 			else if(spawnY == "random")
@@ -104,8 +104,8 @@ public class SpecialEvent : ScriptableObject
 			else if(spawnY == "max")
 				pos.y = roomBounds.max.y;
 			
-			if(int.TryParse(spawnZ, out temp))
-				pos.z = (int)temp;
+			if(int.TryParse(spawnZ, out parsed))
+				pos.z = parsed;
 			else if(spawnZ == "center")
 				pos.z = roomBounds.center.z;
 			else if(spawnZ == "random")

@@ -183,9 +183,9 @@ public class PhysObj : MonoBehaviour {
 		LevelManager.roomManager.RequestAudioObject(transform.position, breakSound);
 		broken = true;
 		Vector3 origPos = tempBreakPieces.transform.position;
-		foreach(Rigidbody ua in tempBreakPieces.GetComponentsInChildren(typeof(Rigidbody))){
-			Vector3 forceVect = new Vector3(ua.transform.TransformPoint(ua.centerOfMass).x-origPos.x,0.5F,ua.transform.TransformPoint(ua.centerOfMass).z-origPos.z);
-			ua.AddForce(force * forceVect.normalized,ForceMode.Impulse);
+		foreach(Rigidbody pieceRB in tempBreakPieces.GetComponentsInChildren(typeof(Rigidbody))){
+			Vector3 forceVect = new Vector3(pieceRB.transform.TransformPoint(pieceRB.centerOfMass).x-origPos.x,0.5F,pieceRB.transform.TransformPoint(pieceRB.centerOfMass).z-origPos.z);
+			pieceRB.AddForce(force * forceVect.normalized,ForceMode.Impulse);
 		}
 		Destroy(dObj);
 	}

@@ -48,13 +48,13 @@ public class AllowedPhysObjs : MonoBehaviour {
 
     public Bounds GetComBounds(GameObject go)
     {
-        Component[] filters = go.GetComponentsInChildren(typeof(Renderer), true);
+        Component[] renderers = go.GetComponentsInChildren(typeof(Renderer), true);
         Component[] skinnedMeshRenderers = go.GetComponentsInChildren(typeof(SkinnedMeshRenderer), true);
         Bounds combinedBounds = new Bounds(go.transform.position, Vector3.zero);
 
-        foreach (Renderer filtersItem in filters)
+        foreach (Renderer renderersItem in renderers)
         {
-            combinedBounds.Encapsulate(filtersItem.bounds);
+            combinedBounds.Encapsulate(renderersItem.bounds);
         }
 
         foreach (SkinnedMeshRenderer skinnedMeshRenderersItem in skinnedMeshRenderers)
