@@ -110,7 +110,7 @@ public partial class BuildingGenerator : MonoBehaviour
         if(LevelManager.forceLevel != -1 && LevelManager.forceLevel < buildingList2.Count)
         {
             var buildingPath = "Buildings/" + buildingList2[LevelManager.forceLevel].ToString();
-            buildingData = LevelManager.roomManager.CreateBuilding((Building)(Resources.Load(buildingPath) as Building));
+            buildingData = LevelManager.roomManager.CreateBuilding(Resources.Load(buildingPath) as Building);
         }
         else
             buildingData = LevelManager.currProg[LevelManager.progInd];
@@ -179,8 +179,7 @@ public partial class BuildingGenerator : MonoBehaviour
             goPhys.transform.parent = go.transform;
 
             go.transform.parent = roomsObj.transform;
-            GameObject rS = null;
-            rS = (GameObject) Instantiate(roomSpace, new Vector3(rm.center.x, buildingData.wallObjs.wallY, -rm.center.y), Quaternion.identity);
+            GameObject rS = (GameObject) Instantiate(roomSpace, new Vector3(rm.center.x, buildingData.wallObjs.wallY, -rm.center.y), Quaternion.identity);
             rS.name = "Trigger";
             rS.transform.parent = go.transform;
             ((BoxCollider)rS.GetComponent(typeof(BoxCollider))).size = new Vector3((float) (rm.widthR - 1), (float) (buildingData.wallObjs.wallY * 2), (float) (rm.heightR - 1));
@@ -1071,7 +1070,7 @@ public partial class BuildingGenerator : MonoBehaviour
         {
             room = roomsObj.transform.GetChild(i);
             objs = room.Find("Physics Objects");
-            foreach (Transform child in ((Transform)objs))
+            foreach (Transform child in objs)
             {
                 var phys = (PhysObj) child.gameObject.GetComponent(typeof (PhysObj));
                 if (phys != null)
@@ -1232,7 +1231,7 @@ public partial class BuildingGenerator : MonoBehaviour
                 id = r.transform.parent.gameObject.GetInstanceID();
             if (!LevelManager.roomRendererDicts[ind].ContainsKey(id))
                 LevelManager.roomRendererDicts[ind].Add(id, new List<Renderer>());
-            LevelManager.roomRendererDicts[ind][id].Add(r as Renderer);
+            LevelManager.roomRendererDicts[ind][id].Add(r);
         }
     }
 

@@ -25,10 +25,10 @@ public class TransitionBox : MonoBehaviour
 	}
 
 	// Sets the box and box outline meshes
-	public virtual void SetMeshes(Mesh boxMesh, object outlineMesh)
+	public virtual void SetMeshes(Mesh boxMesh, Mesh outlineMesh)
 	{
 		boxMeshFilter.mesh = boxMesh;
-		outlineMeshFilter.mesh = (Mesh)outlineMesh;
+		outlineMeshFilter.mesh = outlineMesh;
 	}
 
 	// Destroys the box cover

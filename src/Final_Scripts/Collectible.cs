@@ -127,8 +127,7 @@ public class Collectible : MonoBehaviour {
 							roomManager.hasPowerUp = true;
 							roomManager.powerUpTimer = powerUpTime;
 							if(powerupObj != null){
-								GameObject tempEffectObj = null;
-								tempEffectObj = (GameObject)Instantiate(powerupObj,LevelManager.roomManager.playerObj.transform.position,LevelManager.roomManager.playerObj.transform.rotation);
+								GameObject tempEffectObj = (GameObject)Instantiate(powerupObj,LevelManager.roomManager.playerObj.transform.position,LevelManager.roomManager.playerObj.transform.rotation);
 								tempEffectObj.transform.parent = LevelManager.roomManager.playerObj.transform;
 								LevelManager.currPowerUpEffect = tempEffectObj;
 							}

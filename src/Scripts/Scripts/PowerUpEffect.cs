@@ -38,7 +38,7 @@ public class PowerUpEffect : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		disableFlashy = ((PlayerPrefs.GetInt("FlashyEffects", 0) != 0) ? true : false);
+		disableFlashy = PlayerPrefs.GetInt("FlashyEffects", 0) != 0;
 		playerCamObj = GameObject.Find("Main Camera");
 		playerCamera = (Camera)playerCamObj.GetComponent(typeof(Camera));
 		colorOverlay = (UITexture)GameObject.Find("ColorOverlay").GetComponent(typeof(UITexture));
@@ -65,7 +65,7 @@ public class PowerUpEffect : MonoBehaviour
 
 	public virtual void Update()
 	{
-		disableFlashy = ((PlayerPrefs.GetInt("FlashyEffects", 0) != 0) ? true : false);
+		disableFlashy = PlayerPrefs.GetInt("FlashyEffects", 0) != 0;
 		if (!disableFlashy)
 		{
 			if (rainbow)
