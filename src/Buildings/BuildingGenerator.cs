@@ -641,7 +641,7 @@ public partial class BuildingGenerator : MonoBehaviour
                 if (buildingArray[ax, ay] != 0)
                 {
                     var wallsAround = new int[4];
-                    var num0 = 0;
+                    var openSides = 0;
                     var wRot = 0;
                     var wType = 0;
                     if (ax == 0 && ay == 0)
@@ -664,11 +664,10 @@ public partial class BuildingGenerator : MonoBehaviour
                         wallsAround = new int[] {buildingArray[ax, ay - 1], buildingArray[ax + 1, ay], buildingArray[ax, ay + 1], buildingArray[ax - 1, ay]};
 
                     foreach (var wall in wallsAround)
-                        num0 = wall != 0 ? num0 : num0 + 1;
-                    var carNum = num0;
-                    if (carNum == 0)
+                        openSides = wall != 0 ? openSides : openSides + 1;
+                    if (openSides == 0)
                         wType = 3;
-                    else if (carNum == 1)
+                    else if (openSides == 1)
                     {
                         wType = 2;
                         if (wallsAround[0] == 0)
@@ -680,7 +679,7 @@ public partial class BuildingGenerator : MonoBehaviour
                         else if (wallsAround[3] == 0)
                             wRot = 180;
                     }
-                    else if (carNum == 2)
+                    else if (openSides == 2)
                     {
                         wType = wallsAround[0] == wallsAround[2] ? 0 : 1;
                         if (wallsAround[0] == 0 && wallsAround[2] == 0)
@@ -696,7 +695,7 @@ public partial class BuildingGenerator : MonoBehaviour
                         else if (wallsAround[2] == 0 && wallsAround[3] == 0)
                             wRot = 90;
                     }
-                    switch (num0)
+                    switch (openSides)
                     {
                         case 3:
                             continue;
