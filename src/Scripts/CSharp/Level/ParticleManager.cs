@@ -13,31 +13,31 @@ public class ParticleManager : MonoBehaviour
 
     public void OnEnable()
     {
-      int num = 0;
+      int i = 0;
       switch(particleType)
       {
         case 0:
-          num = 0;
-          while(num<particleSysReg.Count)
+          i = 0;
+          while(i<particleSysReg.Count)
           {
-            particleSysReg[num].Play();
-            ++num;
+            particleSysReg[i].Play();
+            ++i;
           }
           break;
         case 1:
-          num = 0;
-          while(num<particleSysHigh.Count)
+          i = 0;
+          while(i<particleSysHigh.Count)
           {
-            particleSysHigh[num].Play();
-            ++num;
+            particleSysHigh[i].Play();
+            ++i;
           }
           break;
         case 2:
-          num = 0;
-          while(num<particleSysLow.Count)
+          i = 0;
+          while(i<particleSysLow.Count)
           {
-            particleSysLow[num].Play();
-            ++num;
+            particleSysLow[i].Play();
+            ++i;
           }
           break;
       }
@@ -46,34 +46,34 @@ public class ParticleManager : MonoBehaviour
     public void Update()
     {
       particlesDone = true;
-      int num = 0;
+      int i = 0;
       switch(particleType)
       {
         case 0:
-          num = 0;
-          while(num<particleSysReg.Count)
+          i = 0;
+          while(i<particleSysReg.Count)
           {
-            if(particleSysReg[num].IsAlive())
+            if(particleSysReg[i].IsAlive())
               particlesDone = false;
-            ++num;
+            ++i;
           }
           break;
         case 1:
-          num = 0;
-          while(num<particleSysHigh.Count)
+          i = 0;
+          while(i<particleSysHigh.Count)
           {
-            if(particleSysHigh[num].IsAlive())
+            if(particleSysHigh[i].IsAlive())
               particlesDone = false;
-            ++num;
+            ++i;
           }
           break;
         case 2:
-          num = 0;
-          while(num<particleSysLow.Count)
+          i = 0;
+          while(i<particleSysLow.Count)
           {
-            if(particleSysLow[num].IsAlive())
+            if(particleSysLow[i].IsAlive())
               particlesDone = false;
-            ++num;
+            ++i;
           }
           break;
       }
